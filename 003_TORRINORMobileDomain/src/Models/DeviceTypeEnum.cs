@@ -1,0 +1,11 @@
+namespace TORRINOR.Mobile.Domain.Models
+{
+    public enum DeviceTypeEnum
+    {
+        /// <summary>
+        /// Sent to the server as a number.
+        /// </summary>
+        Phone = 1,
+        WebClient = 2
+    }
+}

@@ -1,0 +1,9 @@
+namespace TORRINOR.Mobile.Infrastructure.RESTClient.Models
+{
+    public sealed class NoContentData
+    {
+        public NoContentData()
+        {
+        }
+    }
+}
