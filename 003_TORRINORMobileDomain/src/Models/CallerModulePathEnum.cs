@@ -25,6 +25,7 @@ namespace TORRINOR.Mobile.Domain.Models
         CallCompletedWithIssues = 15,
 
         GoOffline = 16,
+        IvrCallCompleted = 17,
 
         // Manual calls
         Connect = 1001,

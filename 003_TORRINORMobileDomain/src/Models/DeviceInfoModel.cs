@@ -2,6 +2,7 @@ using TORRINOR.Mobile.Common;
 using TORRINOR.Mobile.Common.Enums;
 using System;
 using Xamarin.Essentials;
+using DeviceType = TORRINOR.Mobile.Common.Enums.DeviceType;
 
 namespace TORRINOR.Mobile.Domain.Models
 {
@@ -35,7 +36,7 @@ namespace TORRINOR.Mobile.Domain.Models
             // Unknown device types throw, so this model can only be built on iOS or Android.
             switch( ApplicationSettings.DeviceType )
             {
-                case DeviceType.iOS:
+                case DeviceType.IOS:
                     ClientType = SignalRClientTypeEnum.IOS;
                     break;
 
@@ -47,15 +48,15 @@ namespace TORRINOR.Mobile.Domain.Models
                     throw new ArgumentException();
             }
 
-            // Test builds report Production, the same as Release; only Debug maps to Develop.
+            // QA builds report Production like Production builds; only Develop maps to Develop.
             switch( ApplicationSettings.EnvironmentType )
             {
-                case EnvironmentType.Debug:
+                case EnvironmentType.Develop:
                     MobileEnvironment = MobileEnvironmentEnum.Develop;
                     break;
 
-                case EnvironmentType.Test:
-                case EnvironmentType.Release:
+                case EnvironmentType.QA:
+                case EnvironmentType.Production:
                     MobileEnvironment = MobileEnvironmentEnum.Production;
                     break;
 
@@ -65,7 +66,7 @@ namespace TORRINOR.Mobile.Domain.Models
 
             switch( ApplicationSettings.ApplicationType )
             {
-                // A client with branding enabled reports BrandedClient, the same as a CallDevice.
+                // A client with branding enabled reports BrandedClient, the same as a BrandedClient build.
                 case ApplicationType.Client:
                     MobileAppType = ApplicationSettings.IsBrandingEnabled
                         ? MobileAppTypeEnum.BrandedClient
@@ -76,7 +77,7 @@ namespace TORRINOR.Mobile.Domain.Models
                     MobileAppType = MobileAppTypeEnum.Interpreter;
                     break;
 
-                case ApplicationType.CallDevice:
+                case ApplicationType.BrandedClient:
                     MobileAppType = MobileAppTypeEnum.BrandedClient;
                     break;
 

@@ -2,6 +2,8 @@ namespace TORRINOR.Mobile.Domain.Models
 {
     public enum DeviceTypeEnum
     {
+        Unknown = 0,
+
         /// <summary>
         /// Sent to the server as a number.
         /// </summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Linq.Expressions;
 using TORRINOR.Mobile.Domain.Models.Appointment;
 using TORRINOR.Mobile.Infrastructure.DataAccess.Specifications;
@@ -17,5 +19,14 @@ namespace TORRINOR.Mobile.Domain.Services
             _states = states;
             _statuses = statuses;
         }
+
+        /// <summary>
+        /// Matches an appointment in one of the states whose interpreter status is one of the
+        /// statuses.
+        /// </summary>
+        public override Expression<Func<Appointment, bool>> SpecExpression =>
+            x => _states.Contains((AppointmentStateEnum)x.AppointmentStateId) &&
+                 x.AppointmentInterpreterStatusId.HasValue &&
+                 _statuses.Contains((AppointmentInterpreterStatusEnum)x.AppointmentInterpreterStatusId.Value);
     }
 }

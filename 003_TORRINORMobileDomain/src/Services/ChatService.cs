@@ -151,5 +151,20 @@ namespace TORRINOR.Mobile.Domain.Services
         }
 
         public string MessageToBeSent { get; set; }
+
+        /// <summary>
+        /// Forgets the ended call's chat: its ids, messages, unsent text and unread count.
+        /// </summary>
+        public void Reset()
+        {
+            CallId = null;
+            ClientAccountId = null;
+            MessageToBeSent = null;
+            MainThread.BeginInvokeOnMainThread(() =>
+            {
+                Messages.Clear();
+                NewChatMessagesCount = 0;
+            });
+        }
     }
 }

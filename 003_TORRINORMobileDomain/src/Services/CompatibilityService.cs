@@ -40,7 +40,7 @@ namespace TORRINOR.Mobile.Domain.Services
                                                                {
                                                                    Version = $"{AppInfo.VersionString}({AppInfo.BuildString})",
                                                                    AppType = ApplicationSettings.ApplicationType,
-                                                                   System = ApplicationSettings.DeviceType == Common.Enums.DeviceType.Ios ? Api.Models.Platform.Ios : Api.Models.Platform.Android
+                                                                   System = ApplicationSettings.DeviceType == Common.Enums.DeviceType.IOS ? Api.Models.Platform.IOS : Api.Models.Platform.Android
                                                                });
 
                     if (_apiModelProcessor.Process(result))

@@ -89,7 +89,7 @@ namespace TORRINOR.Mobile.Domain.Services
             lock (_languagePolicyDataLock)
             {
                 languagePolicy = _languagePolicyRepository.Items()
-                    ?.FirstOrDefault(x => x.CompanyAccountId == companyAccountId && x.CommunicationType == (int)communicationType);
+                    ?.FirstOrDefault(x => x.CompanyAccountId == companyAccountId && x.CommunicationType == communicationType);
             }
 
             // An empty or missing policy means no restriction, so the full alphabetical list is

@@ -1,4 +1,4 @@
-using TORRINOR.Mobile.Domain.Api.Base.RestServiceBase;
+using static TORRINOR.Mobile.Domain.Api.Base.RestServiceBase;
 using TORRINOR.Mobile.Domain.Api.Interfaces;
 using TORRINOR.Mobile.Domain.Api.Models;
 using TORRINOR.Mobile.Domain.Api.Models.Expenses;

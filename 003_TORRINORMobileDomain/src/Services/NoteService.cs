@@ -3,7 +3,6 @@ using TORRINOR.Mobile.Domain.Api.Models;
 using TORRINOR.Mobile.Domain.Models.Note;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
-using TORRINOR.Mobile.Infrastructure.Extensions;
 using TORRINOR.Mobile.Infrastructure.RESTClient.Models;
 using System;
 using System.Threading.Tasks;

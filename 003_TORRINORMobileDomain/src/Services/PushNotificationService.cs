@@ -205,7 +205,7 @@ namespace TORRINOR.Mobile.Domain.Services
       var apiResult = _restService.OneSignalAddDevice(new AddDeviceRequestModel
       {
         AppId = ApplicationSettings.OneSignalAppID,
-        DeviceType = ApplicationSettings.DeviceType == DeviceType.iOS
+        DeviceType = ApplicationSettings.DeviceType == DeviceType.IOS
           ? OneSignalDeviceTypeEnum.iOS
           : OneSignalDeviceTypeEnum.Android,
         Identifier = _appInfoService.Instance.PushNotificationId,
@@ -245,7 +245,7 @@ namespace TORRINOR.Mobile.Domain.Services
       var apiResult = _restService.OneSignalAddDevice(new AddDeviceRequestModel
       {
         AppId = ApplicationSettings.UserNotificationOneSignalAppID,
-        DeviceType = ApplicationSettings.DeviceType == DeviceType.iOS
+        DeviceType = ApplicationSettings.DeviceType == DeviceType.IOS
           ? OneSignalDeviceTypeEnum.iOS
           : OneSignalDeviceTypeEnum.Android,
         Identifier = _appInfoService.Instance.RegularPushNotificationId,

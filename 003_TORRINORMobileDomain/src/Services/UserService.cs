@@ -9,7 +9,6 @@ using TORRINOR.Mobile.Domain.Api.Models.Account;
 using TORRINOR.Mobile.Domain.Api.Models.Profile;
 using TORRINOR.Mobile.Domain.Models;
 using TORRINOR.Mobile.Domain.Models.Account;
-using TORRINOR.Mobile.Domain.Services.Events;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Cache;
 using TORRINOR.Mobile.Infrastructure.Common.Helpers;

@@ -39,7 +39,7 @@ namespace TORRINOR.Mobile.Domain.Api.Base
         protected abstract string AuthorizationToken { get; }
         protected abstract int TimeoutMilliseconds { get; }
 
-        protected ApiResult ExecuteRequest(string url, HttpMethod httpMethod, object body = null,
+        protected ApiResult ExecuteRequest(string url, HttpMethod httpMethod = null, object body = null,
             FileContentModel fileContentModel = null)
         {
             // Calls with no typed payload use NoContentData as the type, so one pipeline serves
@@ -47,7 +47,7 @@ namespace TORRINOR.Mobile.Domain.Api.Base
             return ExecuteRequest<NoContentData>(url, httpMethod, body, fileContentModel);
         }
 
-        protected ApiResult<TData> ExecuteRequest<TData>(string url, HttpMethod httpMethod, object body = null,
+        protected ApiResult<TData> ExecuteRequest<TData>(string url, HttpMethod httpMethod = null, object body = null,
             FileContentModel fileContentModel = null)
         {
             HttpRequestMessage request = CreateRequest(url, httpMethod, body, fileContentModel);
@@ -147,7 +147,8 @@ namespace TORRINOR.Mobile.Domain.Api.Base
                 throw new ArgumentException("Request can not have body and fileContentModel at the same time.");
             }
 
-            HttpRequestMessage request = new HttpRequestMessage(httpMethod, url);
+            // Requests given no verb are GETs.
+            HttpRequestMessage request = new HttpRequestMessage(httpMethod ?? HttpMethod.Get, url);
 
             // With an empty or null token the request goes out without an authorization header, as
             // sign-in calls need.

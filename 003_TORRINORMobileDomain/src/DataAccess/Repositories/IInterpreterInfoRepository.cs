@@ -3,7 +3,7 @@ using TORRINOR.Mobile.Infrastructure.DataAccess.Interfaces;
 
 namespace TORRINOR.Mobile.Domain.DataAccess.Repositories
 {
-    public interface IInterpreterInfoRepository : IRepository<InterpreterInfo>
+    public interface IInterpreterInfoRepository : IRepository<int, InterpreterInfo>
     {
         /// <summary>
         /// Returns the stored record, creating one when none exists.

@@ -13,8 +13,8 @@ namespace TORRINOR.Mobile.Domain.Services.Interfaces
     /// </summary>
     public interface IThirdPartyCallingService
     {
-        event EventHandler<(ThirdPartyParticipant, Notification)> ParticipantUpdated;
-        event EventHandler<(ThirdPartyParticipant, Notification)> ParticipantRemoved;
+        event EventHandler<(ThirdPartyParticipant participant, Notification notification)> ParticipantUpdated;
+        event EventHandler<(ThirdPartyParticipant participant, Notification notification)> ParticipantRemoved;
 
         IList<ThirdPartyParticipant> Participants { get; }
         bool IsLimitReached { get; }

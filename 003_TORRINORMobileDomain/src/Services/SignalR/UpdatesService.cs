@@ -8,6 +8,7 @@ using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Domain.Services.SignalR.Base;
 using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Log;
+using Microsoft.AspNetCore.SignalR.Client;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

@@ -3,7 +3,7 @@ using TORRINOR.Mobile.Infrastructure.DataAccess.Interfaces;
 
 namespace TORRINOR.Mobile.Domain.DataAccess.Repositories.Interfaces
 {
-    public interface ICompanySettingsRepository : IRepository<CompanySettingsModel>
+    public interface ICompanySettingsRepository : IRepository<int, CompanySettingsModel>
     {
         /// <summary>
         /// Both methods return a stored value, creating a default when none exists.

@@ -16,12 +16,12 @@ namespace TORRINOR.Mobile.Infrastructure.DataAccess.Helpers
             return id.ToString("D");
         }
 
-        public static string Pack(object o)
+        public static string Pack(this object o)
         {
             return JsonConvert.SerializeObject(o);
         }
 
-        public static T Unpack<T>(string value)
+        public static T Unpack<T>(this string value)
         {
             return JsonConvert.DeserializeObject<T>(value);
         }

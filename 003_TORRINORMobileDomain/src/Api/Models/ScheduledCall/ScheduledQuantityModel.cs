@@ -1,0 +1,7 @@
+namespace TORRINOR.Mobile.Domain.Api.Models.ScheduledCall
+{
+    public class ScheduledQuantityModel
+    {
+        public int Quantity { get; set; }
+    }
+}
