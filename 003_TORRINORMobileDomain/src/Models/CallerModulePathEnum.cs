@@ -26,11 +26,19 @@ namespace TORRINOR.Mobile.Domain.Models
 
         GoOffline = 16,
         IvrCallCompleted = 17,
+        ScheduledCallsAvailableChanged = 18,
+        CallSearchingForInterpreter = 19,
+        CallMadeForInterpreter = 20,
+        InControl = 21,
 
         // Manual calls
         Connect = 1001,
         HangUp = 1002,
         MakeCall = 1003,
-        EnablePersistentRollover = 1004
+        EnablePersistentRollover = 1004,
+        /// <summary>
+        /// Raised by the connection controller when the call-flow hub connection drops.
+        /// </summary>
+        CallFlowHubDisconnected = 1005
     }
 }

@@ -8,6 +8,10 @@ namespace TORRINOR.Mobile.Domain.Models
         /// Sent to the server as a number.
         /// </summary>
         Phone = 1,
-        WebClient = 2
+        WebClient = 2,
+        /// <summary>
+        /// Phone and WebClient together; shown when the profile holds no device type.
+        /// </summary>
+        Both = 3
     }
 }

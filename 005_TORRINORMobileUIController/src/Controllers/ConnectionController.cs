@@ -141,15 +141,15 @@ namespace TORRINOR.Mobile.UIController.Controllers
         #region Interface Implementation
 
         /// <summary>
-        /// The call flow hub is restored on mobile always, but on desktop only while the updates
-        /// service reports online; a desktop reaching online later is handled by the WentOnline
-        /// handler.
+        /// The call flow hub is restored for the client app always, but for the interpreter only
+        /// while the updates service reports online (its availability); an interpreter reaching
+        /// online later is handled by the WentOnline handler.
         /// </summary>
         public void RestoreConnection(bool ignoreApplicationState = false, bool log = true)
         {
             RestoreUpdatesHubConnection(ignoreApplicationState, log);
 
-            if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Mobile ||
+            if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Client ||
                 _updatesService.IsOnline)
             {
                 RestoreCallFlowHubConnection(ignoreApplicationState, log);
@@ -553,34 +553,19 @@ namespace TORRINOR.Mobile.UIController.Controllers
         }
 
         /// <summary>
-        /// Desktop and mobile differ only in which dictionary update runs. Dictionaries wait for
-        /// the profile update, whatever its result, but run alongside the company and image
-        /// updates.
+        /// Dictionaries wait for the profile update, whatever its result, but run alongside the
+        /// company and image updates.
         /// </summary>
         private async Task LoadInitialData()
         {
-            if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Desktop)
-            {
-                await Task.WhenAll(
-                    _companySettingsService.Update(),
-                    _imageStoreInfoService.UpdateImageStoreInfo(),
-                    _userService.UpdateProfile().ContinueWith(_ =>
-                    {
-                        return _dictionaryService.UpdateDictionaries();
-                    })
-                );
-            }
-            else
-            {
-                await Task.WhenAll(
-                    _companySettingsService.Update(),
-                    _imageStoreInfoService.UpdateImageStoreInfo(),
-                    _userService.UpdateProfile().ContinueWith(_ =>
-                    {
-                        return _dictionaryService.Update();
-                    })
-                );
-            }
+            await Task.WhenAll(
+                _companySettingsService.Update(),
+                _imageStoreInfoService.UpdateImageStoreInfo(),
+                _userService.UpdateProfile().ContinueWith(_ =>
+                {
+                    return _dictionaryService.Update();
+                })
+            );
 
             // Not reached if an update throws; the connect loop then logs the error and stops.
             InitialDataLoaded = true;
@@ -611,19 +596,19 @@ namespace TORRINOR.Mobile.UIController.Controllers
 
         private void UpdatesServiceOnWentOffline(object sender, EventArgs e)
         {
-            if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Desktop)
+            if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Interpreter)
             {
-                // On desktop the call flow hub follows the updates service online state.
+                // The interpreter's call flow hub follows the updates service online state.
                 _ = DisconnectAppHub();
             }
         }
 
         private void UpdatesServiceOnWentOnline(object sender, EventArgs e)
         {
-            if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Desktop)
+            if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Interpreter)
             {
-                // Ignores the application state so a desktop in the background still gets its call
-                // flow hub back.
+                // Ignores the application state so an interpreter in the background still gets its
+                // call flow hub back.
                 RestoreCallFlowHubConnection(true);
             }
         }
@@ -636,7 +621,7 @@ namespace TORRINOR.Mobile.UIController.Controllers
             UpdatesHubDisconnected?.Invoke(this, new EventArgs());
 
             // On phones, a background restore is allowed only while an incoming call is pending.
-            if (Common.ApplicationSettings.DeviceType == Common.Enums.DeviceType.Phone)
+            if (Common.ApplicationSettings.DeviceType == Common.Enums.DeviceType.Android || Common.ApplicationSettings.DeviceType == Common.Enums.DeviceType.IOS)
             {
                 RestoreConnection(_incomingCallNotifier.HasIncomingCall);
             }
@@ -651,7 +636,7 @@ namespace TORRINOR.Mobile.UIController.Controllers
             UpdateCallFlowHubProcess();
             CallFlowHubDisconnected?.Invoke(this, new EventArgs());
 
-            if (Common.ApplicationSettings.DeviceType == Common.Enums.DeviceType.Phone)
+            if (Common.ApplicationSettings.DeviceType == Common.Enums.DeviceType.Android || Common.ApplicationSettings.DeviceType == Common.Enums.DeviceType.IOS)
             {
                 RestoreConnection(_incomingCallNotifier.HasIncomingCall);
             }

@@ -42,7 +42,7 @@ namespace TORRINOR.Mobile.UIController.Helpers
 
             // On Android, errors for a signed-out user are dropped without a dialog unless the
             // caller asks for them.
-            if (ApplicationSettings.DeviceType == DeviceType.XamarinAndroid
+            if (ApplicationSettings.DeviceType == DeviceType.Android
                 && !IoCHelper.Resolve<IUserService>().IsAuthenticated
                 && !showUnauthenticated)
             {

@@ -45,7 +45,7 @@ namespace TORRINOR.Mobile.UIController.IoCModules
 
             // Only the interpreter edition gets this repository; other editions have no
             // registration for it.
-            if (_applicationType == ApplicationType.TORRINORInterpreter)
+            if (_applicationType == ApplicationType.Interpreter)
             {
                 builder.RegisterType<InterpreterInfoRepository>()
                 .As<IInterpreterInfoRepository>()

@@ -44,7 +44,7 @@ namespace TORRINOR.Mobile.UIController.IoCModules
 
             // Exactly one call-state manager is registered, also exposed as IAppCallStateManager
             // so shared code can use it without knowing the edition.
-            if (_applicationType == ApplicationType.TORRINORInterpreter)
+            if (_applicationType == ApplicationType.Interpreter)
             {
                 builder.RegisterType<InterpreterCallStateManager>()
                     .As<IInterpreterCallStateManager>()

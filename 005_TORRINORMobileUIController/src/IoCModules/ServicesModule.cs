@@ -139,7 +139,7 @@ namespace TORRINOR.Mobile.UIController.IoCModules
 
             // Each edition registers its own call service under ICallFlowService, so exactly one
             // implementation exists for that interface.
-            if (_applicationType == ApplicationType.TORRINORInterpreter)
+            if (_applicationType == ApplicationType.Interpreter)
             {
                 builder.RegisterType<InterpreterCallService>()
                     .As<IInterpreterCallService>()

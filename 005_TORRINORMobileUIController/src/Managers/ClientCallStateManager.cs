@@ -150,74 +150,74 @@ namespace TORRINOR.Mobile.UIController.Managers {
             _clientCallService.CallStateChanged += ClientCallServiceOnCallStateChanged;
             _connectionController.CallFlowHubDisconnected += ConnectionControllerOnCallFlowHubDisconnected;
             
-            // Starts Offline, and only SignalRConnected leaves it, moving to Connecting.
+            // Starts Offline, and only Connect leaves it, moving to Connecting.
             _stateMachine = new StateMachine<ClientCallerStateEnum, CallerModulePathEnum>(ClientCallerStateEnum.Offline);
             // Runs after every transition, including moves into PersistentRolloverAvailable.
             _stateMachine.OnTransitioned(StateMachineOnTransitioned);
 
             _stateMachine.Configure(ClientCallerStateEnum.Offline)
-                .Ignore(CallerModulePathEnum.Offline)
-                .Ignore(CallerModulePathEnum.CallNoInterpreterAvailable)
-                .Ignore(CallerModulePathEnum.UiSetOnline)
-                .Ignore(CallerModulePathEnum.CallSearchingForNextInterpreter)
-                .Ignore(CallerModulePathEnum.CallContinueVriRolloverFromSearching)
-                .Ignore(CallerModulePathEnum.CallConnecting)
-                .Permit(CallerModulePathEnum.SignalRConnected, ClientCallerStateEnum.Connecting);
+                .Ignore(CallerModulePathEnum.CallFlowHubDisconnected)
+                .Ignore(CallerModulePathEnum.HangUp)
+                .Ignore(CallerModulePathEnum.MakeCall)
+                .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
+                .Ignore(CallerModulePathEnum.CallCompletedWithIssues)
+                .Ignore(CallerModulePathEnum.CallAccepted)
+                .Permit(CallerModulePathEnum.Connect, ClientCallerStateEnum.Connecting);
 
             _stateMachine.Configure(ClientCallerStateEnum.Connecting)
-                .Ignore(CallerModulePathEnum.CallSearchingForNextInterpreter)
-                .Ignore(CallerModulePathEnum.CallContinueVriRolloverFromSearching)
-                .Ignore(CallerModulePathEnum.CallConnecting)
-                .Ignore(CallerModulePathEnum.UiSetOnline)
-                .Ignore(CallerModulePathEnum.CallNoInterpreterAvailable)
-                .Ignore(CallerModulePathEnum.CallConnectingInterpreter)
-                .Ignore(CallerModulePathEnum.SignalRConnected)
-                .Permit(CallerModulePathEnum.Offline, ClientCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.InService, ClientCallerStateEnum.Online)
-                .Permit(CallerModulePathEnum.InQueue, ClientCallerStateEnum.Searching)
+                .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
+                .Ignore(CallerModulePathEnum.CallCompletedWithIssues)
+                .Ignore(CallerModulePathEnum.CallAccepted)
+                .Ignore(CallerModulePathEnum.MakeCall)
+                .Ignore(CallerModulePathEnum.HangUp)
+                .Ignore(CallerModulePathEnum.CallLost)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, ClientCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.Connected, ClientCallerStateEnum.Online)
+                .Permit(CallerModulePathEnum.RestoreCalling, ClientCallerStateEnum.Searching)
                 .Permit(CallerModulePathEnum.CallSearchingForInterpreter, ClientCallerStateEnum.Calling)
-                .Permit(CallerModulePathEnum.InCall, ClientCallerStateEnum.InProgress)
-                .Permit(CallerModulePathEnum.PriorityClient, ClientCallerStateEnum.Searching);
+                .Permit(CallerModulePathEnum.RestoreInProgress, ClientCallerStateEnum.InProgress)
+                .Permit(CallerModulePathEnum.CallIncoming, ClientCallerStateEnum.Searching);
 
             _stateMachine.Configure(ClientCallerStateEnum.Online)
-                .Ignore(CallerModulePathEnum.InService)
-                .Ignore(CallerModulePathEnum.SignalRConnected)
-                .Ignore(CallerModulePathEnum.CallNoInterpreterAvailable)
-                .Ignore(CallerModulePathEnum.CallConnectingInterpreter)
-                .Ignore(CallerModulePathEnum.CallSearchingForNextInterpreter)
-                .Ignore(CallerModulePathEnum.CallContinueVriRolloverFromSearching)
-                .Ignore(CallerModulePathEnum.CallConnecting)
-                .Permit(CallerModulePathEnum.Offline, ClientCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.PriorityClient, ClientCallerStateEnum.Searching)
-                .Permit(CallerModulePathEnum.UiSetOnline, ClientCallerStateEnum.MakingCall);
+                .Ignore(CallerModulePathEnum.Connected)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Ignore(CallerModulePathEnum.HangUp)
+                .Ignore(CallerModulePathEnum.CallLost)
+                .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
+                .Ignore(CallerModulePathEnum.CallCompletedWithIssues)
+                .Ignore(CallerModulePathEnum.CallAccepted)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, ClientCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallIncoming, ClientCallerStateEnum.Searching)
+                .Permit(CallerModulePathEnum.MakeCall, ClientCallerStateEnum.MakingCall);
 
             _stateMachine.Configure(ClientCallerStateEnum.MakingCall)
                 .OnEntry(OnBeginMakingCall)
                 .OnExit(OnEndMakingCall)
-                .Ignore(CallerModulePathEnum.UiSetOnline)
-                .Ignore(CallerModulePathEnum.InService)
-                .Ignore(CallerModulePathEnum.SignalRConnected)
-                .Permit(CallerModulePathEnum.Offline, ClientCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.PriorityClient, ClientCallerStateEnum.Searching)
+                .Ignore(CallerModulePathEnum.MakeCall)
+                .Ignore(CallerModulePathEnum.Connected)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, ClientCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallIncoming, ClientCallerStateEnum.Searching)
                 .Permit(CallerModulePathEnum.CallMadeForInterpreter, ClientCallerStateEnum.Calling)
-                .Permit(CallerModulePathEnum.CallConnecting, ClientCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallConnectingInterpreter, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallAccepted, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallLost, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallConnected, ClientCallerStateEnum.Connecting);
 
             _stateMachine.Configure(ClientCallerStateEnum.Searching)
                 .OnEntry(OnBeginSearching)
                 .OnExit(OnEndSearching)
-                .Ignore(CallerModulePathEnum.InService)
-                .Ignore(CallerModulePathEnum.PriorityClient)
-                .Ignore(CallerModulePathEnum.SignalRConnected)
-                .Ignore(CallerModulePathEnum.CallConnecting)
-                .Permit(CallerModulePathEnum.Offline, ClientCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.CallConnectingInterpreter, ClientCallerStateEnum.Connecting)
+                .Ignore(CallerModulePathEnum.Connected)
+                .Ignore(CallerModulePathEnum.CallIncoming)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Ignore(CallerModulePathEnum.CallAccepted)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, ClientCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallLost, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallConnected, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallMadeForInterpreter, ClientCallerStateEnum.Calling)
-                .Permit(CallerModulePathEnum.CallNoInterpreterAvailable, ClientCallerStateEnum.HangingUp)
-                .Permit(CallerModulePathEnum.UiSetOnline, ClientCallerStateEnum.MakingCall)
-                .Permit(CallerModulePathEnum.PersistOfferAvailableToRollover, ClientCallerStateEnum.PersistentRolloverAvailable);
+                .Permit(CallerModulePathEnum.HangUp, ClientCallerStateEnum.HangingUp)
+                .Permit(CallerModulePathEnum.MakeCall, ClientCallerStateEnum.MakingCall)
+                .Permit(CallerModulePathEnum.EnablePersistentRollover, ClientCallerStateEnum.PersistentRolloverAvailable);
 
             // As a substate of Searching, this state inherits Searching's triggers. Entering it
             // from Searching does not rerun OnBeginSearching, and leaving it for another state
@@ -226,42 +226,42 @@ namespace TORRINOR.Mobile.UIController.Managers {
                 .SubstateOf(ClientCallerStateEnum.Searching);
 
             _stateMachine.Configure(ClientCallerStateEnum.Calling)
-                .Ignore(CallerModulePathEnum.InQueue)
-                .Ignore(CallerModulePathEnum.UiSetOnline)
-                .Ignore(CallerModulePathEnum.SignalRConnected)
-                .Ignore(CallerModulePathEnum.CallSearchingForNextInterpreter)
-                .Ignore(CallerModulePathEnum.InService)
-                .Ignore(CallerModulePathEnum.PriorityClient)
-                .Permit(CallerModulePathEnum.Offline, ClientCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.CallConnecting, ClientCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallConnectingInterpreter, ClientCallerStateEnum.Connecting)
+                .Ignore(CallerModulePathEnum.RestoreCalling)
+                .Ignore(CallerModulePathEnum.MakeCall)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
+                .Ignore(CallerModulePathEnum.Connected)
+                .Ignore(CallerModulePathEnum.CallIncoming)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, ClientCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallAccepted, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallLost, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.InControl, ClientCallerStateEnum.InProgress)
-                .Permit(CallerModulePathEnum.CallNoInterpreterAvailable, ClientCallerStateEnum.HangingUp);
+                .Permit(CallerModulePathEnum.HangUp, ClientCallerStateEnum.HangingUp);
 
             _stateMachine.Configure(ClientCallerStateEnum.InProgress)
                 .OnEntry(OnBeginInProgress)
                 .OnExit(OnEndInProgress)
-                .Ignore(CallerModulePathEnum.SignalRConnected)
-                .Ignore(CallerModulePathEnum.UiSetOnline)
-                .Permit(CallerModulePathEnum.Offline, ClientCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.CallNoInterpreterAvailable, ClientCallerStateEnum.HangingUp)
-                .Permit(CallerModulePathEnum.CallSearchingForNextInterpreter, ClientCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallContinueVriRolloverFromSearching, ClientCallerStateEnum.Connecting);
+                .Ignore(CallerModulePathEnum.Connect)
+                .Ignore(CallerModulePathEnum.MakeCall)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, ClientCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.HangUp, ClientCallerStateEnum.HangingUp)
+                .Permit(CallerModulePathEnum.CallCompletedSuccessfully, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallCompletedWithIssues, ClientCallerStateEnum.Connecting);
 
             _stateMachine.Configure(ClientCallerStateEnum.HangingUp)
-                .Ignore(CallerModulePathEnum.CallNoInterpreterAvailable)
+                .Ignore(CallerModulePathEnum.HangUp)
                 .OnEntry(OnBeginHangingUp)
                 .OnExit(OnEndHangingUp)
-                .Ignore(CallerModulePathEnum.UiSetOnline)
-                .Ignore(CallerModulePathEnum.SignalRConnected)
-                .Permit(CallerModulePathEnum.Offline, ClientCallerStateEnum.Offline)
+                .Ignore(CallerModulePathEnum.MakeCall)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, ClientCallerStateEnum.Offline)
                 .Permit(CallerModulePathEnum.CallConnected, ClientCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallConnectingInterpreter, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallLost, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallMadeForInterpreter, ClientCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallConnecting, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallAccepted, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.InControl, ClientCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallSearchingForNextInterpreter, ClientCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallContinueVriRolloverFromSearching, ClientCallerStateEnum.Connecting);
+                .Permit(CallerModulePathEnum.CallCompletedSuccessfully, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallCompletedWithIssues, ClientCallerStateEnum.Connecting);
         }
 
         private void OnBeginMakingCall() {
@@ -433,7 +433,7 @@ namespace TORRINOR.Mobile.UIController.Managers {
                 
                 // Declining moves the machine to PersistentRolloverAvailable. Because State then
                 // no longer equals Searching, later rollover and timeout ticks return early.
-                _stateMachine.Fire(CallerModulePathEnum.PersistOfferAvailableToRollover);
+                _stateMachine.Fire(CallerModulePathEnum.EnablePersistentRollover);
             }, "No");
         }
 
@@ -453,9 +453,9 @@ namespace TORRINOR.Mobile.UIController.Managers {
         }
 
         private void ConnectionControllerOnCallFlowHubDisconnected(object sender, EventArgs e) {
-            // Every state permits Offline except Offline itself, which ignores it, so a hub
+            // Every state permits CallFlowHubDisconnected except Offline itself, which ignores it, so a hub
             // disconnect always ends in Offline.
-            _stateMachine.Fire(CallerModulePathEnum.Offline);
+            _stateMachine.Fire(CallerModulePathEnum.CallFlowHubDisconnected);
         }
 
         private void StateMachineOnTransitioned(StateMachine<ClientCallerStateEnum, CallerModulePathEnum>.Transition transition) {

@@ -57,8 +57,8 @@ namespace TORRINOR.Mobile.UIController.Managers {
                 if (ValidateCompatibilityData(data)) {
                     if (data.Compatibility != Compatibility.UpToDate) {
                         // The argument is true when the update is optional, meaning any status
-                        // other than UpdateRequired.
-                        AppIncompatibilityDialogModel.GetOrCreate().Show(data.Compatibility != Compatibility.UpdateRequired, _appsMarket);
+                        // other than Incompatible.
+                        AppIncompatibilityDialogModel.GetOrCreate().Show(data.Compatibility != Compatibility.Incompatible, _appsMarket);
                     }
                 } else {
                     ValidationHelper.CheckOrShowError();

@@ -13,6 +13,7 @@ using TORRINOR.Mobile.UIController.Controllers.Interfaces;
 using TORRINOR.Mobile.UIController.Models.Dialogs;
 using Stateless;
 using Xamarin.Essentials;
+using DeviceType = TORRINOR.Mobile.Common.Enums.DeviceType;
 
 namespace TORRINOR.Mobile.UIController.Managers
 {
@@ -91,91 +92,91 @@ namespace TORRINOR.Mobile.UIController.Managers
             // into the same kind of state, raises CallerStateChanged.
             _stateMachine.OnTransitioned(StateMachineOnTransitioned);
 
-            // Offline can only move to Connecting or to Incoming; refresh, hang-up and video
-            // triggers are ignored so that late server events cannot throw.
+            // Offline can only move to Connecting or to Incoming; hang-up and late call-end paths
+            // are ignored so that late server events cannot throw.
             _stateMachine.Configure(InterpreterCallerStateEnum.Offline)
                 .OnEntry(OnBeginOffline)
                 .OnExit(OnEndOffline)
-                .Ignore(CallerModulePathEnum.ConnectionStateChanged)
+                .Ignore(CallerModulePathEnum.CallFlowHubDisconnected)
                 .Ignore(CallerModulePathEnum.HangUp)
                 .Ignore(CallerModulePathEnum.ScheduledCallsAvailableChanged)
-                .Ignore(CallerModulePathEnum.VideoCallInitializeRequested)
-                .Ignore(CallerModulePathEnum.RefreshCallData)
-                .Ignore(CallerModulePathEnum.RefreshDialog)
-                .Permit(CallerModulePathEnum.Connecting, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.IncomingCall, InterpreterCallerStateEnum.Incoming);
+                .Ignore(CallerModulePathEnum.CallCompletedWithIssues)
+                .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
+                .Ignore(CallerModulePathEnum.CallLost)
+                .Permit(CallerModulePathEnum.Connect, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallIncoming, InterpreterCallerStateEnum.Incoming);
 
             // Connecting is the hub from which the actual call state is restored: it can land in
             // any of Offline, Online, Incoming, Calling or InProgress.
             _stateMachine.Configure(InterpreterCallerStateEnum.Connecting)
-                .Ignore(CallerModulePathEnum.VideoCallInitializeRequested)
-                .Ignore(CallerModulePathEnum.RefreshCallData)
-                .Ignore(CallerModulePathEnum.RefreshDialog)
+                .Ignore(CallerModulePathEnum.CallCompletedWithIssues)
+                .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
+                .Ignore(CallerModulePathEnum.CallLost)
                 .Ignore(CallerModulePathEnum.ScheduledCallsAvailableChanged)
                 .Ignore(CallerModulePathEnum.HangUp)
-                .Ignore(CallerModulePathEnum.AutomaticCallFlowRefreshTriggered)
-                .Ignore(CallerModulePathEnum.Connecting)
-                .Permit(CallerModulePathEnum.ConnectionStateChanged, InterpreterCallerStateEnum.Offline)
+                .Ignore(CallerModulePathEnum.CallTakenByOther)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, InterpreterCallerStateEnum.Offline)
                 .Permit(CallerModulePathEnum.Connected, InterpreterCallerStateEnum.Online)
-                .Permit(CallerModulePathEnum.StateChanged, InterpreterCallerStateEnum.Incoming)
-                .Permit(CallerModulePathEnum.CallCreated, InterpreterCallerStateEnum.Calling)
-                .Permit(CallerModulePathEnum.ConnectionEstablished, InterpreterCallerStateEnum.InProgress)
-                .Permit(CallerModulePathEnum.IncomingCall, InterpreterCallerStateEnum.Incoming);
+                .Permit(CallerModulePathEnum.RestoreIncoming, InterpreterCallerStateEnum.Incoming)
+                .Permit(CallerModulePathEnum.RestoreCalling, InterpreterCallerStateEnum.Calling)
+                .Permit(CallerModulePathEnum.RestoreInProgress, InterpreterCallerStateEnum.InProgress)
+                .Permit(CallerModulePathEnum.CallIncoming, InterpreterCallerStateEnum.Incoming);
 
-            // Refresh triggers send Calling back to Connecting so that the real state is
+            // Call-end paths send Calling back to Connecting so that the real state is
             // re-derived instead of being kept while stale.
             _stateMachine.Configure(InterpreterCallerStateEnum.Calling)
                 .OnEntry(OnEntryCalling)
                 .OnExit(OnExitCalling)
-                .Ignore(CallerModulePathEnum.StateChanged)
+                .Ignore(CallerModulePathEnum.RestoreIncoming)
                 .Ignore(CallerModulePathEnum.ScheduledCallsAvailableChanged)
-                .Ignore(CallerModulePathEnum.Connecting)
-                .Permit(CallerModulePathEnum.ConnectionStateChanged, InterpreterCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.RefreshDialog, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.AutomaticCallFlowRefreshTriggered, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallStateRefreshTriggered, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallStarted, InterpreterCallerStateEnum.InProgress)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, InterpreterCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallLost, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallTakenByOther, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallFailedToConnect, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallConnected, InterpreterCallerStateEnum.InProgress)
                 .Permit(CallerModulePathEnum.HangUp, InterpreterCallerStateEnum.HangingUp);
 
             _stateMachine.Configure(InterpreterCallerStateEnum.Online)
                 .OnEntry(OnBeginOnline)
                 .OnExit(OnEndOnline)
                 .Ignore(CallerModulePathEnum.Connected)
-                .Ignore(CallerModulePathEnum.Connecting)
+                .Ignore(CallerModulePathEnum.Connect)
                 .Ignore(CallerModulePathEnum.HangUp)
-                .Ignore(CallerModulePathEnum.AutomaticCallFlowRefreshTriggered)
-                .Ignore(CallerModulePathEnum.VideoCallInitializeRequested)
-                .Ignore(CallerModulePathEnum.RefreshCallData)
-                .Ignore(CallerModulePathEnum.RefreshDialog)
-                .Permit(CallerModulePathEnum.ConnectionStateChanged, InterpreterCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.IncomingCall, InterpreterCallerStateEnum.Incoming);
+                .Ignore(CallerModulePathEnum.CallTakenByOther)
+                .Ignore(CallerModulePathEnum.CallCompletedWithIssues)
+                .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
+                .Ignore(CallerModulePathEnum.CallLost)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, InterpreterCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallIncoming, InterpreterCallerStateEnum.Incoming);
 
             // Incoming has no Ignore for HangUp, so a hang-up fired while a call is only being
             // offered throws.
             _stateMachine.Configure(InterpreterCallerStateEnum.Incoming)
                 .OnEntry(OnBeginCallIncoming)
                 .OnExit(OnEndCallIncoming)
-                .Ignore(CallerModulePathEnum.Connecting)
-                .Ignore(CallerModulePathEnum.StateChanged)
-                .Permit(CallerModulePathEnum.ConnectionStateChanged, InterpreterCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.AutomaticCallFlowRefreshTriggered, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallCompleted, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallStateRefreshTriggered, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.VideoCallInitializeRequested, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.RefreshCallData, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.RefreshDialog, InterpreterCallerStateEnum.Connecting)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Ignore(CallerModulePathEnum.RestoreIncoming)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, InterpreterCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallTakenByOther, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallRefused, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallFailedToConnect, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallCompletedWithIssues, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallCompletedSuccessfully, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallLost, InterpreterCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallAccepted, InterpreterCallerStateEnum.Calling);
 
-            // InProgress ignores only Connecting; firing any other trigger it does not list, such
-            // as CallCompleted, throws.
+            // InProgress ignores only Connect; firing any other trigger it does not list, such
+            // as CallRefused, throws.
             _stateMachine.Configure(InterpreterCallerStateEnum.InProgress)
                 .OnEntry(OnBeginCallInProgress)
                 .OnExit(OnEndCallInProgress)
-                .Ignore(CallerModulePathEnum.Connecting)
-                .Permit(CallerModulePathEnum.ConnectionStateChanged, InterpreterCallerStateEnum.Offline)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, InterpreterCallerStateEnum.Offline)
                 .Permit(CallerModulePathEnum.HangUp, InterpreterCallerStateEnum.HangingUp)
-                .Permit(CallerModulePathEnum.VideoCallInitializeRequested, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.RefreshCallData, InterpreterCallerStateEnum.Connecting);
+                .Permit(CallerModulePathEnum.CallCompletedWithIssues, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallCompletedSuccessfully, InterpreterCallerStateEnum.Connecting);
 
             // Nearly every follow-up event leaves HangingUp through Connecting, which also clears
             // the hang-up process on exit.
@@ -184,15 +185,15 @@ namespace TORRINOR.Mobile.UIController.Managers
                 .OnExit(OnEndHangingUp)
                 .Ignore(CallerModulePathEnum.HangUp)
                 .Ignore(CallerModulePathEnum.ScheduledCallsAvailableChanged)
-                .Ignore(CallerModulePathEnum.Connecting)
-                .Permit(CallerModulePathEnum.ConnectionStateChanged, InterpreterCallerStateEnum.Offline)
-                .Permit(CallerModulePathEnum.CallCompleted, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.AutomaticCallFlowRefreshTriggered, InterpreterCallerStateEnum.Connecting)
+                .Ignore(CallerModulePathEnum.Connect)
+                .Permit(CallerModulePathEnum.CallFlowHubDisconnected, InterpreterCallerStateEnum.Offline)
+                .Permit(CallerModulePathEnum.CallRefused, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallTakenByOther, InterpreterCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallAccepted, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.RefreshDialog, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.CallStarted, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.VideoCallInitializeRequested, InterpreterCallerStateEnum.Connecting)
-                .Permit(CallerModulePathEnum.RefreshCallData, InterpreterCallerStateEnum.Connecting);
+                .Permit(CallerModulePathEnum.CallLost, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallConnected, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallCompletedWithIssues, InterpreterCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallCompletedSuccessfully, InterpreterCallerStateEnum.Connecting);
 
             // Clears any notification left over from an earlier session, since the machine starts
             // in Offline without running its entry action.
@@ -207,7 +208,7 @@ namespace TORRINOR.Mobile.UIController.Managers
         {
             // Only phones dismiss on going offline; on other device types the notification is left
             // as it is.
-            if (ApplicationSettings.DeviceType == DeviceType.Phone)
+            if (ApplicationSettings.DeviceType == DeviceType.Android || ApplicationSettings.DeviceType == DeviceType.IOS)
             {
                 HideIncomingCallNotification();
             }
@@ -235,7 +236,7 @@ namespace TORRINOR.Mobile.UIController.Managers
 
         private void OnEndCallIncoming(StateMachine<InterpreterCallerStateEnum, CallerModulePathEnum>.Transition transition)
         {
-            if (ApplicationSettings.DeviceType == DeviceType.Phone)
+            if (ApplicationSettings.DeviceType == DeviceType.Android || ApplicationSettings.DeviceType == DeviceType.IOS)
             {
                 HideIncomingCallNotification();
             }
@@ -354,7 +355,7 @@ namespace TORRINOR.Mobile.UIController.Managers
 
         private void ConnectionControllerOnCallFlowHubDisconnected(object sender, EventArgs e)
         {
-            _stateMachine.Fire(CallerModulePathEnum.ConnectionStateChanged);
+            _stateMachine.Fire(CallerModulePathEnum.CallFlowHubDisconnected);
         }
 
         private void StateMachineOnTransitioned(StateMachine<InterpreterCallerStateEnum, CallerModulePathEnum>.Transition transition)

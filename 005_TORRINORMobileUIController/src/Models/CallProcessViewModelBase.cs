@@ -8,7 +8,6 @@ using TORRINOR.Mobile.UIController.Models.CurrentCall;
 using TORRINOR.Mobile.Common.Constants;
 using TORRINOR.Mobile.Common.Enums;
 using TORRINOR.Mobile.Domain.Models;
-using TORRINOR.Mobile.Domain.Models.ApplicationIntegration;
 using TORRINOR.Mobile.Domain.Models.CurrentCall;
 using TORRINOR.Mobile.Domain.Models.File;
 using TORRINOR.Mobile.Domain.Models.Chat;
@@ -19,9 +18,9 @@ using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Other;
 using TORRINOR.Mobile.UIController.Models.Dialogs;
 using Xamarin.Essentials;
+using DeviceType = TORRINOR.Mobile.Common.Enums.DeviceType;
 using TORRINOR.Mobile.Common;
 using TORRINOR.Mobile.Infrastructure.Common.Log;
-using TORRINOR.Mobile.Domain.Models.Notificatons;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager.Interfaces;
 
 namespace TORRINOR.Mobile.UIController.Models
@@ -237,9 +236,9 @@ namespace TORRINOR.Mobile.UIController.Models
             ShareCallViewModel = new ShareCallViewModel(CallId.GetValueOrDefault(), thirdPartyCallingService, phoneNumberService, validationContainer);
         }
 
-        public ImageUrl UserImageUrl(int? requestedSize = 256) => string.IsNullOrEmpty(UserImageKey) ? null : new ImageUrl(UserImageKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.Avatars));
+        public ImageUrl UserImageUrl(int? requestedSize = 256) => string.IsNullOrEmpty(UserImageKey) ? null : new ImageUrl(UserImageKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.ProfileImage));
 
-        public ImageUrl InterlocutorImageUrl(int? requestedSize = 256) => string.IsNullOrEmpty(InterlocutorImageKey) ? null : new ImageUrl(InterlocutorImageKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.Avatars));
+        public ImageUrl InterlocutorImageUrl(int? requestedSize = 256) => string.IsNullOrEmpty(InterlocutorImageKey) ? null : new ImageUrl(InterlocutorImageKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.ProfileImage));
 
         public ThirdPartyParticipant ThirdPartyParticipant()
         {

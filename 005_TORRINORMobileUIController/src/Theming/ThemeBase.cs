@@ -40,8 +40,8 @@ namespace TORRINOR.Mobile.UIController.Theming
 
 
         /// <summary>
-        /// Shades come from WithCoef, whose code is not shown here; below 1 is meant to darken,
-        /// above 1 to lighten, and values are recomputed on every read.
+        /// Shades come from WithCoef: below 1 darkens, above 1 lightens, and values are recomputed
+        /// on every read.
         /// </summary>
         public BLColor PrimaryDark => Primary.WithCoef(0.75f);
         public BLColor PrimaryLight => Primary.WithCoef(1.25f);
@@ -78,21 +78,21 @@ namespace TORRINOR.Mobile.UIController.Theming
             {
                 switch (appointmentState.Value)
                 {
-                    // Pending, New and PendingChange share the Info colour values.
-                    case AppointmentStateEnum.Pending:
+                    // InterpretersAssigned, New and InterpretersReady share the Info colour values.
+                    case AppointmentStateEnum.InterpretersAssigned:
                     case AppointmentStateEnum.New:
                         return BLColor.FromRgb(97, 146, 208);
                     case AppointmentStateEnum.NoShow:
                         return BLColor.FromRgb(247, 195, 21);
                     case AppointmentStateEnum.Late:
                         return BLColor.FromRgb(255, 153, 0);
-                    case AppointmentStateEnum.Approved:
+                    case AppointmentStateEnum.Scheduled:
                         return BLColor.FromRgb(103, 171, 72);
-                    case AppointmentStateEnum.PendingChange:
+                    case AppointmentStateEnum.InterpretersReady:
                         return BLColor.FromRgb(97, 146, 208);
-                    case AppointmentStateEnum.Passed:
-                    case AppointmentStateEnum.Deleted:
-                    case AppointmentStateEnum.Canceled:
+                    case AppointmentStateEnum.Completed:
+                    case AppointmentStateEnum.Archived:
+                    case AppointmentStateEnum.Cancelled:
                         return BLColor.FromRgb(161, 161, 161);
                 }
             }

@@ -1073,7 +1073,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
 
             if (item != null)
             {
-                var itemVm = ViewModel?.UploadsViewModel?.GetAppointmentSignatureUploadViewModel(item.Id);
+                var itemVm = AppointmentUploadsViewModel.GetAppointmentSignatureUploadViewModel(item.Id, ViewModel?.Company, ViewModel?.CompanyImageUrl);
 
                 if (itemVm == null)
                     return;

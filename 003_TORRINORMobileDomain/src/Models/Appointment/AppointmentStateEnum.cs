@@ -14,6 +14,8 @@ namespace TORRINOR.Mobile.Domain.Models.Appointment
         InProgress = 6,
         Completed = 7,
         Cancelled = 8,
-        Archived = 9
+        Archived = 9,
+        NoShow = 10,
+        Late = 11
     }
 }

@@ -12,5 +12,9 @@ namespace TORRINOR.Mobile.Domain.Models.Forms
         SelectList = 5,
         SelectListMultiple = 6,
         DatePicker = 7,
+        /// <summary>
+        /// Display-only text; it has no editable value.
+        /// </summary>
+        TextDisplay = 8,
     }
 }

@@ -1,6 +1,5 @@
 using TORRINOR.Mobile.Domain.Models.Appointment;
 using TORRINOR.Mobile.UIController.Theming;
-using TORRINOR.Mobile.UIController.Theming.Shared;
 
 namespace TORRINOR.Mobile.UIController.Models.Appointment
 {

@@ -119,9 +119,9 @@ namespace TORRINOR.Mobile.UIController.Models.Appointment
         {
             _appointmentService = appointmentService;
 
-            // Only Typo and Other are offered, in this order; other members of the enum never show
+            // Only MadeInError and Other are offered, in this order; other members of the enum never show
             // up in the picker.
-            Reasons = new[] { AppointmentCancelReasonEnum.Typo, AppointmentCancelReasonEnum.Other }.Select(x => new AppointmentCancelReasonSelectionListItemModel(x)).ToList();
+            Reasons = new[] { AppointmentCancelReasonEnum.MadeInError, AppointmentCancelReasonEnum.Other }.Select(x => new AppointmentCancelReasonSelectionListItemModel(x)).ToList();
         }
 
         /// <summary>
@@ -148,16 +148,16 @@ namespace TORRINOR.Mobile.UIController.Models.Appointment
             {
                 ValidationContainer.Clear();
 
-                // Only Scheduled and Current phases call the service; any other phase finishes the
+                // Only Confirmed and InProgress phases call the service; any other phase finishes the
                 // process without a request and without an error.
                 switch (AppointmentPhase)
                 {
-                    case AppointmentPhaseEnum.Scheduled:
+                    case AppointmentPhaseEnum.Confirmed:
                         // ReasonItemModel is non-null here because the Required check passed in
                         // Validate.
                         await _appointmentService.CancelScheduledParticipation(AppointmentId, ReasonItemModel.AppointmentCancelReason, OtherReason);
                         break;
-                    case AppointmentPhaseEnum.Current:
+                    case AppointmentPhaseEnum.InProgress:
                         await _appointmentService.Cancel(AppointmentId, ReasonItemModel.AppointmentCancelReason, OtherReason);
                         break;
                 }

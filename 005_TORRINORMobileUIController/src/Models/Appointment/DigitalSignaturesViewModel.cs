@@ -6,7 +6,6 @@ namespace TORRINOR.Mobile.UIController.Models.Appointment
     using System.Linq;
     using System.Threading.Tasks;
 
-    using TORRINOR.Mobile.Domain.Api.Common;
     using TORRINOR.Mobile.Domain.Api.Models.Appointment;
     using TORRINOR.Mobile.Domain.Services.Interfaces;
     using TORRINOR.Mobile.Infrastructure.Common.Interfaces;

@@ -77,7 +77,7 @@ namespace TORRINOR.Mobile.UIController.Models.Appointment
             return new ImageUrl(
                 this.InterlocutorImageKey,
                 requestedSize,
-                this._imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.ProfilePicture));
+                this._imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.ProfileImage));
         }
 
         /// <summary>

@@ -8,8 +8,6 @@ namespace TORRINOR.Mobile.UIController.Models.Appointment
 
     using TORRINOR.Mobile.Common;
     using TORRINOR.Mobile.Common.Enums;
-    using TORRINOR.Mobile.Domain.Api.Common;
-    using TORRINOR.Mobile.Domain.Common.Managers;
     using TORRINOR.Mobile.Domain.Models.ScheduledCall;
     using TORRINOR.Mobile.Domain.Services.Interfaces;
     using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;

@@ -100,8 +100,8 @@ namespace TORRINOR.Mobile.UIController.Models.Base
         public override async Task Load()
         {
             await base.Load();
-            // The first argument is true only on client devices.
-            _connectionController.RestoreConnection(ApplicationSettings.DeviceType == TORRINOR.Mobile.Common.Enums.DeviceType.Client, true);
+            // The application state is not ignored on the phone apps.
+            _connectionController.RestoreConnection(false, true);
 
             // Sets the field directly, so no IsOnline change notification is raised here.
             _isOnline = _callFlowService.IsConnected;

@@ -1,9 +1,7 @@
-using TORRINOR.Mobile.Domain.Models.Exceptions;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Helpers;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
-using TORRINOR.Mobile.Infrastructure.Common.Logger;
 using TORRINOR.Mobile.Infrastructure.Common.Other;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager.Interfaces;
@@ -232,7 +230,7 @@ namespace TORRINOR.Mobile.UIController.Models.Base
                 // Runs after SignOut finishes, so it reports errors recorded by that call, not by
                 // an earlier one.
                 ValidationHelper.CheckOrShowError();
-            }, confirmButtonText: "Sign Out");
+            }, confirmLabel: "Sign Out");
         }
 
         /// <summary>
@@ -257,7 +255,7 @@ namespace TORRINOR.Mobile.UIController.Models.Base
                     // entry rather than creating a new one on each send.
                     OkDialogModel.GetOrCreate(SendLogsWithConfirmationDialogId).Show("Success", $"Your logs Id: {savedLogId}");
                 }
-            }, confirmButtonText: "Send");
+            }, confirmLabel: "Send");
         }
     }
 }

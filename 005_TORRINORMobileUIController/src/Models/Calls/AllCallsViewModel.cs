@@ -10,11 +10,9 @@ using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Other;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager.Interfaces;
-using TORRINOR.Mobile.UIController.Common;
 using TORRINOR.Mobile.UIController.Controllers.Interfaces;
 using TORRINOR.Mobile.UIController.Models.Base;
 using TORRINOR.Mobile.UIController.Models.ClientApp;
-using TORRINOR.Mobile.UIController.Models.Other;
 using Xamarin.Essentials;
 
 namespace TORRINOR.Mobile.UIController.Models.Calls
@@ -103,7 +101,7 @@ namespace TORRINOR.Mobile.UIController.Models.Calls
             // when the past call was not video.
             var membershipCompanyAccountId = _membershipService.GetDefaultMembership()?.CompanyAccountId??0;
             var res = await _customFormManager.LoadPrecallForm(!call.IsVideo, call.IsVideo, null, null, call.LanguageFrom,
-                call.LanguageTo, call.ServiceType, GenderToCallEnum.BothAllowed, membershipCompanyAccountId);
+                call.LanguageTo, call.ServiceType, GenderToCallEnum.NoPreference, membershipCompanyAccountId);
             return res;
         }
 
@@ -121,7 +119,7 @@ namespace TORRINOR.Mobile.UIController.Models.Calls
                     ServiceTypeId = call.ServiceType.Id,
                     LanguageFromId = call.LanguageFrom.Id,
                     LanguageToId = call.LanguageTo.Id,
-                    GenderToCall = GenderToCallEnum.BothAllowed,
+                    GenderToCall = GenderToCallEnum.NoPreference,
                     IsVideo = call.IsVideo,
                     ClientCompanyAccountId = membershipCompanyAccountId
                 });

@@ -85,7 +85,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
 
         /// <summary>
         /// Shows the recording notice only when the membership for the call's client company
-        /// records audio or audio and video. It is false when there is no call info or no matching
+        /// announces recording or announces and records. It is false when there is no call info or no matching
         /// membership.
         /// </summary>
         public override bool ShowCallMayBeRecordedWarning
@@ -98,7 +98,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
                     var membership = _membershipService.GetMemberships().FirstOrDefault(x => x.CompanyAccountId == clientCompanyAccountId);
                     if (membership != null)
                     {
-                        return membership.CallRecording == CallRecordingEnum.Audio || membership.CallRecording == CallRecordingEnum.AudioVideo;
+                        return membership.CallRecording == CallRecordingEnum.AnnounceOnly || membership.CallRecording == CallRecordingEnum.AnnounceAndRecord;
                     }
                 }
 
@@ -188,15 +188,14 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
         }
 
         /// <summary>
-        /// A call on this device in the Connected, Connecting or Online state is kept open.
+        /// A call on this device in the Connecting or Online state is kept open.
         /// Otherwise the screen closes unless the call is Searching, Calling or InProgress.
         /// </summary>
         public virtual bool ShouldCloseOutgoingCall()
         {
             if (_clientCallStateManage.CallInfo != null
                 && _clientCallStateManage.CallInfo.IsCurrentDeviceCall
-                && (_clientCallStateManage.State == ClientCallerStateEnum.Connected
-                    || _clientCallStateManage.State == ClientCallerStateEnum.Connecting
+                && (_clientCallStateManage.State == ClientCallerStateEnum.Connecting
                     || _clientCallStateManage.State == ClientCallerStateEnum.Online))
                 return false;
 
@@ -221,7 +220,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
             }
 
             if (ShouldCloseOutgoingCall() && !IsFinishedCall)
-                this.FinishCall();
+                this.FinishCall(false);
 
             OutgoingCallStateChanged?.Invoke(this, EventArgs.Empty);
         }

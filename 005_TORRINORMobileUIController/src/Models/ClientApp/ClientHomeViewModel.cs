@@ -158,7 +158,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
 
             // Assigned to the field directly so that no PropertyChanged fires during construction.
             _currentViewModel = QuickDialViewModel;
-            _connectionController.RestoreConnection(ApplicationSettings.DeviceType == TORRINOR.Mobile.Common.Enums.DeviceType.Tablet, true);
+            _connectionController.RestoreConnection(false, true);
         }
 
         public override async Task Load()

@@ -104,9 +104,9 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
             if(!CallType.HasValue)
             {
                 if(IsAudioAllowed && !IsVideoAllowed)
-                    CallType = CallTypeEnum.Opi;
+                    CallType = CallTypeEnum.Audio;
                 else if(!IsAudioAllowed && IsVideoAllowed)
-                    CallType = CallTypeEnum.Vri;
+                    CallType = CallTypeEnum.Video;
             }
         }
 
@@ -122,13 +122,13 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
 
             // On a redial, every id and the video flag come from RedialInfo and the form's own
             // picks are ignored. A null id in RedialInfo falls back to the form value.
-            var result = await _clientCallStateManager.MakeCall(new Domain.Models.CallConnectionParametersModel
+            var result = await _clientCallStateManager.MakeCall(new CallConnectionParametersModel
             {
                 ServiceTypeId = RedialInfo?.ServiceTypeId ?? ServiceType.Id,
                 LanguageFromId = RedialInfo?.LanguageFromId ?? LanguageFrom.Id,
                 LanguageToId = RedialInfo?.LanguageToId ?? LanguageTo.Id,
-                IsVideo = RedialInfo != null ? RedialInfo.CommunicationTypeId == (int)CommunicationTypeEnum.Video : CallType == CallTypeEnum.Vri,
-                GenderToCall = RedialInfo != null ? GenderToCallEnum.Any : GenderToCall,                
+                IsVideo = RedialInfo != null ? RedialInfo.CommunicationTypeId == (int)CommunicationTypeEnum.Video : CallType == CallTypeEnum.Video,
+                GenderToCall = RedialInfo != null ? GenderToCallEnum.NoPreference : GenderToCall,                
                 RedialInfo = RedialInfo,
                 FieldData = CustomFields.Select(x => x.GetFieldDataModel()).ToList(),
                 ClientCompanyAccountId = CompanyAccountId
@@ -145,7 +145,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
             // listed, with Opi mapping to Voice and Vri to Video. Without one, the full list is
             // returned.
             if(CallType.HasValue)
-                return _dictionaryService.GetLanguagesFor(CallType == CallTypeEnum.Opi ? CommunicationTypeEnum.Voice : CommunicationTypeEnum.Video, CompanyAccountId).Select(x => new LanguageSelectionListItemModel(x)).ToList();
+                return _dictionaryService.GetLanguagesFor(CallType == CallTypeEnum.Audio ? CommunicationTypeEnum.Audio : CommunicationTypeEnum.Video, CompanyAccountId).Select(x => new LanguageSelectionListItemModel(x)).ToList();
             else
                 return _dictionaryService.GetLanguages().Select(x => new LanguageSelectionListItemModel(x)).ToList();
         }

@@ -13,7 +13,7 @@ namespace TORRINOR.Mobile.UIController.Models.CustomFields
     /// </summary>
     public class CheckBoxFieldModel : CustomFieldModelBase
     {
-        public override FieldTypeEnum FieldType => FieldTypeEnum.Checkbox;
+        public override FieldTypeEnum FieldType => FieldTypeEnum.CheckBox;
         public List<int> Value { get; private set; }
         public List<FieldOptionsModel> Options { get; }
 

@@ -17,9 +17,9 @@ namespace TORRINOR.Mobile.UIController.Models.CustomFields
                     return new TextBoxFieldModel(model);
                 case FieldTypeEnum.TextArea:
                     return new TextAreaFieldModel(model);
-                case FieldTypeEnum.Checkbox:
+                case FieldTypeEnum.CheckBox:
                     return new CheckBoxFieldModel(model);
-                case FieldTypeEnum.RadioGroup:
+                case FieldTypeEnum.Radio:
                     return new RadioGroupFieldModel(model);
                 case FieldTypeEnum.SelectList:
                     return new SelectListFieldModel(model);

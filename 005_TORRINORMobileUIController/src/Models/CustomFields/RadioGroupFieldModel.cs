@@ -12,7 +12,7 @@ namespace TORRINOR.Mobile.UIController.Models.CustomFields
     /// </summary>
     public class RadioGroupFieldModel : CustomFieldModelBase
     {
-        public override FieldTypeEnum FieldType => FieldTypeEnum.RadioGroup;
+        public override FieldTypeEnum FieldType => FieldTypeEnum.Radio;
         public int? Value { get; private set; }
         public List<FieldOptionsModel> Options { get; }
 

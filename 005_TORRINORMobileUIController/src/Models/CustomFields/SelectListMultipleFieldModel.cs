@@ -16,7 +16,7 @@ namespace TORRINOR.Mobile.UIController.Models.CustomFields
     {
         public override FieldTypeEnum FieldType
         {
-            get { return FieldTypeEnum.MultipleSelectList; }
+            get { return FieldTypeEnum.SelectListMultiple; }
         }
 
 

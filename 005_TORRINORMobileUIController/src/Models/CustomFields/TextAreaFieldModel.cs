@@ -14,7 +14,7 @@ namespace TORRINOR.Mobile.UIController.Models.CustomFields
     {
         public override FieldTypeEnum FieldType
         {
-            get { return FieldTypeEnum.MultiLineText; }
+            get { return FieldTypeEnum.TextArea; }
         }
 
 

@@ -15,7 +15,7 @@ namespace TORRINOR.Mobile.UIController.Models.CustomFields
     {
         public override FieldTypeEnum FieldType
         {
-            get { return FieldTypeEnum.SingleLineText; }
+            get { return FieldTypeEnum.TextBox; }
         }
 
 

@@ -70,7 +70,7 @@ namespace TORRINOR.Mobile.UIController.Models.Dialogs
 
             // On mobile a disallowed call type is hidden. On other devices it stays visible but
             // disabled.
-            if (ApplicationSettings.DeviceType == DeviceType.Mobile)
+            if (ApplicationSettings.DeviceType == DeviceType.Android || ApplicationSettings.DeviceType == DeviceType.IOS)
             {
                 GetButton(AudioButtonId).Visible = quickDialInfo.AudioAllowed;
                 GetButton(VideoButtonId).Visible = quickDialInfo.VideoAllowed;
@@ -87,9 +87,9 @@ namespace TORRINOR.Mobile.UIController.Models.Dialogs
             }
 
             // One list item for every GenderToCallEnum value, rebuilt on each Show. The default
-            // selection is Ignored.
+            // selection is NoPreference.
             Genders = Enum.GetValues(typeof(GenderToCallEnum)).Cast<GenderToCallEnum>().Select(x => new GenderToCallSelectionListItemModel(x)).ToList();
-            SelectedGender = Genders.FirstOrDefault(x => x.GenderToCall == GenderToCallEnum.Ignored);
+            SelectedGender = Genders.FirstOrDefault(x => x.GenderToCall == GenderToCallEnum.NoPreference);
             Schedule();
         }
 

@@ -183,11 +183,11 @@ namespace TORRINOR.Mobile.UIController.Models.Expenses
 
         public ImageUrl CreatedByUserAccountImageUrl(int requestedSize = 64) => string.IsNullOrEmpty(CreatedByUserAccountImageKey)
             ? null
-            : new ImageUrl(CreatedByUserAccountImageKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.Images));
+            : new ImageUrl(CreatedByUserAccountImageKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.ProfileImage));
 
         public ImageUrl ReceiptImageUrl(int? requestedSize = 64) => string.IsNullOrEmpty(ReceiptImagerKey)
             ? null
-            : new ImageUrl(ReceiptImagerKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.Receipts));
+            : new ImageUrl(ReceiptImagerKey, requestedSize, _imageStoreInfoService.GetImageStoreInfo(FileStorageFileTypeEnum.ExpenseReceipt));
 
         public void SelectCategory(int id)
         {
@@ -196,10 +196,10 @@ namespace TORRINOR.Mobile.UIController.Models.Expenses
             // Category is null when the id is not in the dictionary, and this line then throws.
             if (Category.DistanceCalculated)
             {
-                // Choosing a distance category defaults to round trip and clears the amount;
+                // Choosing a distance category defaults to the distance-as-rate rule and clears the amount;
                 // choosing any other category clears the distance, so a stale value from the
                 // previous category is not saved.
-                DistanceRuleType = DistanceRuleTypeEnum.Roundtrip;
+                DistanceRuleType = DistanceRuleTypeEnum.DistanceAsRate;
                 Amount = null;
             }
             else

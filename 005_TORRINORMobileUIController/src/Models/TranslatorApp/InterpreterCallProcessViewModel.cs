@@ -82,7 +82,7 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 		public virtual bool ShouldCloseIncomingCall()
 		{
 			// do not close when currentDevice connected on InCall state
-			if (_interpreterCallStateManager.CallInfo?.IsCurrentDeviceCall == true && (_interpreterCallStateManager.State == InterpreterCallerStateEnum.None || _interpreterCallStateManager.State == InterpreterCallerStateEnum.Connecting || _interpreterCallStateManager.State == InterpreterCallerStateEnum.Online))
+			if (_interpreterCallStateManager.CallInfo?.IsCurrentDeviceCall == true && (_interpreterCallStateManager.State == InterpreterCallerStateEnum.Offline || _interpreterCallStateManager.State == InterpreterCallerStateEnum.Connecting || _interpreterCallStateManager.State == InterpreterCallerStateEnum.Online))
 			{
 				return false;
 			}
@@ -109,7 +109,7 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 			// changes arrive.
 			if (ShouldCloseIncomingCall() && !IsFinishedCall)
 			{
-				FinishCall();
+				FinishCall(false);
 			}
 
 			// Raised last, so listeners see the state after any FinishCall.

@@ -14,6 +14,7 @@ using TORRINOR.Mobile.UIController.Models.Appointment;
 using TORRINOR.Mobile.UIController.Models.Base;
 using TORRINOR.Mobile.UIController.Models.TranslatorApp.Appointment;
 using Xamarin.Essentials;
+using DeviceType = TORRINOR.Mobile.Common.Enums.DeviceType;
 
 namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 {
@@ -156,7 +157,7 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 			// construction.
 			_currentViewModel = InterpreterViewModel;
 
-			_connectionController.RestoreConnection(ApplicationSettings.DeviceType == DeviceType.Iphone);
+			_connectionController.RestoreConnection(ApplicationSettings.DeviceType == DeviceType.IOS);
 		}
 
 		/// <summary>
@@ -335,7 +336,7 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 			if (ScheduledAppointmentsViewModel.IsScheduledCallInProgress)
 			{
 				_updatesService.IsOnline = true;
-				_connectionController.RestoreConnection(ApplicationSettings.DeviceType == DeviceType.Iphone);
+				_connectionController.RestoreConnection(ApplicationSettings.DeviceType == DeviceType.IOS);
 				CurrentViewModel = ScheduledAppointmentsViewModel;
 			}
 		}
@@ -390,7 +391,7 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 			{
 				// The base handler runs only after the load finishes and its blocking process is
 				// removed.
-				ProcessStorage.TryToAddProcess(this, InitialLoadingProcessId);
+				ProcessStorage.TryToAddProcess(this, InitialLoadingProcessId, true);
 				await Load();
 				ProcessStorage.Remove(InitialLoadingProcessId);
 

@@ -3,8 +3,6 @@ using TORRINOR.Mobile.Domain.Models;
 using TORRINOR.Mobile.Domain.Models.Account;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;
-using TORRINOR.Mobile.Infrastructure.Common.Enums;
-using TORRINOR.Mobile.Infrastructure.Common.Extensions;
 using TORRINOR.Mobile.Infrastructure.Common.Helpers;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager.Interfaces;

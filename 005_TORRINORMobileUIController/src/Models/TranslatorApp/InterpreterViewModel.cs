@@ -1,6 +1,5 @@
 using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;
-using TORRINOR.Mobile.Infrastructure.Common.Extensions;
 using TORRINOR.Mobile.Infrastructure.Common.Helpers;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager.Interfaces;

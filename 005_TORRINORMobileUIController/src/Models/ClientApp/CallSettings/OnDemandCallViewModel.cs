@@ -14,7 +14,6 @@ using TORRINOR.Mobile.Infrastructure.Common.Helpers;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.Validation;
-using TORRINOR.Mobile.Infrastructure.UIController.Tools;
 using TORRINOR.Mobile.UIController.Controllers.Interfaces;
 using TORRINOR.Mobile.UIController.Models.Base;
 using TORRINOR.Mobile.UIController.Models.Common;
@@ -313,7 +312,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp.CallSettings
                 langFrom, 
                 langTo, 
                 serviceType, 
-                GenderToCall?.GenderToCall ?? GenderToCallEnum.Any,
+                GenderToCall?.GenderToCall ?? GenderToCallEnum.NoPreference,
                 clientAccountId);
             return res;
         }
@@ -340,7 +339,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp.CallSettings
                 ServiceTypeId = redial ? RedialInfo.ServiceTypeId : ServiceType.ServiceType.Id,
                 LanguageFromId = redial ? RedialInfo.LanguageFromId : NativeLanguage.Language.Id,
                 LanguageToId = redial ? RedialInfo.LanguageToId : Language.Language.Id,
-                GenderToCall = redial ? GenderToCallEnum.Any : GenderToCall.GenderToCall,
+                GenderToCall = redial ? GenderToCallEnum.NoPreference : GenderToCall.GenderToCall,
                 IsVideo = redial ? RedialInfo.CommunicationTypeId == (int)CommunicationTypeEnum.Video : IsVideo,
                 RedialInfo = redial ? RedialInfo : null,
                 ClientCompanyAccountId = redial ? RedialInfo.ClientCompanyAccountId : clientAccountId

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using TORRINOR.Mobile.Common;
 using TORRINOR.Mobile.Domain.Api.Models.Account;
 using TORRINOR.Mobile.Domain.Models;
-using TORRINOR.Mobile.Domain.Models.Login;
 using TORRINOR.Mobile.Domain.Models.Membership;
 using TORRINOR.Mobile.Domain.Models.QuickDial;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
@@ -16,7 +15,6 @@ using TORRINOR.Mobile.Infrastructure.Common.ProcessManager.Interfaces;
 using TORRINOR.Mobile.UIController.Controllers.Interfaces;
 using TORRINOR.Mobile.UIController.Helpers;
 using TORRINOR.Mobile.UIController.Models.Base;
-using TORRINOR.Mobile.UIController.Models.ClientApp.OpenCallSettings;
 using TORRINOR.Mobile.UIController.Models.Dialogs;
 using Xamarin.Essentials;
 
@@ -177,7 +175,7 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp.CallSettings
                 quickDialModel.Info.VideoAllowed, null, null,
                 quickDialModel.Info.Language1,
                 quickDialModel.Info.Language2, quickDialModel.Info.ServiceType,
-                GenderToCallEnum.BothAllowed,
+                GenderToCallEnum.NoPreference,
                 quickDialModel.CompanyAccountId);
             return res;
         }

@@ -68,20 +68,20 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp.Appointment
             switch (communicationType)
             {
                 case TranslationTypeEnum.Onsite:
-                case TranslationTypeEnum.OnsiteRegular:
-                case TranslationTypeEnum.OnsiteEmergency:
-                case TranslationTypeEnum.OnsiteHospital:
+                case TranslationTypeEnum.OnsiteConsecutive:
+                case TranslationTypeEnum.OnsiteSimultaneous:
+                case TranslationTypeEnum.OnsiteWhisper:
                     appointmentType = "Onsite";
                     break;
-                case TranslationTypeEnum.Video:
-                case TranslationTypeEnum.VideoEmergency:
+                case TranslationTypeEnum.ScheduledVideoInterpreting:
+                case TranslationTypeEnum.VideoInterpreting:
                     appointmentType = "Video";
                     break;
-                case TranslationTypeEnum.OverThePhone:
-                case TranslationTypeEnum.OverThePhoneEmergency:
+                case TranslationTypeEnum.ScheduledTelephonic:
+                case TranslationTypeEnum.Telephonic:
                     appointmentType = "Audio";
                     break;
-                case TranslationTypeEnum.Abstract:
+                case TranslationTypeEnum.ThirdPartyPlatform:
                     appointmentType = "Third Party Platform";
                     break;
             }

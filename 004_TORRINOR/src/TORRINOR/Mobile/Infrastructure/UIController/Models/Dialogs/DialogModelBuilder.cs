@@ -42,7 +42,7 @@ namespace TORRINOR.Mobile.Infrastructure.UIController.Models.Dialogs
                 .SetButtons(source.Buttons);
         }
         
-        public DialogModelBuilder SetCancelable(bool cancelable)
+        public DialogModelBuilder SetCancelable(bool cancelable = true)
         {
             Cancelable = cancelable;
             return this;
