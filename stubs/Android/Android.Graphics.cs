@@ -1,0 +1,174 @@
+// Stand-in for Android.Graphics: Color is an ARGB value; bitmaps keep their size only; drawing
+// does nothing (no screen).
+using System;
+using System.Globalization;
+using System.IO;
+using Android.Runtime;
+
+namespace Android.Graphics
+{
+    public struct Color
+    {
+        readonly int argb;
+
+        public Color(int argb) { this.argb = argb; }
+        public Color(int r, int g, int b) : this(r, g, b, 255) { }
+        public Color(int r, int g, int b, int a) { argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
+
+        public byte A => (byte)(argb >> 24);
+        public byte R => (byte)(argb >> 16);
+        public byte G => (byte)(argb >> 8);
+        public byte B => (byte)argb;
+
+        public int ToArgb() => argb;
+
+        public static Color White => new Color(unchecked((int)0xffffffff));
+        public static Color Black => new Color(unchecked((int)0xff000000));
+        public static Color Transparent => new Color(0);
+
+        /// <summary>"#RRGGBB" or "#AARRGGBB".</summary>
+        public static Color ParseColor(string colorString)
+        {
+            var hex = colorString.TrimStart('#');
+            var value = uint.Parse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            return new Color(unchecked((int)(hex.Length <= 6 ? value | 0xff000000 : value)));
+        }
+
+
+        public static implicit operator int(Color color) => color.argb;
+        public override string ToString() => "#" + argb.ToString("x8");
+    }
+
+    public class Bitmap : Java.Lang.Object
+    {
+        Bitmap(int width, int height) { Width = width; Height = height; }
+
+        public int Width { get; }
+        public int Height { get; }
+        public bool IsRecycled { get; private set; }
+
+        public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height);
+        public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height) => new Bitmap(width, height);
+        public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter) => new Bitmap(width, height);
+        public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new Bitmap(dstWidth, dstHeight);
+
+        public void Recycle() => IsRecycled = true;
+
+        /// <summary>A 1x1 transparent PNG: what a bitmap holds, as nothing is drawn.</summary>
+        internal static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+
+        /// <summary>Writes a blank PNG image: there are no pixels.</summary>
+        public bool Compress(CompressFormat format, int quality, Stream stream)
+        {
+            stream.Write(BlankPng, 0, BlankPng.Length);
+            return true;
+        }
+
+        public System.Threading.Tasks.Task<bool> CompressAsync(CompressFormat format, int quality, Stream stream) => System.Threading.Tasks.Task.FromResult(Compress(format, quality, stream));
+
+        public sealed class Config : Java.Lang.Object
+        {
+            public static Config Argb8888 { get; } = new Config();
+        }
+
+        public sealed class CompressFormat : Java.Lang.Object
+        {
+            public static CompressFormat Png { get; } = new CompressFormat();
+        }
+    }
+
+    public static class BitmapFactory
+    {
+        public static Bitmap DecodeFile(string pathName) => File.Exists(pathName) ? Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888) : null;
+    }
+
+    public class Canvas : Java.Lang.Object
+    {
+        public Canvas() { }
+        public Canvas(Bitmap bitmap) { }
+
+        public int Save() => 1;
+        public void Restore() { }
+        public void Translate(float dx, float dy) { }
+        public void Rotate(float degrees) { }
+    }
+
+    public class Paint : Java.Lang.Object
+    {
+        public Color Color { get; set; }
+        public float TextSize { get; set; }
+        public int[] DrawableState { get; set; }
+    }
+
+    [Flags]
+    public enum PaintFlags
+    {
+        UnderlineText = 8,
+    }
+
+    public class Matrix : Java.Lang.Object
+    {
+        public bool PostRotate(float degrees) => true;
+    }
+
+    public class SurfaceTexture : Java.Lang.Object
+    {
+    }
+
+    public class Typeface : Java.Lang.Object
+    {
+        public static Typeface Default { get; } = new Typeface();
+
+        public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path) => Default;
+    }
+
+    public static class PorterDuff
+    {
+        public enum Mode
+        {
+            SrcAtop,
+            Multiply,
+        }
+    }
+}
+
+namespace Android.Graphics.Drawables
+{
+    public class Drawable : Java.Lang.Object
+    {
+
+        public virtual Drawable Mutate() => this;
+        public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
+    }
+
+    /// <summary>A shape drawable (a layout's &lt;shape&gt; background): it keeps its colour.</summary>
+    public class GradientDrawable : Drawable
+    {
+        public int Color { get; private set; }
+
+        public void SetColor(int argb) => Color = argb;
+    }
+
+    /// <summary>A frame animation (an &lt;animation-list&gt;): running or not.</summary>
+    public class AnimationDrawable : Drawable
+    {
+        public bool IsRunning { get; private set; }
+
+        public void Start() => IsRunning = true;
+        public void Stop() => IsRunning = false;
+    }
+
+    public class ColorDrawable : Drawable
+    {
+        public ColorDrawable(Color color) { Color = color; }
+
+        public Color Color { get; set; }
+    }
+
+    public class BitmapDrawable : Drawable
+    {
+        public BitmapDrawable(Bitmap bitmap) { Bitmap = bitmap; }
+
+        public Bitmap Bitmap { get; }
+    }
+}
