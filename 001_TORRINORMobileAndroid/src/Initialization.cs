@@ -8,7 +8,6 @@ using TORRINOR.Mobile.Common;
 using TORRINOR.Mobile.Common.Enums;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.IoC;
-using TORRINOR.Mobile.Infrastructure.Common.IoC.IoCUtilities;
 using TORRINOR.Mobile.UIController.Controllers.Interfaces;
 using ApplicationType = TORRINOR.Mobile.Common.Enums.ApplicationType;
 using DataModule = TORRINOR.Mobile.UIController.IoCModules.DataModule;
@@ -61,12 +60,12 @@ namespace TORRINOR.Mobile.Android
 
 		static ApplicationType GetApplicationType()
 		{
-			return ApplicationType.Android;
+			return ApplicationType.Interpreter;
 		}
 
 		static EnvironmentType GetEnvironmentType()
 		{
-			return EnvironmentType.Release;
+			return EnvironmentType.Production;
 		}
 
 		static void Init(Context context)

@@ -440,6 +440,8 @@ namespace Android.Support.V4.App
         }
 
         public virtual void OnListItemClick(ListView l, View v, int position, long id) { }
+
+        public void SetSelection(int position) => list?.SetSelection(position);
     }
 
     /// <summary>Pages of a ViewPager made from fragments: each page's fragment is added to the manager in the pager.</summary>

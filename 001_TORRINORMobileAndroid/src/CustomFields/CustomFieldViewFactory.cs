@@ -29,19 +29,19 @@ namespace TORRINOR.Mobile.Android.CustomFields
             // InvalidCastException.
             switch (model.FieldType)
             {
-                case FieldTypeEnum.TextBoxField:
+                case FieldTypeEnum.TextBox:
                     return CreateTextBoxFieldView((TextBoxFieldModel)model, context);
-                case FieldTypeEnum.TextAreaField:
+                case FieldTypeEnum.TextArea:
                     return CreateTextAreaFieldView((TextAreaFieldModel)model, context);
-                case FieldTypeEnum.CheckBoxField:
+                case FieldTypeEnum.CheckBox:
                     return CreateCheckBoxFieldView((CheckBoxFieldModel)model, context);
-                case FieldTypeEnum.RadioGroupField:
+                case FieldTypeEnum.Radio:
                     return CreateRadioGroupFieldView((RadioGroupFieldModel)model, context);
-                case FieldTypeEnum.SelectListField:
+                case FieldTypeEnum.SelectList:
                     return CreateSelectListFieldView((SelectListFieldModel)model, context);
-                case FieldTypeEnum.SelectListMultiField:
+                case FieldTypeEnum.SelectListMultiple:
                     return CreateSelectMultipeListFieldView((SelectListMultipleFieldModel)model, context);
-                case FieldTypeEnum.DateTimePicker:
+                case FieldTypeEnum.DatePicker:
                 default:
                     return null;
             }
@@ -129,7 +129,7 @@ namespace TORRINOR.Mobile.Android.CustomFields
         {
             var layoutParams = new global::Android.Support.V7.Widget.LinearLayoutCompat.LayoutParams(width, height)
             {
-                Gravity = (int)(GravityFlags.Left | GravityFlags.CenterVertical)
+                Gravity = GravityFlags.Left | GravityFlags.CenterVertical
             };
             layoutParams.SetMargins(0, Resources.GetDimensionPixelSize(Resource.Dimension.default_small_margin), 0, 0);
 
@@ -184,6 +184,7 @@ namespace TORRINOR.Mobile.Android.CustomFields
     {
         protected abstract TView CreateContentFieldView(Context context);
         public TView ContentFieldView { get; private set; }
+        protected TModel Model => (TModel)BaseModel;
 
         protected CustomFieldView(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(
             javaReference, transfer)

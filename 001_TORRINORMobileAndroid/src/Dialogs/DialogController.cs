@@ -1,5 +1,4 @@
 using System;
-using TORRINOR.Mobile.Domain.Models.Errors;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.UIController.Models.Dialogs;
 using Xamarin.Essentials;

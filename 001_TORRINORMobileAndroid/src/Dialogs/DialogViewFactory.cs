@@ -18,6 +18,28 @@ namespace TORRINOR.Mobile.Android.Dialogs
     /// </summary>
     class DialogViewFactory
     {
+        /// <summary>
+        /// Builds the dialog that fits the model's type; any other model gets the default one.
+        /// </summary>
+        public AlertDialog Create(Activity screen, IDialogModel dialog)
+        {
+            switch (dialog)
+            {
+                case SelectionDialogModel _:
+                    return CreateSelectionDialog(screen, dialog);
+                case ConnectionProblemDialogModel connectionProblem:
+                    return CreateConnectionLost(screen, connectionProblem);
+                case AppointmentCancelDialogModel appointmentCancel:
+                    return CreateAppointmentCancel(screen, appointmentCancel);
+                case CallRateDialogModel callRate:
+                    return CreateCallRate(screen, callRate);
+                case DeveloperSettingDialogModel developerSettings:
+                    return CreateDeveloperSettings(screen, developerSettings);
+                default:
+                    return InitDefault(new AlertDialog.Builder(screen), dialog).Create();
+            }
+        }
+
         private AlertDialog CreateSelectionDialog(Activity screen, IDialogModel dialog)
         {
             var view = screen.LayoutInflater.Inflate(Resource.Layout.selection_dialog, null);

@@ -34,6 +34,30 @@ namespace TORRINOR.Mobile.Android.Dialogs
         {
             SwitchCurrentScreen(screen, false);
         }
+        /// <summary>
+        /// Replaces the dialog on the current screen with one built for the given model.
+        /// </summary>
+        public void Show(IDialogModel dialog)
+        {
+            if (dialog == null)
+            {
+                throw new ArgumentNullException(nameof(dialog));
+            }
+            _currentScreen?.RunOnUiThread(() =>
+            {
+                var screen = _currentScreen;
+                if (screen == null || (screen is ICustomDialogPresenterScreen presenter && !presenter.ShouldShowDialog(dialog)))
+                {
+                    return;
+                }
+                DismissCurrentDialog();
+                var alert = _factory.Create(screen, dialog);
+                _currentAlert = alert;
+                _currentDialog = dialog;
+                alert.DismissEvent += (sender, e) => OnAlertDismissed(dialog, alert);
+                Try(alert.Show);
+            });
+        }
         public void Hide(IDialogModel dialog)
         {
             if (dialog == null)

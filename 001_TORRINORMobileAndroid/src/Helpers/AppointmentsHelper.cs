@@ -17,16 +17,16 @@ namespace TORRINOR.Mobile.Android.Helpers
 
             switch (communicationType)
             {
-                case TranslationTypeEnum.Consecutive:
-                case TranslationTypeEnum.ConsecutiveMedical:
-                case TranslationTypeEnum.Simultaneous:
-                case TranslationTypeEnum.SimultaneousMedical:
+                case TranslationTypeEnum.OnsiteConsecutive:
+                case TranslationTypeEnum.OnsiteSimultaneous:
+                case TranslationTypeEnum.OnsiteWhisper:
+                case TranslationTypeEnum.Onsite:
                     return Resource.Drawable.ic_in_person;
-                case TranslationTypeEnum.VRIVoice:
-                case TranslationTypeEnum.OPIVoice:
+                case TranslationTypeEnum.ScheduledTelephonic:
+                case TranslationTypeEnum.Telephonic:
                     return Resource.Drawable.ic_phone;
-                case TranslationTypeEnum.VRIVideo:
-                case TranslationTypeEnum.OPIVideo:
+                case TranslationTypeEnum.ScheduledVideoInterpreting:
+                case TranslationTypeEnum.VideoInterpreting:
                     return Resource.Drawable.ic_monitor;
                 default:
                     return Resource.Drawable.ic_help;

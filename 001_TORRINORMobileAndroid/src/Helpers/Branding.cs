@@ -11,7 +11,6 @@ using Android.Support.V7.Widget;
 using Android.Util;
 using Android.Widget;
 using TORRINOR.Mobile.Common;
-using TORRINOR.Mobile.UIController.Controllers.Interfaces.Media;
 using Xamarin.Essentials;
 using System.IO;
 using System.Threading.Tasks;
@@ -67,6 +66,9 @@ namespace TORRINOR.Mobile.Android.Helpers
         public static event Action<string, Bitmap> ImageChanged;
 
         public static Bitmap DefaultLogoImage => _defaultImage;
+
+        public static int IconPhoneActive => Resource.Drawable.ic_phone;
+        public static int IconVideoChatActive => Resource.Drawable.ic_video;
 
         #endregion
 

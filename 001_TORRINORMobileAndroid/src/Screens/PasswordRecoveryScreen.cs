@@ -44,7 +44,7 @@ namespace TORRINOR.Mobile.Android.Screens
 
             SetContentView(Resource.Layout.UI_PasswordRecovery);
 
-            AddToolbar(Resource.Id.toolbar, style: Resource.Style.NorlaRo_Toolbar);
+            AddToolbar(Resource.Id.toolbar);
 
             _root = FindViewById<ViewGroup>(Resource.Id.lyt_root);
             _tvInfo = FindViewById<TextView>(Resource.Id.tv_info);

@@ -153,7 +153,7 @@ namespace TORRINOR.Mobile.Android.Services
                                     }
                                     break;
                                 }
-                            case NotificationTypeEnum.Heartbeat:
+                            case NotificationTypeEnum.Poke:
                                 {
                                     if (ApplicationSettings.ApplicationType == ApplicationType.Interpreter)
                                     {
@@ -180,7 +180,7 @@ namespace TORRINOR.Mobile.Android.Services
                                     notificationManager.Notify(GenericNotificationId, NotificationFactory.CreateNotification(context, messageTitle, messageBody));
                                     break;
                                 }
-                            case NotificationTypeEnum.AppointmentAssignment:
+                            case NotificationTypeEnum.Appointment:
                                 {
                                     var appointmentId = notificationData.Value<int?>("appointmentId");
                                     // Appointment messages without an appointment id are dropped.

@@ -10,5 +10,6 @@ namespace TORRINOR.Mobile.Domain.Notifications
         Announcement = 3,
         Appointment = 4,
         AppointmentNote = 5,
+        AddedAsAContact = 6,
     }
 }

@@ -30,7 +30,7 @@ namespace TORRINOR.Mobile.UIController.Helpers
         /// Returns true when there is nothing to report; otherwise clears the messages and returns
         /// false, whether or not a dialog was shown.
         /// </summary>
-        public static bool CheckOrShowError(Action okAction = null, Action retryAction = null, bool showUnauthenticated = false)
+        public static bool CheckOrShowError(Action okAction = null, Action retryAction = null, bool showUnauthenticated = false, bool showModal = true)
         {
             var validationContainer = IoCHelper.Resolve<IValidationContainer>();
             if (validationContainer == null || validationContainer.IsEmpty)
@@ -39,6 +39,12 @@ namespace TORRINOR.Mobile.UIController.Helpers
             IList<IValidationMessage> messages = validationContainer.GetMessages();
             // Cleared before any dialog so the same messages are not reported twice.
             validationContainer.Clear();
+
+            // A caller that asks for no modal gets the result without a dialog.
+            if (!showModal)
+            {
+                return false;
+            }
 
             // On Android, errors for a signed-out user are dropped without a dialog unless the
             // caller asks for them.

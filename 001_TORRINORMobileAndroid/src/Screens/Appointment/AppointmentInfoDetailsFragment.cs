@@ -342,7 +342,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             #endregion
 
             #region CommunicationTypeLabel
-            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.CommunicationType))
+            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.TranslationType))
             {
                 _lblCommunicationType.Text = null;
                 _lblCommunicationType.Visibility = ViewStates.Gone;
@@ -390,7 +390,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             #endregion
 
             #region OtherInterepreters
-            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.OtherInterpreters))
+            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.Interpreters))
             {
                 _lblOtherInterpreters.Text = null;
                 _lblOtherInterpreters.Visibility = ViewStates.Gone;
@@ -480,7 +480,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                 #endregion
 
                 #region ConsumerHomePhone
-                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerHomePhone))
+                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerHomeNumber))
                 {
                     _lblConsumerHomePhone.Text = null;
                     _lblConsumerHomePhone.Visibility = ViewStates.Gone;
@@ -497,7 +497,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                 #endregion
 
                 #region ConsumerMobilePhone
-                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerMobilePhone))
+                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerMobileNumber))
                 {
                     _lblConsumerMobilePhone.Text = null;
                     _lblConsumerMobilePhone.Visibility = ViewStates.Gone;
@@ -512,7 +512,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                 #endregion
 
                 #region ConsumerBirthDate
-                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerBirthDate))
+                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerBirthDay))
                 {
                     _lblConsumerDateOfBirth.Text = null;
                     _lblConsumerDateOfBirth.Visibility = ViewStates.Gone;
@@ -542,7 +542,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                 #endregion
 
                 #region FileNumber
-                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerFileId))
+                if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerId))
                 {
                     _lblConsumerId.Text = null;
                     _lblConsumerId.Visibility = ViewStates.Gone;
@@ -693,7 +693,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             #region RequestorPhone
             // Requestor phone and address line 2 are shown whether or not the consumer is a
             // person.
-            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.RequestorPhone))
+            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ClientNumber))
             {
                 _lblRequestorPhone.Text = null;
                 _lblRequestorPhone.Visibility = ViewStates.Gone;
@@ -708,9 +708,9 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             #endregion
 
             #region LocationAddress2
-            // The privacy key for this label is PickupAddress2, while the value comes from
+            // The privacy key for this label is Location, while the value comes from
             // AddressLine2.
-            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.PickupAddress2))
+            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.Location))
             {
                 _lblAddress2.Text = null;
                 _lblAddress2.Visibility = ViewStates.Gone;

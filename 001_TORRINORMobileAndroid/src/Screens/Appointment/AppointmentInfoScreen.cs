@@ -187,11 +187,11 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             // Each privacy placeholder layout holds its own hidden_privacy_message label. The
             // lookup is scoped to that layout so each field gets its own description text.
             AppCompatTextView lblPrivacyCompanyName = _lblRequestorCompanyNamePrivacy.FindViewById<AppCompatTextView>(Resource.Id.hidden_privacy_message);
-            lblPrivacyCompanyName.Text = AppointmentPrivacyPropertyEnum.RequestorCompanyName.Description();
+            lblPrivacyCompanyName.Text = AppointmentPrivacyPropertyEnum.ClientCompanyName.Description();
             _lblRequestorName = FindViewById<TextView>(Resource.Id.requestor_name);
             _lblRequestorNamePrivacy = FindViewById<LinearLayoutCompat>(Resource.Id.requestor_name_privacy);
             AppCompatTextView lblPrivacyName = _lblRequestorNamePrivacy.FindViewById<AppCompatTextView>(Resource.Id.hidden_privacy_message);
-            lblPrivacyName.Text = AppointmentPrivacyPropertyEnum.RequestorName.Description();
+            lblPrivacyName.Text = AppointmentPrivacyPropertyEnum.ClientName.Description();
             _lblDateAndDuration = FindViewById<TextView>(Resource.Id.date_and_duration);
 
             _lblAppointmentInfo = FindViewById<TextView>(Resource.Id.appointment_information);
@@ -401,7 +401,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                 // Notes and expenses actions are shown only in the interpreter app type and only
                 // when the view model allows them. Before a view model exists they stay hidden.
                 notes.SetVisible(ViewModel != null && ViewModel.IsNoteActionAllowed
-                    && ApplicationSettings.ApplicationType == ApplicationType.NorlaRoInterpreter);
+                    && ApplicationSettings.ApplicationType == ApplicationType.Interpreter);
                 _tvNotesBadge = notes.ActionView.FindViewById<AppCompatTextView>(Resource.Id.badge);
                 // An action item with a custom ActionView does not raise menu selection on its
                 // own, so the click is routed to OnOptionsItemSelected by hand.
@@ -413,7 +413,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             if (expenses != null)
             {
                 expenses.SetVisible(ViewModel != null && ViewModel.IsExpenseActionAllowed
-                    && ApplicationSettings.ApplicationType == ApplicationType.NorlaRoInterpreter);
+                    && ApplicationSettings.ApplicationType == ApplicationType.Interpreter);
             }
 
             return true;
@@ -737,7 +737,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             _lytRequestorInfo.Visibility = ViewStates.Visible;
             // Each privacy-hidden field clears its text and swaps in the placeholder layout, so
             // hidden values are never left on screen from an earlier load.
-            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.RequestorCompanyName))
+            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ClientCompanyName))
             {
                 _lblRequestorCompanyName.Text = null;
                 _lblRequestorCompanyName.Visibility = ViewStates.Gone;
@@ -750,7 +750,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                 _lblRequestorCompanyNamePrivacy.Visibility = ViewStates.Gone;
             }
 
-            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.RequestorName))
+            if (ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ClientName))
             {
                 _lblRequestorName.Text = null;
                 _lblRequestorName.Visibility = ViewStates.Gone;
@@ -858,18 +858,18 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
 
         private async void LoadCompanyImage()
         {
-            await _ivCompany.ApplyCircularBitmap(ViewModel.CompanyImageUrl);
+            await ImageHelper.ApplyCircularBitmap(_ivCompany, ViewModel.CompanyImageUrl);
 
             // The slider logo loads only while the confirm panel is shown.
             if (ShowConfirmAndSign)
             {
-                await _ivCSCompany.ApplyCircularBitmap(ViewModel.CompanyImageUrl);
+                await ImageHelper.ApplyCircularBitmap(_ivCSCompany, ViewModel.CompanyImageUrl);
             }
         }
 
         private async void LoadUserImage()
         {
-            await _ivRequestorImage.ApplyCircularBitmap(ViewModel.RequestorImageUrl);
+            await ImageHelper.ApplyCircularBitmap(_ivRequestorImage, ViewModel.RequestorImageUrl);
         }
 
         private void UpdateActionButtons()
@@ -917,22 +917,22 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                                                     item.Color.WithCoef(0.75f).ToAndroidColor());
                     switch (item.ActionTrigger)
                     {
-                        case AppointmentTriggerEnum.AcceptAssignment:
+                        case AppointmentTriggerEnum.InterpreterAgreed:
                             button.Click += BtnAcceptOnClick;
                             break;
-                        case AppointmentTriggerEnum.DeclinedByInterpreter:
+                        case AppointmentTriggerEnum.InterpreterDeclined:
                             button.Click += BtnDeclineOnClick;
                             break;
-                        case AppointmentTriggerEnum.CancelParticipation:
+                        case AppointmentTriggerEnum.InterpreterCanceled:
                             button.Click += BtnCancelOnClick;
                             break;
                         case AppointmentTriggerEnum.ScheduledInterpreterCanceled:
                             button.Click += BtnScheduledInterpreterCanceledOnClick;
                             break;
-                        case AppointmentTriggerEnum.CancelInProgress:
+                        case AppointmentTriggerEnum.Cancel:
                             button.Click += BtnCancelInProgressOnClick;
                             break;
-                        case AppointmentTriggerEnum.EndAppointmentWithConfirmation:
+                        case AppointmentTriggerEnum.Complete:
                             button.Click += BtnCompleteOnClick;
                             break;
                     }
@@ -951,7 +951,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             if (_tvNotesBadge != null)
             {
                 if (ViewModel != null && ViewModel.NewNotes > 0
-                    && ApplicationSettings.ApplicationType == ApplicationType.NorlaRoInterpreter)
+                    && ApplicationSettings.ApplicationType == ApplicationType.Interpreter)
                 {
                     _tvNotesBadge.Visibility = ViewStates.Visible;
                 }

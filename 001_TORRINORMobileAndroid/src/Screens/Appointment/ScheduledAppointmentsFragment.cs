@@ -132,7 +132,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             _swipeRefreshLayout.Refresh += OnSwipeRefresh;
 
             // Freelancers never see the Begin Call button; its click handler is still wired.
-            if (ApplicationSettings.ApplicationType == ApplicationType.Freelancer)
+            if (ApplicationSettings.ApplicationType == ApplicationType.Interpreter)
                 _btnNextScheduledCallLeft.Visibility = ViewStates.Gone;
             _btnNextScheduledCallLeft.Click += BtnNextScheduledCallLeftOnClick;
             _btnNextScheduledCallRight.Click += BtnNextScheduledCallRightOnClick;
@@ -220,7 +220,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             _tvNextScheduledCallDate.Text = ViewModel.NextScheduledCallModel.Date.ToString();
             _tvNextScheduledCallAppintmentInfo.Text = ViewModel.NextScheduledCallModel.AppointmentInfo;
 
-            var imageUrl = ViewModel.NextScheduledCallModel.InterlocutorImageUrl(ImageSize.S128)?.ToString();
+            var imageUrl = ViewModel.NextScheduledCallModel.InterlocutorImageUrl(128)?.ToString();
             if (!string.IsNullOrEmpty(imageUrl))
                 _ivNextScheduledCallInterlocutor.LoadFromUrl(imageUrl,
                     ex => MainThread.BeginInvokeOnMainThread(() => _ivNextScheduledCallInterlocutor.SetImageResource(Resource.Drawable.user_default)), 

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using TORRINOR.Mobile.Android.Dialogs;
-using TORRINOR.Mobile.Android.Extensions;
 using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.ProcessManager;
 using TORRINOR.Mobile.Android.Screens.Fragments;

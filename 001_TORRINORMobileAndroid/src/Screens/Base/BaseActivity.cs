@@ -58,6 +58,11 @@ namespace TORRINOR.Mobile.Android.Screens.Base
             OverrideTransition(resAnimIn, resAnimOut);
         }
 
+        public void OpenScreen<A>(Action<Intent> init) where A : Activity
+        {
+            ScreenManager.OpenScreen<A>(this, init);
+        }
+
         public void OpenScreen<A>(Action<Intent> init, int resAnimIn, int resAnimOut) where A : Activity
         {
             ScreenManager.OpenScreen<A>(this, init);

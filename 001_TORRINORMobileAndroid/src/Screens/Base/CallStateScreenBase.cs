@@ -1,11 +1,9 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
-using TORRINOR.Mobile.Android.Extensions;
 using TORRINOR.Mobile.Infrastructure.Common.IoC;
 using TORRINOR.Mobile.UIController.Helpers;
 using TORRINOR.Mobile.UIController.Models.Base;
-using TORRINOR.Mobile.UIController.Models.Interfaces;
 
 namespace TORRINOR.Mobile.Android.Screens.Base
 {

@@ -14,7 +14,6 @@ using FFImageLoading.Drawables;
 using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Infrastructure.Common.Helpers;
 using TORRINOR.Mobile.Infrastructure.Common.IoC;
-using TORRINOR.Mobile.Infrastructure.Common.Localization;
 using TORRINOR.Mobile.Infrastructure.Common.Log;
 using TORRINOR.Mobile.Infrastructure.Common.Photo;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;

@@ -19,7 +19,6 @@ using Android.Views;
 using Android.Widget;
 using TORRINOR.Mobile.Android.Animation;
 using TORRINOR.Mobile.Android.Animation.Interfaces;
-using TORRINOR.Mobile.Android.Fragments;
 using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Listeners;
 using TORRINOR.Mobile.Android.Platform;
@@ -215,7 +214,7 @@ namespace TORRINOR.Mobile.Android.Screens.Base
             _btnParticipantCancel.Click += BtnParticipantCancelOnClick;
             _participantBottomSheetDialog = new BottomSheetDialog(this, Resource.Style.BottomSheetDialogTheme);
             _participantBottomSheetDialog.SetContentView(_videoParticipantBottomSheet);
-            _participantBottomSheetDialog.SetOnShowListener(new DialogPeekHeight(peekPercent: 0.8, this));
+            _participantBottomSheetDialog.SetOnShowListener(new DialogPeekHeight(factor: 0.8, this));
 
             _controlsContainer = FindViewById(Resource.Id.call_video_participant_controls_container);
             _controlsContainer.Click += ControlsContainerOnClick;
@@ -554,7 +553,7 @@ namespace TORRINOR.Mobile.Android.Screens.Base
                 // Only anonymous dialed-in guests whose dial succeeded are waiting to be admitted.
                 // Each of them gets a confirmation card instead of a video tile.
                 foreach (var thirdPartyParticipant in ViewModel.ThirdPartyParticipants()
-                    .Where(x => x.IsAnonymous == true && x.StatusId == ThirdPartyDialStatusEnum.Success)
+                    .Where(x => x.IsAnonymous == true && x.StatusId == ThirdPartyDialStatusEnum.Connected)
                     .ToList())
                 {
                     AddParticipantConfirmation(thirdPartyParticipant);
@@ -828,7 +827,7 @@ namespace TORRINOR.Mobile.Android.Screens.Base
                 participant.AddVideoView(_largeVideoView);
 
                 participant.Name = ViewModel.InterlocutorFullName;
-                participant.Role = ApplicationSettings.ApplicationType == ApplicationType.Requestor ? "Requestor" : "Interpreter";
+                participant.Role = ApplicationSettings.ApplicationType == ApplicationType.Client ? "Requestor" : "Interpreter";
                 participant.ImageUrl = ViewModel.InterlocutorImageUrl(256)?.ToString();
 
                 // Removing the handler before adding it keeps a single subscription even if the
@@ -1576,7 +1575,7 @@ namespace TORRINOR.Mobile.Android.Screens.Base
             }
             else
             {
-                if (e.Item1.IsAnonymous == true && e.Item1.StatusId == ThirdPartyDialStatusEnum.Success)
+                if (e.Item1.IsAnonymous == true && e.Item1.StatusId == ThirdPartyDialStatusEnum.Connected)
                 {
                     AddParticipantConfirmation(e.Item1);
                 }

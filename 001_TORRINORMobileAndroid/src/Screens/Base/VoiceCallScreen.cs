@@ -6,7 +6,6 @@ using Android.OS;
 using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Screens.CurrentCall.Interfaces;
 using TORRINOR.Mobile.Android.Services.Twilio;
-using TORRINOR.Mobile.Infrastructure.Common.Localization;
 using TORRINOR.Mobile.Infrastructure.Common.Log;
 using TORRINOR.Mobile.UIController.Factories;
 using TORRINOR.Mobile.UIController.Helpers;

@@ -15,9 +15,9 @@ using TORRINOR.Mobile.Android.Adapters;
 using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Helpers.BundleExtensions;
 using TORRINOR.Mobile.Android.Platform;
-using TORRINOR.Mobile.Android.Platform.Interfaces;
 using TORRINOR.Mobile.Android.Screens.Base;
 using TORRINOR.Mobile.Common;
+using TORRINOR.Mobile.Common.Enums;
 using TORRINOR.Mobile.Domain.Models.Calls;
 using TORRINOR.Mobile.Infrastructure.UIController.Models.Base;
 using TORRINOR.Mobile.UIController.Factories;
@@ -138,7 +138,7 @@ namespace TORRINOR.Mobile.Android.Screens.Calls
         {
             // The skin is applied before base.OnCreate so the theme is in place before any view is
             // inflated.
-            this.ApplySkin();
+            Branding.ApplySkin(this);
             base.OnCreate(savedInstanceState);
 
             SetContentView(Resource.Layout.activity_all_calls);
@@ -405,7 +405,7 @@ namespace TORRINOR.Mobile.Android.Screens.Calls
         private async void RecyclerItemViewOnClick(object sender, EventArgs e)
         {
             // B2B applications never react to a tap on a history item.
-            if (IsDeactivated || ApplicationSettings.ApplicationType == ApplicationType.B2B)
+            if (IsDeactivated || ApplicationSettings.ApplicationType == ApplicationType.BrandedClient)
             {
                 return;
             }

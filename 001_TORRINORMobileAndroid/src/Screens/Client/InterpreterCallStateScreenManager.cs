@@ -97,7 +97,7 @@ namespace TORRINOR.Mobile.Android.Screens.Client
 
             switch (interpreterCallerState)
             {
-                case InterpreterCallerStateEnum.ApproveCall:
+                case InterpreterCallerStateEnum.Incoming:
                     // Unsubscribes before opening, so later state events cannot open a second call
                     // screen from this one.
                     _interpreterCallStateManager.CallerStateChanged -= OnCallerStateChanged;
@@ -107,8 +107,8 @@ namespace TORRINOR.Mobile.Android.Screens.Client
                         intent.AddFlags(global::Android.Content.ActivityFlags.NewTask | global::Android.Content.ActivityFlags.SingleTop);
                     }, Android.Resource.Animation.FadeIn, Android.Resource.Animation.abc_fade_out);
                     break;
-                case InterpreterCallerStateEnum.RemoteConnect:
-                case InterpreterCallerStateEnum.LocalConnect:
+                case InterpreterCallerStateEnum.Calling:
+                case InterpreterCallerStateEnum.InProgress:
                     // A connect on another device of the same user gets its own screen instead of
                     // the voice or video screen.
                     if (_interpreterCallStateManager.CallInfo.IsCurrentDeviceCall)

@@ -18,8 +18,6 @@ using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Helpers.BundleExtensions;
 using TORRINOR.Mobile.Android.Listeners;
 using TORRINOR.Mobile.Android.Screens.Base;
-using TORRINOR.Mobile.Domain.Constants;
-using TORRINOR.Mobile.Domain.Enums;
 using TORRINOR.Mobile.Domain.Models.Expenses;
 using TORRINOR.Mobile.UIController.Factories;
 using TORRINOR.Mobile.UIController.Helpers;
@@ -89,12 +87,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.all_expenses_screen);
 
-            AddToolbar(
-                Resource.Id.toolbar,
-                enableBackNavigation: false,
-                setActionBarTitle: false,
-                titleResId: Resource.String.main_screen_my_expenses_menu_item
-            );
+            AddToolbar(Resource.Id.toolbar);
 
             var toolbar = FindViewById(Resource.Id.toolbar);
             var backgroundColor = ContextCompat.GetColor(this, Resource.Color.white);
@@ -129,7 +122,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
                         var companyImageUrl = item.CompanyImageUrl(64)?.ToString();
                         if (!string.IsNullOrEmpty(companyImageUrl))
                         {
-                            itemViewHolder.IvCompany.LoadFromUrl(companyImageUrl, isRounded: true);
+                            itemViewHolder.IvCompany.LoadFromUrl(companyImageUrl, true);
                         }
                         else
                         {

@@ -473,7 +473,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
 
 			// Asks for about a 64-pixel image. A null or empty URL falls back to the default
 			// avatar.
-			var userPictureUrl = model.CreatedByUserImageUrl(preferSizeInPixels:64)?.ToString();
+			var userPictureUrl = model.CreatedByUserImageUrl(64)?.ToString();
 			if (!string.IsNullOrEmpty(userPictureUrl))
 			{
 				_ivUserPicture.LoadFromUrl(userPictureUrl, true);
@@ -485,7 +485,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
 
 			// A missing receipt shows the money icon. Setting an image in both branches keeps
 			// every row's images set by each call to Update.
-			var imageUrl = model.ReceiptImageUrl(preferSizeInPixels:64)?.ToString();
+			var imageUrl = model.ReceiptImageUrl(64)?.ToString();
 			if (!string.IsNullOrEmpty(imageUrl))
 			{
 				_ivPhoto.LoadFromUrl(imageUrl, false);

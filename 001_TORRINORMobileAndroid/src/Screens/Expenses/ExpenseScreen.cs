@@ -29,10 +29,8 @@ using TORRINOR.Mobile.Infrastructure.Common;
 using TORRINOR.Mobile.Infrastructure.Common.Helpers;
 using TORRINOR.Mobile.Infrastructure.Common.IoC;
 using TORRINOR.Mobile.Infrastructure.Common.Photo;
-using TORRINOR.Mobile.Infrastructure.UIController.Models.Navigation;
 using TORRINOR.Mobile.UIController.Factories;
 using TORRINOR.Mobile.UIController.Helpers;
-using TORRINOR.Mobile.UIController.Models.Appointments;
 using TORRINOR.Mobile.UIController.Models.Dialogs;
 using TORRINOR.Mobile.UIController.Models.Expenses;
 using TORRINOR.Mobile.UIController.Theming;
@@ -143,7 +141,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
             // The skin is applied before base.OnCreate so the theme is in place before any view is
             // inflated. The number format is resolved early because the focus handlers parse input
             // with it.
-            this.ApplySkin();
+            Branding.ApplySkin(this);
             _numberFormatInfo = IoCHelper.Resolve<ICultureInfoProvider>().GetNumberFormatInfo();
             base.OnCreate(savedInstanceState);
 
@@ -397,7 +395,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
             // Interpreter User
             var imgUrl = ViewModel.CreatedByUserAccountImageUrl(64)?.ToString();
             if (!string.IsNullOrEmpty(imgUrl))
-                _ivUserPicture.LoadFromUrl(imgUrl);
+                _ivUserPicture.LoadFromUrl(imgUrl, true);
             else
                 _ivUserPicture.SetImageResource(Resource.Drawable.ic_person);
             _tvUserName.Text = ViewModel.CreatedByUserAccountFullName;
@@ -544,7 +542,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
                 // shown before it is uploaded.
                 if (!string.IsNullOrEmpty(ViewModel.ReceiptLocalPicturePath))
                 {
-                    _ivPhoto.LoadFromFile(ViewModel.ReceiptLocalPicturePath);
+                    _ivPhoto.LoadFromFile(ViewModel.ReceiptLocalPicturePath, false);
                 }
                 else
                 {

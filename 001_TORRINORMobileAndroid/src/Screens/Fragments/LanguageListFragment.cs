@@ -5,7 +5,6 @@ using Android.OS;
 using TORRINOR.Mobile.Android.Adapters;
 using TORRINOR.Mobile.UIController.Models.Common;
 using TORRINOR.Mobile.UIController.Theming;
-using TORRINOR.Mobile.Domain.Extensions;
 using TORRINOR.Mobile.Android.Helpers;
 using Android.Support.V7.Widget;
 using Android.Views;

@@ -14,7 +14,6 @@ using Android.Views;
 using Android.Widget;
 using com.refractored;
 using TORRINOR.Mobile.Android.Adapters;
-using TORRINOR.Mobile.Android.Extensions;
 using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Helpers.BundleExtensions;
 using TORRINOR.Mobile.Android.Platform;
@@ -34,7 +33,7 @@ using TORRINOR.Mobile.UIController.Helpers;
 using TORRINOR.Mobile.UIController.Models;
 using TORRINOR.Mobile.UIController.Models.Appointment;
 using TORRINOR.Mobile.UIController.Models.TranslatorApp;
-using MenuItem = TORRINOR.Mobile.Android.Widgets.MenuItem;
+using MenuItem = TORRINOR.Mobile.Android.Screens.MenuItem;
 using OrientationMode = Android.Content.PM.ScreenOrientation;
 using Xamarin.Essentials;
 
@@ -52,7 +51,7 @@ namespace TORRINOR.Mobile.Android.Screens.Interpreter
     {
         public override string Tag => nameof(InterpreterHomeScreen);
 
-        public Widgets.Menu MenuData { get; set; }
+        public Screens.Menu MenuData { get; set; }
 
         HomePagerAdapter _pagerAdapter;
 
@@ -267,7 +266,7 @@ namespace TORRINOR.Mobile.Android.Screens.Interpreter
 
         void AddMenu()
         {
-            var menuData = new Widgets.Menu();
+            var menuData = new Screens.Menu();
 
             menuData.Add(new MenuItem
             {

@@ -9,10 +9,8 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Java.Lang;
-using TORRINOR.Mobile.Android.Receivers;
 using TORRINOR.Mobile.Android.Screens.Base;
 using TORRINOR.Mobile.Common;
-using TORRINOR.Mobile.Common.Helpers;
 using TORRINOR.Mobile.Domain.Models;
 using TORRINOR.Mobile.UIController.Factories;
 using TORRINOR.Mobile.UIController.Models.TranslatorApp;
@@ -160,7 +158,7 @@ namespace TORRINOR.Mobile.Android.Screens.Interpreter
             _swPhone.Visibility = _linePhone.Visibility = ViewModel.PhoneNumber == null
                 ? ViewStates.Gone
                 : ViewStates.Visible;
-            _swApplication.Checked = ViewModel.DeviceType == DeviceTypeEnum.Browser;
+            _swApplication.Checked = ViewModel.DeviceType == DeviceTypeEnum.WebClient;
             // The app switch stays disabled without a usable phone number, since turning it off
             // would select the phone device type.
             _swApplication.Enabled = !string.IsNullOrWhiteSpace(ViewModel.PhoneNumber);
@@ -220,7 +218,7 @@ namespace TORRINOR.Mobile.Android.Screens.Interpreter
                 case nameof(InterpreterSettingsViewModel.DeviceType):
                 {
                     _swPhone.Checked = ViewModel.DeviceType == DeviceTypeEnum.Phone;
-                    _swApplication.Checked = ViewModel.DeviceType == DeviceTypeEnum.Browser;
+                    _swApplication.Checked = ViewModel.DeviceType == DeviceTypeEnum.WebClient;
                     break;
                 }
                 case nameof(InterpreterSettingsViewModel.PushNotifications):
@@ -305,17 +303,17 @@ namespace TORRINOR.Mobile.Android.Screens.Interpreter
 
         /// <summary>
         /// The two switches are exclusive views of one DeviceType. Checking phone selects Phone and
-        /// unchecking it selects Browser; the app switch is the mirror image.
+        /// unchecking it selects WebClient; the app switch is the mirror image.
         /// </summary>
         private void OnPhoneCheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            ViewModel.DeviceType = e.IsChecked ? DeviceTypeEnum.Phone : DeviceTypeEnum.Browser;
+            ViewModel.DeviceType = e.IsChecked ? DeviceTypeEnum.Phone : DeviceTypeEnum.WebClient;
             ViewModel.SaveDeviceTypeIfNeeded();
         }
 
         private void OnApplicationCheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            ViewModel.DeviceType = e.IsChecked ? DeviceTypeEnum.Browser : DeviceTypeEnum.Phone;
+            ViewModel.DeviceType = e.IsChecked ? DeviceTypeEnum.WebClient : DeviceTypeEnum.Phone;
             ViewModel.SaveDeviceTypeIfNeeded();
         }
 

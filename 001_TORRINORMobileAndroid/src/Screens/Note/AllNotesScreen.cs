@@ -87,7 +87,7 @@ namespace TORRINOR.Mobile.Android.Screens.Note
             _lvNotes.Scroll += LvNotesOnScroll;
             _pbLoading = new ProgressBar(this);
             _pbLoading.SetBackgroundColor(Color.Transparent);
-            _pbLoading.TintProgressBar();
+            Branding.TintProgressBar(_pbLoading);
             // The footer spinner is added before the adapter is set. UpdateRefreshControlUI later
             // removes it or re-adds it depending on HasMorePages.
             _lvNotes.AddFooterView(_pbLoading, null, false);

@@ -13,7 +13,6 @@ using TORRINOR.Mobile.Android.Helpers.BundleExtensions;
 using TORRINOR.Mobile.Android.Screens.Appointment;
 using TORRINOR.Mobile.Android.Screens.Base;
 using TORRINOR.Mobile.Android.Screens.Interpreter;
-using TORRINOR.Mobile.Android.Screens.Menu;
 using TORRINOR.Mobile.UIController.Helpers;
 using TORRINOR.Mobile.UIController.Models;
 using TORRINOR.Mobile.UIController.Models.Note;

@@ -14,7 +14,6 @@ using Android.Widget;
 using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Screens.Base;
 using TORRINOR.Mobile.Android.Widgets;
-using TORRINOR.Mobile.UIController.Configuration;
 using TORRINOR.Mobile.UIController.Models.ClientApp;
 using TORRINOR.Mobile.UIController.Theming;
 using AlertDialog = Android.Support.V7.App.AlertDialog;

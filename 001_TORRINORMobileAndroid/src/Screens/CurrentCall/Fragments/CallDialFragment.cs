@@ -14,7 +14,6 @@ using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Screens.CurrentCall.Interfaces;
 using TORRINOR.Mobile.Android.Screens.Fragments;
 using TORRINOR.Mobile.Domain.Api.Models;
-using TORRINOR.Mobile.Infrastructure.Helpers;
 using TORRINOR.Mobile.UIController.Models.CurrentCall;
 using TORRINOR.Mobile.UIController.Models.CurrentCall.Interfaces;
 using Newtonsoft.Json;

@@ -14,10 +14,8 @@ using TORRINOR.Mobile.Android.Helpers;
 using TORRINOR.Mobile.Android.Screens.CurrentCall;
 using TORRINOR.Mobile.Android.Screens.CurrentCall.Fragments;
 using TORRINOR.Mobile.Android.Screens.CurrentCall.Interfaces;
-using TORRINOR.Mobile.Android.Screens.Fragments.SignaturePad.Fragments;
 using TORRINOR.Mobile.Android.Screens.Views;
 using TORRINOR.Mobile.Android.Services.Twilio;
-using TORRINOR.Mobile.Common.Extensions;
 using TORRINOR.Mobile.Domain;
 using TORRINOR.Mobile.Domain.Api.Models.Call;
 using TORRINOR.Mobile.Domain.Models;
@@ -458,7 +456,7 @@ namespace TORRINOR.Mobile.Android.Screens.Fragments.Base
                 {
                     Identification = participant.Number,
                     StatusMessage = participant.ConnectionStatus,
-                    CanMute = participant.StatusId == ThirdPartyDialStatusEnum.InProgress,
+                    CanMute = participant.StatusId == ThirdPartyDialStatusEnum.Connected,
                     CanHangUp = true,
                     IsMuted = participant.IsMuted
                 });
@@ -501,7 +499,7 @@ namespace TORRINOR.Mobile.Android.Screens.Fragments.Base
             {
                 Identification = participant.Number,
                 StatusMessage = participant.ConnectionStatus,
-                CanMute = participant.StatusId == ThirdPartyDialStatusEnum.InProgress,
+                CanMute = participant.StatusId == ThirdPartyDialStatusEnum.Connected,
                 CanHangUp = true,
                 IsMuted = participant.IsMuted
             });

@@ -6,7 +6,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using TORRINOR.Mobile.Android.Adapters;
-using TORRINOR.Mobile.Android.Screens.Common;
 using TORRINOR.Mobile.Android.Screens.Fragments;
 using TORRINOR.Mobile.Android.Screens.Fragments.Base;
 using TORRINOR.Mobile.UIController.Models.TranslatorApp.Membership;
@@ -15,7 +14,6 @@ using Android.Text;
 using AppCompatEditText = Android.Support.V7.Widget.AppCompatEditText;
 using AppCompatCheckBox = Android.Support.V7.Widget.AppCompatCheckBox;
 using TORRINOR.Mobile.UIController.Helpers;
-using TORRINOR.Mobile.UIController.Models.TranslatorApp.Authorization;
 using Android.App;
 
 namespace TORRINOR.Mobile.Android.Screens.Interpreter.Fragments

@@ -208,6 +208,17 @@ namespace TORRINOR.Mobile.Android.Screens.Interpreter.Fragments
         }
 
         /// <summary>
+        /// Shows the current filter from the cached lists; the server is asked only when they are stale.
+        /// </summary>
+        protected virtual void LocalRefresh()
+        {
+            if (ViewModel != null)
+            {
+                RefreshData(async () => await ViewModel.Load());
+            }
+        }
+
+        /// <summary>
         /// The filter is captured before the await. If the fragment was destroyed (ViewModel null)
         /// or the user switched tabs meanwhile, the result belongs to an old filter. It then
         /// reloads locally instead of showing errors for it.

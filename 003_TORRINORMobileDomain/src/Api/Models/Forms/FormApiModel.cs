@@ -32,5 +32,7 @@ namespace TORRINOR.Mobile.Domain.Api.Models.Forms
     {
         public int Id { get; set; }
         public string Name { get; set; }
+        public int Order { get; set; }
+        public bool IsDeleted { get; set; }
     }
 }

@@ -1,0 +1,89 @@
+// Stand-in for the phone's screen and fingers: reads what the app shows (the activity in front, its
+// views' ids and texts, list rows, menu items, the dialog on top) and finds what a user points at.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Android.App;
+using Android.Content;
+using Android.Support.V7.Widget;
+using Android.Views;
+using Android.Widget;
+
+namespace TORRINOR.Phone
+{
+    public static class Screen
+    {
+        static readonly int[] DialogButtons = { DialogInterface.ButtonNegative, DialogInterface.ButtonNeutral, DialogInterface.ButtonPositive };
+
+        /// <summary>The dialog on top, or null.</summary>
+        public static Dialog Dialog => AndroidHost.Dialogs.LastOrDefault();
+
+        /// <summary>The views a user can see: those of the dialog on top, else those of the activity in front.</summary>
+        public static IEnumerable<View> Views => AndroidHost.Run(() => Walk(Dialog?.Window.DecorView ?? AndroidHost.Current?.Window.DecorView).ToList());
+
+        /// <summary>The dialog's buttons, else the rows of the first list on screen.</summary>
+        public static IList<View> Rows => AndroidHost.Run(() =>
+            Dialog is AlertDialog alert && alert.Items.Count == 0 && Dialog.Window.DecorView is ViewGroup content && !Walk(content).Any(v => v is RecyclerView || v is AbsListView)
+                ? (IList<View>)new List<View>()
+                : Views.Where(v => v is RecyclerView || v is AbsListView).Select(list => Children((ViewGroup)list).Where(r => r.IsShown).ToList()).FirstOrDefault() ?? new List<View>());
+
+        /// <summary>The view with this id name or this text, or the dialog button with this label.</summary>
+        public static View Find(string key) => AndroidHost.Run(() =>
+            (Dialog as AlertDialog) is AlertDialog alert && DialogButtons.Select(alert.GetButton).FirstOrDefault(b => b != null && Same(b.Text, key)) is View button
+                ? button
+                : Views.FirstOrDefault(v => v.Id != -1 && AndroidHost.IdName(v.Id) == key) ?? Views.FirstOrDefault(v => v is TextView t && Same(t.Text, key)));
+
+        /// <summary>Finds the view or throws, for a test's steps.</summary>
+        public static T Get<T>(string key) where T : View => Find(key) as T ?? throw new InvalidOperationException($"'{key}' is not on the screen:\n{Describe()}");
+
+        /// <summary>The screen as text: the activity, its views with id and text, list rows, the dialog.</summary>
+        public static string Describe() => AndroidHost.Run(() =>
+        {
+            var text = new StringBuilder($"== {AndroidHost.Current?.GetType().Name ?? "(no screen)"}\n");
+            foreach (var view in Walk(AndroidHost.Current?.Window.DecorView))
+                Line(text, view, "  ");
+            if (Dialog is Dialog dialog)
+            {
+                var alert = dialog as AlertDialog;
+                text.Append($"-- dialog: {alert?.Title} {alert?.Message}\n");
+                foreach (var view in Walk(dialog.Window.DecorView))
+                    Line(text, view, "   ");
+                for (var i = 0; i < (alert?.Items.Count ?? 0); i++)
+                    text.Append($"   [{i}] {alert.Items[i]}\n");
+                foreach (var button in DialogButtons.Select(b => alert?.GetButton(b)).Where(b => b != null))
+                    text.Append($"   <{button.Text}>\n");
+            }
+            foreach (var message in AndroidHost.Messages.TakeLast(3))
+                text.Append($"** {message}\n");
+            return text.ToString();
+        });
+
+        static void Line(StringBuilder text, View view, string indent)
+        {
+            var name = view.Id != -1 ? AndroidHost.IdName(view.Id) : null;
+            var label = (view as TextView)?.Text;
+            var check = view is CompoundButton box ? (box.Checked ? " [x]" : " [ ]") : "";
+            if (view.Parent is ViewGroup parent && (parent is RecyclerView || parent is AbsListView))
+                text.Append($"{indent}[{Children(parent).Where(r => r.IsShown).ToList().IndexOf(view)}] {string.Join(" | ", Walk(view).OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t)))}\n");
+            else if (!(view is ViewGroup) && (name != null || !string.IsNullOrEmpty(label)) && !InRow(view))
+                text.Append($"{indent}{name ?? "-"} ({view.GetType().Name}){check} {label}\n");
+        }
+
+        static bool InRow(View view) => view.Parent is View parent && (parent.Parent is RecyclerView || parent.Parent is AbsListView || InRow(parent));
+
+        static IEnumerable<View> Children(ViewGroup group) => Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt);
+
+        static IEnumerable<View> Walk(View view)
+        {
+            if (view == null || !view.IsShown)
+                yield break;
+            yield return view;
+            if (view is ViewGroup group)
+                foreach (var child in Children(group).SelectMany(Walk))
+                    yield return child;
+        }
+
+        static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
+    }
+}
