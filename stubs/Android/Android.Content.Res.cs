@@ -28,7 +28,8 @@ namespace Android.Content.Res
         public ColorStateList GetColorStateList(int id) => ColorStateList.ValueOf(GetColor(id));
         public float GetDimension(int id) => AppResources.Dimension(id);
         public int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
-        public Drawable GetDrawable(int id) => new Drawable();
+        /// <summary>An XML drawable is a plain Drawable; an image one is a blank bitmap.</summary>
+        public Drawable GetDrawable(int id) => AppResources.LoadXml(id) != null ? new Drawable() : new BitmapDrawable(Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888));
         public Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
         public Theme NewTheme() => new Theme();
 

@@ -26,11 +26,11 @@ namespace TORRINOR.Mobile.Infrastructure.UIController.Models.Base
         }
 
         /// <summary>
-        /// The base returns null, not a completed task, so awaiting callers must check for null.
+        /// The base has nothing to load and returns a completed task, so overrides can await it.
         /// </summary>
         public virtual Task Load()
         {
-            return null;
+            return Task.CompletedTask;
         }
         
         public virtual void Deactivate()
