@@ -190,7 +190,7 @@ namespace TORRINOR.Mobile.Android.Screens
 
             // On error, the retry action runs the whole attempt again and reads the current field
             // values.
-            ValidationHelper.CheckOrShowError(retryAction: TrySignIn);
+            ValidationHelper.CheckOrShowError(retryAction: TrySignIn, showUnauthenticated: true);
         }
         
         private void HandleUserSignedIn()

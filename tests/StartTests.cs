@@ -1,0 +1,51 @@
+using System.Linq;
+using Android.App;
+using Android.Widget;
+using TORRINOR.Mobile.Android.Screens;
+using TORRINOR.Mobile.Domain.Services.Interfaces;
+using TORRINOR.Mobile.Infrastructure.Common.IoC;
+using TORRINOR.Phone;
+using Xunit;
+
+namespace TORRINOR.Tests
+{
+    [Collection("phone")]
+    public class StartTests
+    {
+        readonly PhoneApp _app;
+
+        public StartTests(PhoneApp app) => _app = app;
+
+        [Fact]
+        public void TheDeveloperSettingsPointTheAppAtTheServerItSignsInTo()
+        {
+            Assert.Equal(_app.Server.BaseUrl, IoCHelper.Resolve<IAppInfoService>().Instance.BaseUrl);
+
+            _app.SignIn("anna@example.com");
+
+            Assert.Equal("anna@example.com", IoCHelper.Resolve<IUserService>().CurrentUser.Email);
+            Assert.Equal(new[] { "Pending", "On demand", "Calls", "Scheduled" }, Screen.Views.OfType<TextView>().Where(v => AndroidHost.IdName(v.Id) == "tv_title").Select(v => v.Text).Take(4));
+        }
+
+        [Fact]
+        public void AWrongPasswordShowsTheServersErrorAndAnEmptyFieldTheAppsOwn()
+        {
+            IoCHelper.Resolve<IUserService>().SignOut().GetAwaiter().GetResult();
+            PhoneApp.Until(() => AndroidHost.Current is SignInScreen);
+            AndroidHost.Type(Screen.Get<EditText>("et_email"), "anna@example.com");
+            AndroidHost.Type(Screen.Get<EditText>("et_password"), "wrong");
+            AndroidHost.Tap(Screen.Get<Button>("btn_sign_in_with_email"));
+            PhoneApp.Until(() => Screen.Dialog != null);
+            var serverError = Screen.Describe();
+            AndroidHost.Tap(Screen.Get<Button>("OK"));
+
+            AndroidHost.Type(Screen.Get<EditText>("et_password"), "");
+            AndroidHost.Tap(Screen.Get<Button>("btn_sign_in_with_email"));
+            PhoneApp.Until(() => Screen.Dialog != null);
+
+            Assert.Contains("password", serverError, System.StringComparison.OrdinalIgnoreCase);
+            Assert.Contains("required", Screen.Describe(), System.StringComparison.OrdinalIgnoreCase);
+            AndroidHost.Tap(Screen.Get<Button>("OK"));
+        }
+    }
+}
