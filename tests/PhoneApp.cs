@@ -7,7 +7,9 @@ using Android.Widget;
 using TORRINOR.Mobile.Android.Screens;
 using TORRINOR.Mobile.Android.Screens.Interpreter;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
+using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.IoC;
+using TORRINOR.Mobile.Infrastructure.UIController.Models.Dialogs;
 using TORRINOR.Phone;
 using TORRINOR.Server;
 using Xunit;
@@ -46,6 +48,15 @@ namespace TORRINOR.Tests
         /// <summary>Signs the user in through the sign-in screen (signing out whoever is signed in) and waits for Home.</summary>
         public void SignIn(string email, string password = Password)
         {
+            // A test may end with a dialog open or a screen above Home: the user closes them first.
+            IoCHelper.Resolve<IDialogStorage>().DropAll<IDialogModel>();
+            AndroidHost.Run(() =>
+            {
+                foreach (var dialog in AndroidHost.Dialogs)
+                    dialog.Dismiss();
+                foreach (var screen in AndroidHost.Activities.SkipWhile(a => !(a is InterpreterHomeScreen)).Skip(1).Where(a => !(a is SignInScreen)).Reverse())
+                    screen.Finish();
+            });
             var users = IoCHelper.Resolve<IUserService>();
             if (users.IsAuthenticated && users.CurrentUser.Email == email && AndroidHost.Current is InterpreterHomeScreen)
                 return;

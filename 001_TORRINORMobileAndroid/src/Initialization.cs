@@ -30,8 +30,9 @@ namespace TORRINOR.Mobile.Android
 
 		/// <summary>
 		/// Runs the whole launch setup at most once per process; later calls return at once.
+		/// applicationType picks the edition to build, the app's own when null.
 		/// </summary>
-		public static void InitialSetup(Context context)
+		public static void InitialSetup(Context context, ApplicationType? applicationType = null)
 		{
 			// The lock makes a concurrent caller wait until the first one finishes, so it never
 			// sees a half-built container.
@@ -42,7 +43,7 @@ namespace TORRINOR.Mobile.Android
 					return;
 				}
 
-				Init(context);
+				Init(context, applicationType ?? GetApplicationType());
 				// Must follow Init, which builds the container this resolves from.
 				InitializeOneSignal();
 				// Set only after both steps succeed; if either throws, the flag stays false and
@@ -68,9 +69,8 @@ namespace TORRINOR.Mobile.Android
 			return EnvironmentType.Production;
 		}
 
-		static void Init(Context context)
+		static void Init(Context context, ApplicationType applicationType)
 		{
-			var applicationType = GetApplicationType();
 			var environmentType = GetEnvironmentType();
 
 			// Settings are fixed before any container module is built.

@@ -18,6 +18,10 @@ namespace TORRINOR.Mobile.Common
         public static string OneSignalAppID { get; private set; }
         public static string UserNotificationOneSignalAppID { get; private set; }
         public static string AppCenterID { get; private set; }
+        /// <summary>
+        /// The push provider's address: TORRINOR_PUSH_URL when set (a stand-in on this machine), else the provider's own.
+        /// </summary>
+        public static string PushProviderUrl => System.Environment.GetEnvironmentVariable("TORRINOR_PUSH_URL") ?? Settings.PushProviderUrl;
 
         /// <summary>
         /// Call once at startup before anything reads these values. A value outside the declared

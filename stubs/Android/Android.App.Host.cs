@@ -100,6 +100,11 @@ namespace Android.App
             Run(() => { });
         }
 
+        /// <summary>An intent for the app's [Activity(MainLauncher = true)], or null before Start.</summary>
+        internal static Intent LaunchIntent() =>
+            app?.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true) is System.Type launcher
+                ? new Intent(Application, launcher).SetAction(Intent.ActionMain) : null;
+
         /// <summary>Runs the action on the UI thread and waits for it; its exception is thrown here.</summary>
         public static void Run(Action action) => Run<object>(() => { action(); return null; });
 
@@ -118,17 +123,21 @@ namespace Android.App
         }
 
         /// <summary>
-        /// A user's tap: the view must be shown and enabled; a Touch handler gets the touch first (and
-        /// may take it), else the view's Click is raised (a check box toggles); a list item with no
-        /// Click of its own is a tap on the list (ItemClick).
+        /// A user's tap: the view must be shown and enabled; a Touch handler (or the view's OnTouchEvent)
+        /// gets the touch first (and may take it), else the view's Click is raised (a check box toggles),
+        /// else that of the view holding it; a list item with no Click of its own is a tap on the list (ItemClick).
         /// </summary>
         public static void Tap(View view) => Run(() =>
         {
             if (!view.IsShown || !view.Enabled)
                 throw new InvalidOperationException("The view is " + (view.IsShown ? "disabled" : "not shown") + ".");
-            if (view.HasTouchHandler && view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 0)) | view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 0, 0)))
+            if (view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 0)) | view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 0, 0)))
                 return;
-            if (!view.PerformClick() && view.Parent is AdapterView list)
+            var handled = view.PerformClick();
+            // As on Android, a tap that the view doesn't take goes to the view that holds it.
+            while (!handled && !(view.Parent is AdapterView) && view.Parent is View parent)
+                handled = (view = parent).PerformClick();
+            if (!handled && view.Parent is AdapterView list)
             {
                 var position = list.IndexOfChild(view) - list.headers.Count;
                 if (position >= 0 && position < list.Count)
@@ -140,12 +149,21 @@ namespace Android.App
         /// A push message, as FCM delivers one: the app's FirebaseMessagingService is started (if it
         /// is not running) and gets it in OnMessageReceived.
         /// </summary>
-        public static void Push(IDictionary<string, string> data, string from = null)
+        public static void Push(IDictionary<string, string> data, string from = null) =>
+            Run(() => Messaging().OnMessageReceived(new Firebase.Messaging.RemoteMessage(from, data)));
+
+        /// <summary>A new push token, as FCM hands one to the app's FirebaseMessagingService (OnNewToken).</summary>
+        public static void NewToken(string token) => Run(() => Messaging().OnNewToken(token));
+
+        static Firebase.Messaging.FirebaseMessagingService Messaging()
         {
             var type = app?.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract)
                 ?? throw new InvalidOperationException("The app has no FirebaseMessagingService.");
-            Run(() => ((Firebase.Messaging.FirebaseMessagingService)Ensure(type, new Intent(Application, type), true).Service).OnMessageReceived(new Firebase.Messaging.RemoteMessage(from, data)));
+            return (Firebase.Messaging.FirebaseMessagingService)Ensure(type, new Intent(Application, type), true).Service;
         }
+
+        /// <summary>A user's swipe to the end of a list: it reports its rows in view (Scroll).</summary>
+        public static void ScrollToEnd(AbsListView list) => Run(() => list.ScrollToEnd());
 
         /// <summary>A user's typing: replaces the text of the field, raising TextChanged.</summary>
         public static void Type(TextView view, string text) => Run(() =>
@@ -291,17 +309,22 @@ namespace Android.App
                 new object[] { JNIEnv.NewHandle(), JniHandleOwnership.DoNotTransfer }, null);
         }
 
-        /// <summary>The activity an intent names: its class, or one whose [IntentFilter] takes its action and data scheme.</summary>
+        /// <summary>The activity an intent names: its class, or one whose [IntentFilter] takes its action and data.</summary>
         static System.Type Resolve(Intent intent)
         {
             if (intent.Component?.ManagedType != null)
                 return intent.Component.ManagedType;
             if (app == null || intent.Action == null)
                 return null;
-            var scheme = intent.Data?.Scheme;
             return app.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>().Any(f =>
-                f.Actions.Contains(intent.Action) && (scheme == null || f.DataScheme == scheme || (f.DataSchemes?.Contains(scheme) ?? false))));
+                f.Actions.Contains(intent.Action) && (intent.Data?.Scheme == null || Takes(f, intent.Data))));
         }
+
+        /// <summary>Android's data test of a filter: its scheme, its hosts ("*." for any subdomain) and its path or path prefix, where it names them.</summary>
+        static bool Takes(IntentFilterAttribute f, Android.Net.Uri data) =>
+            (f.DataScheme == data.Scheme || (f.DataSchemes?.Contains(data.Scheme) ?? false))
+            && (f.DataHosts == null || f.DataHosts.Any(h => h == data.Host || (h.StartsWith("*.") && (data.Host ?? "").EndsWith(h.Substring(1)))))
+            && ((f.DataPath == null && f.DataPathPrefix == null) || data.Path == f.DataPath || (f.DataPathPrefix != null && data.Path.StartsWith(f.DataPathPrefix)));
 
         internal static void StartActivity(Intent intent)
         {
@@ -365,6 +388,13 @@ namespace Android.App
                 return;
             activity.IsFinishing = true;
             MainThread.Post(() => Destroy(activity, true));
+        }
+
+        /// <summary>The task goes behind the home screen: its activities stop but stay on the back stack.</summary>
+        internal static void MoveTaskToBack()
+        {
+            foreach (var activity in Activities.Reverse())
+                Step(activity, State.Stopped);
         }
 
         internal static void FinishAll()
@@ -431,9 +461,10 @@ namespace Android.App
                 }
                 if (target == State.Resumed && state != State.Resumed)
                 {
+                    // Android tells the callbacks from the base OnResume, so the screen's own resume work sees it.
+                    foreach (var callback in callbacks) callback.OnActivityResumed(activity);
                     activity.PerformResume();
                     Set(State.Resumed);
-                    foreach (var callback in callbacks) callback.OnActivityResumed(activity);
                 }
                 return;
             }

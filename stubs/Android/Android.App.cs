@@ -118,7 +118,7 @@ namespace Android.App
         public Application Application => AndroidHost.Application;
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
-        public View CurrentFocus => null;
+        public View CurrentFocus => window.DecorView.FindViewTraversal(v => v.IsFocused);
         public bool IsTaskRoot => AndroidHost.Activities.FirstOrDefault() == this;
         public Android.Media.Stream VolumeControlStream { get; set; }
         public Activity Parent => null;
@@ -133,7 +133,7 @@ namespace Android.App
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnBackPressed() => Finish();
-        public virtual bool OnCreateOptionsMenu(IMenu menu) => false;
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         public virtual void OnLowMemory() { }
@@ -174,7 +174,7 @@ namespace Android.App
         public void SetShowWhenLocked(bool showWhenLocked) { }
         public void SetTurnScreenOn(bool turnScreenOn) { }
         public void InvalidateOptionsMenu() => AndroidHost.InvalidateMenu(this);
-        public bool MoveTaskToBack(bool nonRoot) => true;
+        public bool MoveTaskToBack(bool nonRoot) { AndroidHost.MoveTaskToBack(); return true; }
         public void RequestPermissions(string[] permissions, int requestCode) => AndroidHost.RequestPermissions(this, permissions, requestCode);
     }
 
@@ -191,8 +191,10 @@ namespace Android.App
         public virtual bool OnUnbind(Intent intent) => false;
         public virtual void OnDestroy() { }
 
-        public void StartForeground(int id, Notification notification) => AndroidHost.Notify(id, notification);
-        public void StopForeground(bool removeNotification) { }
+        int foregroundId;
+
+        public void StartForeground(int id, Notification notification) => AndroidHost.Notify(foregroundId = id, notification);
+        public void StopForeground(bool removeNotification) { if (removeNotification) AndroidHost.CancelNotification(foregroundId); }
         public void StopSelf() => AndroidHost.StopService(this);
     }
 

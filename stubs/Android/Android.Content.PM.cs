@@ -37,7 +37,8 @@ namespace Android.Content.PM
     /// <summary>Knows only the running app: other packages are not installed.</summary>
     public class PackageManager : Java.Lang.Object
     {
-        public Intent GetLaunchIntentForPackage(string packageName) => null;
+        /// <summary>The running app's launcher activity (MAIN), as its icon opens it; null for other packages.</summary>
+        public Intent GetLaunchIntentForPackage(string packageName) => packageName == Android.App.AndroidHost.PackageName ? Android.App.AndroidHost.LaunchIntent() : null;
         public System.Collections.Generic.IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new System.Collections.Generic.List<ResolveInfo>();
 
         public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags) =>

@@ -19,6 +19,7 @@ namespace Android.Net
         public static string Encode(string s) => System.Uri.EscapeDataString(s ?? "");
 
         public string Scheme => parsed?.Scheme ?? text.Split(':').FirstOrDefault();
+        public string Host => parsed?.Host;
         public string Path => parsed == null ? text : System.Uri.UnescapeDataString(parsed.AbsolutePath);
         public string Query => parsed?.Query.TrimStart('?');
         public string LastPathSegment => parsed?.Segments.LastOrDefault()?.Trim('/');

@@ -73,6 +73,7 @@ namespace Android.OS
     public static class Environment
     {
         public static string DirectoryDownloads => "Download";
-        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(System.IO.Path.Combine(FileSystem.AppDataDirectory, type));
+        /// <summary>The shared folder of this type, which is always there on a device.</summary>
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(FileSystem.AppDataDirectory, type)).FullName);
     }
 }

@@ -80,11 +80,11 @@ namespace Android.Support.Design.Widget
         public Tab GetTabAt(int index) => index >= 0 && index < tabs.Count ? tabs[index] : null;
         internal Tab NewTab() => new Tab(this);
 
-        internal void AddTab(Tab tab)
+        internal void AddTab(Tab tab, bool? select = null)
         {
             tabs.Add(tab);
             strip.AddView(tab.view);
-            if (selected == null)
+            if (select ?? selected == null)
                 Select(tab);
         }
 
@@ -103,13 +103,20 @@ namespace Android.Support.Design.Widget
                 base.AddView(child, index);
         }
 
-        /// <summary>One tab per page of the pager, titled by the adapter; selecting a tab turns the pager.</summary>
+        /// <summary>One tab per page of the pager, titled by the adapter (remade when its pages change); selecting a tab turns the pager.</summary>
         public void SetupWithViewPager(ViewPager viewPager)
         {
-            RemoveAllTabs();
-            var adapter = viewPager.Adapter;
-            for (var i = 0; i < (adapter?.Count ?? 0); i++)
-                AddTab(NewTab().SetText(adapter.GetPageTitle(i)));
+            void Populate()
+            {
+                RemoveAllTabs();
+                var adapter = viewPager.Adapter;
+                for (var i = 0; i < (adapter?.Count ?? 0); i++)
+                    AddTab(NewTab().SetText(adapter.GetPageTitle(i)), false);
+                GetTabAt(viewPager.CurrentItem)?.Select();
+            }
+            Populate();
+            if (viewPager.Adapter != null)
+                viewPager.Adapter.Changed += Populate;
             TabSelected += (s, e) => viewPager.CurrentItem = e.Tab.Position;
             viewPager.PageSelected += (s, e) => GetTabAt(e.Position)?.Select();
         }

@@ -1,5 +1,5 @@
 // Stand-in for Android.Views: a View tree with ids, visibility, enabled state and the events the
-// host raises (PerformClick raises Click, DispatchTouchEvent Touch, RequestFocus FocusChange); ViewGroup
+// host raises (PerformClick raises Click, DispatchTouchEvent Touch, RequestFocus FocusChange, taking focus from the view that had it); ViewGroup
 // holds children so FindViewById finds them; LayoutInflater builds views from the app's
 // Resources/layout XML; menus come from Resources/menu XML; Window holds the activity's views.
 // Nothing is measured or drawn.
@@ -57,7 +57,8 @@ namespace Android.Views
         internal bool offscreen;
 
         public View(Context context) { Context = context; }
-        public View(Context context, IAttributeSet attrs) : this(context) { }
+        /// <summary>As on Android, the constructor reads android:clickable from the attributes.</summary>
+        public View(Context context, IAttributeSet attrs) : this(context) { Clickable = attrs?.GetAttributeValue(null, "clickable") == "true"; }
         public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context) { }
         protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
@@ -126,8 +127,6 @@ namespace Android.Views
             return true;
         }
 
-        internal bool HasTouchHandler => Touch != null;
-
         public bool DispatchTouchEvent(MotionEvent e)
         {
             var args = new TouchEventArgs(true, e);
@@ -141,6 +140,10 @@ namespace Android.Views
         {
             if (IsFocused)
                 return true;
+            var root = this;
+            while (root.Parent is View parent)
+                root = parent;
+            root.FindViewTraversal(v => v.IsFocused)?.ClearFocus();
             IsFocused = true;
             FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
             return true;
@@ -496,10 +499,10 @@ namespace Android.Views
         public bool CollapseActionView() => expandListener?.OnMenuItemActionCollapse(this) ?? true;
 
         /// <summary>A pick of this item: an item with an action view (a search field) expands, others go to the menu's owner.</summary>
-        internal bool Select() => ActionView != null ? ExpandActionView() : menu?.select?.Invoke(this) ?? false;
+        internal bool Select() => ActionView != null ? ActionView.PerformClick() || ExpandActionView() : menu?.select?.Invoke(this) ?? false;
     }
 
-    /// <summary>Reads Resources/menu XML: each &lt;item&gt; with its id, title, visibility and action view class.</summary>
+    /// <summary>Reads Resources/menu XML: each &lt;item&gt; with its id, title, visibility and action view class or layout.</summary>
     public class MenuInflater : Java.Lang.Object
     {
         readonly Context context;
@@ -514,7 +517,9 @@ namespace Android.Views
             foreach (var item in xml.Descendants("item"))
             {
                 var actionClass = LayoutInflater.Attr(item, "actionViewClass");
-                var actionView = actionClass == null ? null : (View)ViewTypes.Find(actionClass).GetConstructor(new[] { typeof(Context) }).Invoke(new object[] { context });
+                var actionLayout = LayoutInflater.Attr(item, "actionLayout");
+                var actionView = actionClass != null ? (View)ViewTypes.Find(actionClass).GetConstructor(new[] { typeof(Context) }).Invoke(new object[] { context })
+                    : actionLayout != null ? LayoutInflater.From(context).Inflate(AppResources.IdOf(actionLayout), null) : null;
                 var menuItem = ((Menu)menu).Add(new MenuItem((Menu)menu, AppResources.IdOf(LayoutInflater.Attr(item, "id")), AppResources.Text(context, LayoutInflater.Attr(item, "title")), actionView));
                 if (LayoutInflater.Attr(item, "visible") == "false")
                     menuItem.SetVisible(false);
@@ -619,6 +624,8 @@ namespace Android.Views
             var id = Attr(element, "id");
             if (id != null)
                 view.Id = AppResources.IdOf(id);
+            if (Attr(element, "layout_width") != null || Attr(element, "layout_height") != null)
+                view.LayoutParameters = new ViewGroup.MarginLayoutParams(Size(Attr(element, "layout_width")), Size(Attr(element, "layout_height")));
             var visibility = Attr(element, "visibility");
             if (visibility != null)
                 view.Visibility = visibility == "gone" ? ViewStates.Gone : visibility == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
@@ -642,6 +649,13 @@ namespace Android.Views
             if (view is CompoundButton compound && Attr(element, "checked") == "true")
                 compound.Checked = true;
         }
+
+        /// <summary>A layout_width/height: match_parent -1, wrap_content -2, else its size in pixels (density 1).</summary>
+        static int Size(string value) =>
+            value == "match_parent" || value == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
+            : value == null || value == "wrap_content" ? ViewGroup.LayoutParams.WrapContent
+            : value.StartsWith("@", StringComparison.Ordinal) ? (int)AppResources.Dimension(AppResources.IdOf(value))
+            : int.TryParse(new string(value.TakeWhile(char.IsDigit).ToArray()), out var size) ? size : 0;
     }
 
     public class InflateException : Exception

@@ -453,7 +453,7 @@ namespace Android.Widget
 
 
         /// <summary>A tap on an item: raises ItemClick.</summary>
-        public bool PerformItemClick(View view, int position, long id)
+        public virtual bool PerformItemClick(View view, int position, long id)
         {
             if (ItemClick == null)
                 return false;
@@ -557,6 +557,9 @@ namespace Android.Widget
         public event EventHandler<ScrollEventArgs> Scroll;
         public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
 
+        /// <summary>The host's swipe to the end: with nothing measured, every row is in view.</summary>
+        internal void ScrollToEnd() => Scroll?.Invoke(this, new ScrollEventArgs(this, 0, ChildCount, ChildCount));
+
 
         public class ScrollEventArgs : EventArgs
         {
@@ -622,6 +625,13 @@ namespace Android.Widget
         protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public void SetSelection(int position, bool animate) => SetSelection(position);
+
+        /// <summary>A tap on an item of the opened spinner selects it.</summary>
+        public override bool PerformItemClick(View view, int position, long id)
+        {
+            SetSelection(position);
+            return true;
+        }
     }
 
     public class RadioGroup : LinearLayout

@@ -97,7 +97,8 @@ namespace TORRINOR.Server
             };
         }
 
-        object InterpreterInfo(Call c, int interpreterId)
+        /// <summary>The call as the interpreter's device on this connection sees it: its own call unless another device took it.</summary>
+        object InterpreterInfo(Call c, int interpreterId, string connectionId = null)
         {
             if (c == null)
                 return new { CallId = 0 };
@@ -106,7 +107,7 @@ namespace TORRINOR.Server
             return new
             {
                 CallId = c.Id, c.AccountUniqueId, c.IsVideo, c.VideoRoomId, Timeout = _s.Settings.CallTimeout, TimePassed = (int)(DateTime.UtcNow - c.TimeRequested).TotalSeconds,
-                c.TimeConnected, c.Duration, DurationString = c.Duration.ToString(@"hh\:mm\:ss"), IsGSM = false, IsCurrentDeviceCall = true, IsScheduledCall = c.IsScheduled,
+                c.TimeConnected, c.Duration, DurationString = c.Duration.ToString(@"hh\:mm\:ss"), IsGSM = false, IsCurrentDeviceCall = c.InterpreterConnectionId == null || c.InterpreterConnectionId == connectionId, IsScheduledCall = c.IsScheduled,
                 TwilioAccessToken = $"stand-in-token-{c.Id}-{interpreterId}", ThirdPartyDialingEnabled = true, IsThirdPartyParticipantsLimitReached = LimitReached(c),
                 LanguageFromName = _s.Lang(c.LanguageFromId)?.EnglishName, LanguageToName = _s.Lang(c.LanguageToId)?.EnglishName, ServiceTypeName = _s.Svc(c.ServiceTypeId)?.Name,
                 c.LanguageFromId, c.LanguageToId, c.ServiceTypeId, ClientDeviceId = client?.ConnectionId, InterpreterDeviceId = _s.UserById(interpreterId)?.ConnectionId,
@@ -118,17 +119,20 @@ namespace TORRINOR.Server
         void ToClient(Call c, int path) => _push.User<ClientHub>(c.ClientUserId, "changeState", new { PathName = path, CallInfo = ClientInfo(c) });
 
         void ToInterpreter(Call c, int interpreterId, int path)
-            => _push.User<InterpreterHub>(interpreterId, "changeState", new { PathName = path, CallInfo = InterpreterInfo(c, interpreterId) });
+        {
+            foreach (var connectionId in InterpreterConnections.TryGetValue(interpreterId, out var set) ? set.ToList() : new List<string>())
+                _push.Connection<InterpreterHub>(connectionId, "changeState", new { PathName = path, CallInfo = InterpreterInfo(c, interpreterId, connectionId) });
+        }
 
         /// <summary>The state the user's app should be in now (answer to GoOnline and RestoreState).</summary>
-        public object State(User u, bool interpreterSide)
+        public object State(User u, bool interpreterSide, string connectionId = null)
         {
             var c = Active(u.Id);
             if (interpreterSide)
             {
                 c = c?.InterpreterUserId == u.Id ? c : null;
                 var path = c == null ? Connected : c.Phase == CallPhase.Offered ? RestoreIncoming : RestoreInProgress;
-                return new { PathName = path, CallInfo = InterpreterInfo(c, u.Id) };
+                return new { PathName = path, CallInfo = InterpreterInfo(c, u.Id, connectionId) };
             }
             c = c?.ClientUserId == u.Id ? c : null;
             return new { PathName = c == null ? Connected : c.Phase == CallPhase.Offered ? RestoreCalling : RestoreInProgress, CallInfo = ClientInfo(c) };
@@ -228,7 +232,8 @@ namespace TORRINOR.Server
 
         Call Mine(User u, int callId) => _s.Calls.FirstOrDefault(c => c.Id == callId && c.Phase != CallPhase.Ended && (c.ClientUserId == u.Id || c.InterpreterUserId == u.Id));
 
-        public object Pick(User u, int callId)
+        /// <summary>The interpreter's device on connectionId takes the call.</summary>
+        public object Pick(User u, int callId, string connectionId = null)
         {
             var c = Mine(u, callId);
             if (c == null || c.Phase != CallPhase.Offered || c.InterpreterUserId != u.Id)
@@ -236,6 +241,7 @@ namespace TORRINOR.Server
             c.Phase = CallPhase.Connected;
             c.Status = 2;
             c.TimeConnected = DateTime.UtcNow;
+            c.InterpreterConnectionId = connectionId;
             c.VideoRoomId = c.IsVideo ? "room-" + c.Id : null;
             var a = _s.AppointmentById(c.AppointmentId ?? 0);
             if (a != null && a.StateId == 5)
@@ -246,6 +252,8 @@ namespace TORRINOR.Server
             ToClient(c, CallAccepted);
             ToInterpreter(c, u.Id, CallAccepted);
             ToClient(c, CallConnected);
+            // The client's state machine waits in Connecting after CallConnected until the call is reported in progress.
+            ToClient(c, RestoreInProgress);
             ToInterpreter(c, u.Id, CallConnected);
             if (c.IsVideo)
                 _push.User<InterpreterHub>(u.Id, "videoClientIsReady");
@@ -260,7 +268,8 @@ namespace TORRINOR.Server
             End(c, true);
             c.IsRedialRefused = c.IsRedial;
             ToInterpreter(c, u.Id, CallRefused);
-            ToClient(c, CallRefused);
+            // The client's app, searching, takes the refused call as lost (a redial one as IsRedialRefused).
+            ToClient(c, CallLost);
             return Ok();
         }
 
@@ -285,7 +294,7 @@ namespace TORRINOR.Server
             return Ok();
         }
 
-        /// <summary>Offers a video call that is still ringing to the next available interpreter.</summary>
+        /// <summary>Rolls a video call that is still ringing over to audio, offered to the next available interpreter.</summary>
         public object Rollover(User u, int callId)
         {
             var c = Mine(u, callId);
@@ -295,6 +304,7 @@ namespace TORRINOR.Server
             if (next == null)
                 return Fail("No other interpreter is available right now.");
             ToInterpreter(c, c.InterpreterUserId.Value, CallLost);
+            c.IsVideo = false;
             Offer(c, next);
             return Ok();
         }
@@ -333,10 +343,10 @@ namespace TORRINOR.Server
             return Ok();
         }
 
-        /// <summary>A guest who opened the call's join link asks to be let in (status Requested).</summary>
+        /// <summary>A guest who opened the call's join link asks to be let in (status Requested); a guest has no account, so is anonymous.</summary>
         public Participant RequestJoin(Call c, string name)
         {
-            var p = new Participant { CallId = c.Id, ParticipantId = _s.NextId(), StatusId = 1, Name = name, IsActive = true, IsAnonymous = string.IsNullOrEmpty(name) };
+            var p = new Participant { CallId = c.Id, ParticipantId = _s.NextId(), StatusId = 1, Name = name, IsActive = true, IsAnonymous = true };
             p.Identity = "participant-" + p.ParticipantId;
             c.Participants.Add(p);
             Update(p);
@@ -498,7 +508,7 @@ namespace TORRINOR.Server
         public InterpreterHub(Store s, CallFlow flow, Push push) : base(s, flow, push) { }
 
         protected override Dictionary<int, HashSet<string>> Connections => Flow.InterpreterConnections;
-        protected override void SendState(User u) => Push.Connection<InterpreterHub>(Context.ConnectionId, "changeState", Flow.State(u, true));
+        protected override void SendState(User u) => Push.Connection<InterpreterHub>(Context.ConnectionId, "changeState", Flow.State(u, true, Context.ConnectionId));
 
         /// <summary>Toggles availability for on-demand calls; the answer comes on updatesHub.</summary>
         public object SwitchEnabled() => Locked(u =>
@@ -512,9 +522,9 @@ namespace TORRINOR.Server
         });
 
         public object TwilioClientReady() => CallFlow.Ok();
-        public object PickCall(int callId) => Locked(u => Flow.Pick(u, callId));
+        public object PickCall(int callId) => Locked(u => Flow.Pick(u, callId, Context.ConnectionId));
         public object RefuseCall(int callId) => Locked(u => Flow.Refuse(u, callId));
-        public object PickCallWhenConnected(int callId) => Locked(u => Flow.Pick(u, callId));
+        public object PickCallWhenConnected(int callId) => Locked(u => Flow.Pick(u, callId, Context.ConnectionId));
         public object RefuseCallWhenConnected(int callId) => Locked(u => Flow.Refuse(u, callId));
     }
 

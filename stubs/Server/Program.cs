@@ -121,7 +121,7 @@ namespace TORRINOR.Server
             Push.Account(userAccountId, "updateProfile", Data.Profile(user));
         });
 
-        /// <summary>Adds a note to the appointment from the author (a user, or a name) and tells the other users (newNoteCreated).</summary>
+        /// <summary>Adds a note to the appointment from the author (a user, or a name) and tells the appointment's users (newNoteCreated).</summary>
         public async Task<int> NewNote(int appointmentId, string text, int? authorUserAccountId = null, string authorName = "Dispatcher")
         {
             Note note = null;
@@ -132,6 +132,12 @@ namespace TORRINOR.Server
             });
             return note.Id;
         }
+
+        /// <summary>Tells the user's apps that a language policy changed (updatesHub policyChanged, policyCreated or policyDeleted).</summary>
+        public Task SendPolicyChange(int userAccountId, int policyId, string change = "policyChanged") => Locked(() => Push.Account(userAccountId, change, new { PolicyId = policyId }));
+
+        /// <summary>Tells the user's updatesHub connections to stop (forceStop).</summary>
+        public Task SendForceStop(int userAccountId) => Locked(() => Push.Account(userAccountId, "forceStop"));
 
         /// <summary>Sends updatesHub updateData(ClientDataTypeEnum) to the user.</summary>
         public Task UpdateData(int userAccountId, int clientDataType) => Locked(() => Push.Account(userAccountId, "updateData", clientDataType));

@@ -219,7 +219,7 @@ namespace TORRINOR.Server
             a.Signatures.RemoveAll(x => x.UserAccountId == userId && userId != null);
             a.Signatures.Add(new Signature
             {
-                Id = r.S.NextId(), UserAccountId = userId, Name = string.IsNullOrEmpty(name) ? required?.FullName : name, DateCreated = DateTime.UtcNow,
+                Id = r.S.NextId(), UserAccountId = userId, Name = required?.FullName ?? name, DateCreated = DateTime.UtcNow,
                 Data = r.FileBytes
             });
             r.S.AddHistory(a, 62, r.User);
@@ -236,7 +236,7 @@ namespace TORRINOR.Server
                     AppointmentId = x.a.Id, x.a.AccountUniqueId, AppointmentDate = x.a.StartTime, InterpreterCompanyName = r.S.DefaultCompany(r.User)?.Name,
                     AppointmentStateId = x.a.StateId, LastNotes = x.notes.Take(3).Select(n => r.S.NoteJson(n, r.User))
                 }));
-            var page = Page(blocks, Query(r), null);
+            var page = Page(blocks, Query(r), null, ("Date", "AppointmentDate"));
             page["TotalNewNotes"] = r.S.Notes.Count(n => r.S.IsNew(n, r.User) && r.S.Sees(r.S.AppointmentById(n.AppointmentId), r.User));
             return Ok(page);
         }
@@ -265,13 +265,13 @@ namespace TORRINOR.Server
             return Ok();
         }
 
-        /// <summary>Stores a note and tells the appointment's other users (updatesHub newNoteCreated).</summary>
+        /// <summary>Stores a note and tells the appointment's users, the author's apps too (updatesHub newNoteCreated).</summary>
         public static Note AddNote(Store s, Push push, Appointment a, User author, string authorName, string text)
         {
             var n = new Note { Id = s.NextId(), AppointmentId = a.Id, UserAccountId = author?.Id, AuthorName = authorName, Text = text, CreatedDate = DateTime.UtcNow };
             s.Notes.Add(n);
             s.AddHistory(a, 25, author);
-            foreach (var id in s.Parties(a, author?.Id))
+            foreach (var id in s.Parties(a, null))
                 push.Account(id, "newNoteCreated", s.NoteJson(n, s.UserById(id)));
             return n;
         }

@@ -108,7 +108,7 @@ namespace TORRINOR.Mobile.Android.Screens
 
             // Shows any validation error that RecoverPassword has already recorded; success is
             // handled in the PasswordReseted handler.
-            ValidationHelper.CheckOrShowError();
+            ValidationHelper.CheckOrShowError(showUnauthenticated: true);
         }
 
         private void ViewModelOnPasswordReseted(object sender, EventArgs e)
@@ -122,7 +122,7 @@ namespace TORRINOR.Mobile.Android.Screens
 
             // The screen closes only when the recorded result holds no error; otherwise the error
             // is shown and the user stays on the form.
-            if (ValidationHelper.CheckOrShowError() == true)
+            if (ValidationHelper.CheckOrShowError(showUnauthenticated: true) == true)
             {
                 CloseScreen();
             }

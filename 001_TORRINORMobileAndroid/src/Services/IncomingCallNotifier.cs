@@ -7,13 +7,13 @@ namespace TORRINOR.Mobile.Android.Services
 {
     /// <summary>
     /// Starts IncomingCallBackgroundService with either the show or the dismiss action.
-    /// HasIncomingCall always returns false.
+    /// HasIncomingCall is true while that service runs (from show until dismiss).
     /// </summary>
     public class IncomingCallNotifier : IIncomingCallNotifier
     {
         private readonly Context _context;
 
-        public bool HasIncomingCall => false;
+        public bool HasIncomingCall => TorrinorApp.IsServiceRunning(typeof(IncomingCallBackgroundService));
 
         public IncomingCallNotifier(Context context)
         {

@@ -49,6 +49,10 @@ namespace TORRINOR.Mobile.Common.Constants
         /// </summary>
         public const string StagingServerUrl = "https://staging.interpretapp.example/";
         public const string QAServerUrl = "https://qa.interpretapp.example/";
+        /// <summary>
+        /// The push provider's API, where devices are registered (api/v1/players).
+        /// </summary>
+        public const string PushProviderUrl = "https://onesignal.com/";
 
         /// <summary>
         /// 20 * 1000 = 20000 milliseconds, 20 seconds.

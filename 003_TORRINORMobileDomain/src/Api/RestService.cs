@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using TORRINOR.Mobile.Common;
 using TORRINOR.Mobile.Domain.Api.Base;
 using TORRINOR.Mobile.Domain.Api.Interfaces;
 using TORRINOR.Mobile.Domain.Api.Models;
@@ -393,10 +394,10 @@ namespace TORRINOR.Mobile.Domain.Api
 
         public ApiResult<AddDeviceResponseModel> OneSignalAddDevice(AddDeviceRequestModel model)
         {
-            // This is a fixed external OneSignal address, not BaseUrl, yet it goes through the
+            // This is the push provider's address (a setting), not BaseUrl, yet it goes through the
             // same ExecuteRequest path, so the user's AuthorizationToken is still supplied to the
             // base class.
-            var result = ExecuteRequest<AddDeviceResponseModel>("https://onesignal.com/api/v1/players", HttpMethod.Post, model);
+            var result = ExecuteRequest<AddDeviceResponseModel>($"{ApplicationSettings.PushProviderUrl}api/v1/players", HttpMethod.Post, model);
 
             // Any non-200 status is turned into null, so callers get no error details. Callers
             // must check for null rather than inspect the status code.

@@ -171,7 +171,9 @@ namespace TORRINOR.Mobile.Domain.Services
                 _appInfoService.Save();
 
                 // Subscribers load the reference data (dictionaries, quick dial, memberships) from
-                // this payload, so it fires only after the user and branding are stored.
+                // this payload, so it fires only after the user and branding are stored. Cache
+                // marks left by calls still running at the last sign-out are dropped first.
+                CacheStateManager.CleanCache();
                 UserSignIn?.Invoke(this, new InitialDataResponseModel
                 {
                     UserAccountId = model.Data.UserAccountId,
@@ -488,6 +490,7 @@ namespace TORRINOR.Mobile.Domain.Services
                     if (ApplicationSettings.IsBrandingEnabled)
                         await _brandingService.SaveBrandingSettings(model.Data?.Branding);
 
+                    CacheStateManager.CleanCache();
                     UserSignIn?.Invoke(this, model.Data);
                 }
                 else

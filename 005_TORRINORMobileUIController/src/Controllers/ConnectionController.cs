@@ -607,6 +607,10 @@ namespace TORRINOR.Mobile.UIController.Controllers
         {
             if (ApplicationSettings.ApplicationType == Common.Enums.ApplicationType.Interpreter)
             {
+                // A hub that SwitchEnabled has already connected gets no connect loop, so it is
+                // announced here.
+                if (_callFlowService.IsConnected)
+                    CallFlowHubConnected?.Invoke(this, new EventArgs());
                 // Ignores the application state so an interpreter in the background still gets its
                 // call flow hub back.
                 RestoreCallFlowHubConnection(true);

@@ -202,6 +202,7 @@ namespace TORRINOR.Mobile.UIController.Managers {
                 .Permit(CallerModulePathEnum.CallMadeForInterpreter, ClientCallerStateEnum.Calling)
                 .Permit(CallerModulePathEnum.CallAccepted, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallLost, ClientCallerStateEnum.Connecting)
+                .Permit(CallerModulePathEnum.CallFailedToConnect, ClientCallerStateEnum.Connecting)
                 .Permit(CallerModulePathEnum.CallConnected, ClientCallerStateEnum.Connecting);
 
             _stateMachine.Configure(ClientCallerStateEnum.Searching)

@@ -190,7 +190,7 @@ namespace TORRINOR.Mobile.UIController.Models
 
 					// Runs after the provider call so that errors it recorded are shown to the
 					// user.
-					ValidationHelper.CheckOrShowError();
+					ValidationHelper.CheckOrShowError(showUnauthenticated: true);
 				});
 		}
 
@@ -224,7 +224,7 @@ namespace TORRINOR.Mobile.UIController.Models
 				{
 					await _userService.SignInWithMicrosoft(url);
 
-					ValidationHelper.CheckOrShowError();
+					ValidationHelper.CheckOrShowError(showUnauthenticated: true);
 				});
 		}
 	}

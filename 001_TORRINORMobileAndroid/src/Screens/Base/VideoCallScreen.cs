@@ -1575,7 +1575,7 @@ namespace TORRINOR.Mobile.Android.Screens.Base
             }
             else
             {
-                if (e.Item1.IsAnonymous == true && e.Item1.StatusId == ThirdPartyDialStatusEnum.Connected)
+                if (e.Item1.IsAnonymous == true && e.Item1.StatusId == ThirdPartyDialStatusEnum.Requested)
                 {
                     AddParticipantConfirmation(e.Item1);
                 }

@@ -438,9 +438,9 @@ namespace TORRINOR.Mobile.Android.Screens.Interpreter
         {
             if (IsDeactivated) return;
 
-            // Index 3 is the Expenses item, counting from Accounts at 0, so the note badge lands
-            // by item position and moves if the menu is reordered.
-            MenuData?.SetBadge(3, ViewModel.NewNotesCount);
+            // Index 2 is the Notes item, counting from Accounts at 0; the badge lands by item
+            // position and moves if the menu is reordered.
+            MenuData?.SetBadge(2, ViewModel.NewNotesCount);
         }
 
         protected override void OnModelPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)

@@ -26,23 +26,19 @@ namespace TORRINOR.Mobile.UIController.Models.Dialogs
         public static SelectionDialogModel GetOrCreate(string title, string message,
             IEnumerable<(string id, string label)> options)
         {
-            // The builder is cached on the first call only. Title, message and options passed on
-            // later calls are ignored.
-            if (_builder == null)
-            {
-                _builder = DialogModelBuilder.Create(ID)
-                    .SetPriority(2)
-                    .SetCancelable(true)
-                    .SetTitle(title)
-                    .SetMessage(message);
+            // A new builder on every call, so each caller's title, message and options are shown.
+            _builder = DialogModelBuilder.Create(ID)
+                .SetPriority(2)
+                .SetCancelable(true)
+                .SetTitle(title)
+                .SetMessage(message);
 
-                int index = 0;
-                foreach (var option in options)
-                {
-                    // Positivity follows the option order: the first option gets 0, the second 1,
-                    // and so on.
-                    _builder.AddButton(new ButtonData() { Id = option.id, Label = option.label, Positivity = index++ });
-                }
+            int index = 0;
+            foreach (var option in options)
+            {
+                // Positivity follows the option order: the first option gets 0, the second 1,
+                // and so on.
+                _builder.AddButton(new ButtonData() { Id = option.id, Label = option.label, Positivity = index++ });
             }
 
             return DialogModelFactory.GetOrCreate<SelectionDialogModel>(_builder);
