@@ -292,13 +292,17 @@ namespace TORRINOR.Tests
         /// <summary>Taps the choice with this title in the selection dialog.</summary>
         static void Choose(string title) => AndroidHost.Tap((View)Screen.Get<TextView>(title).Parent);
 
-        /// <summary>Taps the drawer's row with this title once it shows.</summary>
+        /// <summary>Taps the drawer's row with this title, found and tapped at once (Home rebuilds the menu as it loads).</summary>
         static void TapMenu(string title)
         {
             var list = PhoneApp.Shown<ListView>("lst_menu_items");
-            View row = null;
-            PhoneApp.Until(() => (row = Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(r => r.IsShown && Has(r, title))) != null);
-            AndroidHost.Tap(row);
+            PhoneApp.Until(() => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(r => r.IsShown && Has(r, title)) is View row && Tapped(row));
+        }
+
+        static bool Tapped(View view)
+        {
+            AndroidHost.Tap(view);
+            return true;
         }
 
         static bool Has(View view, string text) =>
@@ -321,7 +325,7 @@ namespace TORRINOR.Tests
 
         void Locked(Action<Store> change) => Locked(d => { change(d); return 0; });
 
-        /// <summary>The app's server list as the production setting gives it, here two stand-in servers.</summary>
+        /// <summary>The server list as production gives it, here two stand-in servers.</summary>
         sealed class TwoServers : IAppInfoService
         {
             readonly List<ServerConfig> _servers;

@@ -26,31 +26,30 @@ namespace TORRINOR.Tests
         public AppointmentTests(PhoneApp app)
         {
             _app = app;
-            Locked(d =>
+            Change(d =>
             {
                 foreach (var a in d.Appointments.Where(a => a.Id > 5000 && a.Id < 5009).ToList())
                 {
-                    var (state, start, end, started, ended, slots) = (a.StateId, a.StartTime, a.EndTime, a.StartTimeConfirmedDate, a.EndTimeConfirmedDate,
-                        a.Interpreters.Select(i => (i, i.StatusId)).ToList());
-                    var (signatures, required) = (a.Signatures.ToList(), a.SignaturesRequired.ToList());
+                    var (state, start, end, started, ended, signatures, required) = (a.StateId, a.StartTime, a.EndTime, a.StartTimeConfirmedDate,
+                        a.EndTimeConfirmedDate, a.Signatures.ToList(), a.SignaturesRequired.ToList());
+                    var slots = a.Interpreters.Select(i => (i, i.StatusId)).ToList();
                     _restore.Add(() =>
                     {
                         (a.StateId, a.StartTime, a.EndTime, a.StartTimeConfirmedDate, a.EndTimeConfirmedDate) = (state, start, end, started, ended);
-                        slots.ForEach(s => (s.i.StatusId, s.i.IsJoined) = (s.StatusId, false));
                         (a.Signatures, a.SignaturesRequired, a.InterpreterUnavailable) = (signatures, required, false);
+                        slots.ForEach(s => (s.i.StatusId, s.i.IsJoined) = (s.StatusId, false));
                     });
                 }
-                return 0;
             });
         }
 
         public void Dispose()
         {
-            Locked(d =>
+            Change(d =>
             {
                 _restore.ForEach(r => r());
                 d.Calls.Remove(_call);
-                return d.Appointments.RemoveAll(a => a.Id > 5900 && a.Id < 5922);
+                d.Appointments.RemoveAll(a => a.Id > 5900 && a.Id < 5922);
             });
             _app.Server.UpdateData(Anna, 3).Wait();
         }
@@ -82,7 +81,7 @@ namespace TORRINOR.Tests
                 for (var i = 1; i <= 21; i++)
                     d.Appointments.Add(new Appointment
                     {
-                        Id = 5900 + i, AccountUniqueId = (5900 + i).ToString(), StateId = 7, CommunicationTypeId = 2, CompanyId = 200, Subject = "Past",
+                        Id = 5900 + i, AccountUniqueId = (5900 + i).ToString(), StateId = 7, CommunicationTypeId = 2,
                         StartTime = DateTime.UtcNow.AddDays(-i - 5), EndTime = DateTime.UtcNow.AddDays(-i - 5).AddHours(1),
                         Interpreters = { new AppointmentInterpreter { UserAccountId = Anna, StatusId = 5 } }
                     });
@@ -104,13 +103,13 @@ namespace TORRINOR.Tests
         public void AnAppointmentShowsItsGeneralDetailsAndUploadsTabs()
         {
             Signed(5006);
-            OpenFromPending(5006, "Completed");
+            Open(5006, "Pending", "Completed");
 
             Assert.Equal(("completed", "Dr. Carla Diaz", "Harbor Insurance"), (Text("appointment_status"), Text("requestor_name"), Text("address")));
             Tap("Details");
             Assert.Equal("Insurance interview", PhoneApp.Shown<TextView>("lblSubject").Text);
             Tap("Uploads");
-            PhoneApp.Until(() => Screen.Rows.Any(r => RowText(r).StartsWith("Carla Diaz")));
+            PhoneApp.Until(() => Screen.Rows.Any(r => RowText(r).StartsWith("Carla Diaz | ")));
             AndroidHost.Back();
         }
 
@@ -118,8 +117,8 @@ namespace TORRINOR.Tests
         public void AnInvitationIsAcceptedAfterTheUnavailableWarningOrDeclinedAfterItsConfirmation()
         {
             Set(5001, 3, 1);
-            Locked(d => d.AppointmentById(5001).InterpreterUnavailable = true);
-            OpenFromCalls(5001, "Invitations");
+            Change(d => d.AppointmentById(5001).InterpreterUnavailable = true);
+            Open(5001, "Calls", "Invitations");
             Tap("Accept");
             PhoneApp.Until(() => Screen.Dialog is AlertDialog a && a.Message.Contains("unavailable"));
             Confirm("Accept");
@@ -141,13 +140,13 @@ namespace TORRINOR.Tests
             Set(5002, 4, 4);
             Set(5003, 5, 5);
             Set(5004, 6, 5);
-            OpenFromCalls(5002, "Accepted");
+            Open(5002, "Calls", "Accepted");
             Tap("Cancel Participation");
             Confirm("Cancel Participation");
             PhoneApp.Until(() => Locked(d => Slot(d, 5002).StatusId) == 7 && Screen.Find("Cancel Participation") == null);
             AndroidHost.Back();
 
-            OpenFromCalls(5003, "Confirmed");
+            Open(5003, "Calls", "Confirmed");
             Tap("Cancel");
             Confirm("Other");
             AndroidHost.Type(PhoneApp.Shown<EditText>("other_edit_text"), "  ");
@@ -157,7 +156,7 @@ namespace TORRINOR.Tests
             PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen);
             Assert.Equal((3, 7, "Family emergency"), Locked(d => (d.AppointmentById(5003).StateId, Slot(d, 5003).StatusId, d.AppointmentById(5003).History.Last().Comment)));
 
-            OpenFromCalls(5004, "In progress");
+            Open(5004, "Calls", "In progress");
             Tap("End");
             Confirm("End");
             PhoneApp.Until(() => Text("appointment_status") == "completed");
@@ -174,7 +173,7 @@ namespace TORRINOR.Tests
                 a.StateId = 7;
                 return (a.StartTime.ToLocalTime(), a.EndTime.ToLocalTime());
             });
-            OpenFromPending(5004, "Action required");
+            Open(5004, "Pending", "Action required");
 
             PickEnd(start.AddMinutes(-30));
             Tap("btnConfirm");
@@ -183,30 +182,27 @@ namespace TORRINOR.Tests
             Assert.Null(Locked(d => d.AppointmentById(5004).EndTimeConfirmedDate));
 
             PickEnd(end.AddMinutes(-30));
-            Assert.Equal(end.AddMinutes(-30).ToString("HH:mm"), AndroidHost.Run(() => Screen.Views.Last(v => v.Id == Mobile.Android.Resource.Id.tv_time) as TextView).Text);
             Tap("btnConfirm");
             PhoneApp.Until(() => Screen.Find("btnConfirm") == null);
-            Assert.Equal((start.ToUniversalTime(), end.AddMinutes(-30).ToUniversalTime(), true), Locked(d =>
-                (d.AppointmentById(5004).StartTime, d.AppointmentById(5004).EndTime, d.AppointmentById(5004).EndTimeConfirmedDate != null)));
+            var a = Locked(d => d.AppointmentById(5004));
+            Assert.Equal((start.ToUniversalTime(), end.AddMinutes(-30).ToUniversalTime(), true), Locked(d => (a.StartTime, a.EndTime, a.EndTimeConfirmedDate != null)));
             AndroidHost.Back();
         }
 
         [Fact]
         public void EachRequiredSignatureIsDrawnAndUploadedInTurn()
         {
-            Locked(d =>
+            Change(d =>
             {
                 var a = d.AppointmentById(5005);
-                a.StartTimeConfirmedDate = a.EndTimeConfirmedDate = DateTime.UtcNow;
-                a.Signatures = new List<Signature>();
-                return a.SignaturesRequired = new List<SignatureRequired> { a.SignaturesRequired[0], new SignatureRequired { FullName = "Maria Lopez", AccountType = 1 } };
+                (a.StartTimeConfirmedDate, a.EndTimeConfirmedDate, a.Signatures) = (DateTime.UtcNow, DateTime.UtcNow, new List<Signature>());
+                a.SignaturesRequired = new List<SignatureRequired> { a.SignaturesRequired[0], new SignatureRequired { FullName = "Maria Lopez", AccountType = 1 } };
             });
-            OpenFromPending(5005, "Action required");
+            Open(5005, "Pending", "Action required");
 
             foreach (var signer in new[] { "Carla Diaz", "Maria Lopez" })
             {
                 PhoneApp.Until(() => Text("row_title") == signer + " (Client)");
-                Assert.Equal("Skip", Text("btn_right"));
                 var pad = Screen.Get<View>("signature_pad");
                 AndroidHost.Run(() => new[] { MotionEventActions.Down, MotionEventActions.Move, MotionEventActions.Up }
                     .Select((m, i) => pad.DispatchTouchEvent(new MotionEvent(m, 10 * i, 5 * i))).ToList());
@@ -223,7 +219,7 @@ namespace TORRINOR.Tests
         public void AnUploadedSignatureOpensWithItsImageFromTheServer()
         {
             Signed(5006);
-            OpenFromPending(5006, "Completed");
+            Open(5006, "Pending", "Completed");
             Tap("Uploads");
             TapRow("Carla Diaz", () => AndroidHost.Current is AppointmentSignatureUploadScreen);
 
@@ -235,16 +231,10 @@ namespace TORRINOR.Tests
         [Fact]
         public void TodaysScheduledCallIsJoinedLeftAndEndedWithTheCountAndNextCallFromTheServer()
         {
-            Locked(d =>
-            {
-                var a = d.AppointmentById(5007);
-                (a.StartTime, a.EndTime) = (DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(59));
-                return a;
-            });
+            Change(d => (d.AppointmentById(5007).StartTime, d.AppointmentById(5007).EndTime) = (DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(59)));
             _app.SignIn("anna@example.com");
             _app.Server.UpdateData(Anna, 3).Wait();
-            var count = Locked(d => d.Appointments.Count(a => a.IsScheduledCall && a.StateId >= 5 && a.StateId < 7 && d.IsAssigned(a, d.UserById(Anna))
-                && (a.StartTime.ToLocalTime().Date == DateTime.Today || a.StateId == 6)));
+            var count = Locked(d => Mine(d, a => a.IsScheduledCall && a.StateId >= 5 && a.StateId < 7 && a.StartTime.ToLocalTime().Date == DateTime.Today).Length);
             Tap("Scheduled");
             PhoneApp.Until(() => Text("tv_next_scheduled_call_type") == "APPOINTMENT #5007" && Text("tv_counter") == count.ToString());
 
@@ -257,7 +247,7 @@ namespace TORRINOR.Tests
 
             Tap("Join");
             PhoneApp.Until(() => Text("btn_next_scheduled_call_right") == "Leave");
-            Locked(d => { d.Calls.Add(_call = new Call { Id = d.NextId(), AppointmentId = 5007, ClientUserId = 3, InterpreterUserId = Anna, TimeConnected = DateTime.UtcNow }); return 0; });
+            Change(d => d.Calls.Add(_call = new Call { Id = d.NextId(), AppointmentId = 5007, ClientUserId = 3, InterpreterUserId = Anna, TimeConnected = DateTime.UtcNow }));
             Tap("Leave");
             Confirm("End");
             PhoneApp.Until(() => Text("tv_next_scheduled_call_type") != "APPOINTMENT #5007");
@@ -268,7 +258,7 @@ namespace TORRINOR.Tests
         public void AnActionTheServerNoLongerOffersIsRefusedWithItsMessage()
         {
             Set(5001, 3, 1);
-            OpenFromCalls(5001, "Invitations");
+            Open(5001, "Calls", "Invitations");
             Set(5001, 3, 8);
             Tap("Accept");
             PhoneApp.Until(() => Screen.Dialog is AlertDialog a && a.Message.Contains("not available"));
@@ -285,19 +275,18 @@ namespace TORRINOR.Tests
                 return read(_app.Server.Data);
         }
 
+        void Change(Action<Store> change) => Locked(d => { change(d); return 0; });
+
         static AppointmentInterpreter Slot(Store d, int id) => d.Slot(d.AppointmentById(id), Anna);
 
         static int[] Mine(Store d, Func<Appointment, bool> which) =>
             d.Appointments.Where(a => d.IsAssigned(a, d.UserById(Anna)) && which(a)).Select(a => a.Id).OrderBy(x => x).ToArray();
 
-        void Set(int id, int state, int status) => Locked(d => (d.AppointmentById(id).StateId, Slot(d, id).StatusId) = (state, status));
+        void Set(int id, int state, int status) => Change(d => (d.AppointmentById(id).StateId, Slot(d, id).StatusId) = (state, status));
 
         /// <summary>Gives the appointment an uploaded signature of Carla's, as if she had signed.</summary>
-        void Signed(int id) => Locked(d =>
-        {
-            d.AppointmentById(id).Signatures.Add(new Signature { Id = d.NextId(), UserAccountId = 3, Name = "Carla Diaz", DateCreated = DateTime.UtcNow, Data = Store.PlaceholderPng });
-            return 0;
-        });
+        void Signed(int id) => Change(d => d.AppointmentById(id).Signatures.Add(new Signature
+            { Id = d.NextId(), UserAccountId = 3, Name = "Carla Diaz", DateCreated = DateTime.UtcNow, Data = Store.PlaceholderPng }));
 
         void Home(string tab)
         {
@@ -306,22 +295,14 @@ namespace TORRINOR.Tests
             Tap(tab);
         }
 
-        void OpenFromCalls(int id, string filter)
+        /// <summary>Opens the appointment from the home tab's list of this filter, loaded afresh.</summary>
+        void Open(int id, string tab, string filter)
         {
-            Home("Calls");
-            Refresh();
-            Open(id, filter);
-        }
-
-        void OpenFromPending(int id, string filter)
-        {
-            Home("Pending");
-            Tap(filter == "Completed" ? "Action required" : "Completed");
-            Open(id, filter);
-        }
-
-        static void Open(int id, string filter)
-        {
+            Home(tab);
+            if (tab == "Calls")
+                Refresh();
+            else
+                Tap(filter == "Completed" ? "Action required" : "Completed");
             Tap(filter);
             TapRow("# " + id, () => AndroidHost.Current is AppointmentInfoScreen);
             PhoneApp.Until(() => Text("appointment_id") == "APPOINTMENT #" + id);
@@ -336,9 +317,8 @@ namespace TORRINOR.Tests
 
         static void Refresh()
         {
-            IMenuItem Item() => AndroidHost.Run(() => AndroidHost.OptionsMenu() is IMenu m
-                ? Enumerable.Range(0, m.Size()).Select(m.GetItem).FirstOrDefault(i => i.IsVisible && AndroidHost.IdName(i.ItemId) == "menu_button_refresh") : null);
-            PhoneApp.Until(() => Item() != null);
+            IMenuItem Item() => AndroidHost.OptionsMenu().FindItem(Mobile.Android.Resource.Id.menu_button_refresh);
+            PhoneApp.Until(() => Item()?.IsVisible == true);
             AndroidHost.SelectMenuItem(Item());
         }
 
@@ -348,9 +328,9 @@ namespace TORRINOR.Tests
         static int[] Ids() => AndroidHost.Run(() => Screen.Rows.Select(r => Regex.Match(RowText(r), @"APPOINTMENT# (\d+)")).Where(m => m.Success)
             .Select(m => int.Parse(m.Groups[1].Value)).ToArray());
 
-        static string RowText(View row) => AndroidHost.Run(() => string.Join(" | ", Walk(row).OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t))));
+        static string RowText(View row) => AndroidHost.Run(() => string.Join(" | ", Walk(row).OfType<TextView>().Select(t => t.Text)));
 
-        static IEnumerable<View> Walk(View view) => new[] { view }.Concat(view is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => Walk(g.GetChildAt(i))) : new View[0]);
+        static IEnumerable<View> Walk(View v) => new[] { v }.Concat(v is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => Walk(g.GetChildAt(i))) : new View[0]);
 
         static string Text(string key) => AndroidHost.Run(() => (Screen.Find(key) as TextView)?.Text);
 

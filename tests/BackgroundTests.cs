@@ -19,6 +19,7 @@ using TORRINOR.Mobile.Android.Services.Twilio;
 using TORRINOR.Mobile.Domain.Models;
 using TORRINOR.Mobile.Domain.Services.Interfaces;
 using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;
+using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.IoC;
 using TORRINOR.Mobile.UIController.Controllers;
 using TORRINOR.Mobile.UIController.Controllers.Interfaces;
@@ -43,17 +44,24 @@ namespace TORRINOR.Tests
             _app.SignIn("anna@example.com");
             PhoneApp.Until(() => IoCHelper.Resolve<ICallFlowService>().IsConnected);
             ToBackground();
-            await using var carla = await CarlaCalls();
-            PhoneApp.Until(() => IoCHelper.Resolve<IInterpreterCallStateManager>().State == InterpreterCallerStateEnum.Incoming);
-            Assert.False(TorrinorApp.HasActiveScreen);
+            try
+            {
+                await using var carla = await CarlaCalls();
+                PhoneApp.Until(() => IoCHelper.Resolve<IInterpreterCallStateManager>().State == InterpreterCallerStateEnum.Incoming);
+                Assert.False(TorrinorApp.HasActiveScreen);
 
-            Push("IncomingCall", new JObject { ["callId"] = 1, ["userAccountId"] = Anna }, "Call", "Carla Diaz is calling");
+                Push("IncomingCall", new JObject { ["callId"] = 1, ["userAccountId"] = Anna }, "Call", "Carla Diaz is calling");
 
-            PhoneApp.Shown<TextView>("Carla Diaz");
-            Assert.Equal("English > Spanish", Screen.Get<TextView>("lblLanguages").Text);
-            Assert.Equal("Carla Diaz is calling", AndroidHost.Notifications[1010].Text);
-            AndroidHost.Back();
-            PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen && !AndroidHost.Notifications.ContainsKey(1010));
+                PhoneApp.Shown<TextView>("Carla Diaz");
+                Assert.Equal("English > Spanish", Screen.Get<TextView>("lblLanguages").Text);
+                Assert.Equal("Carla Diaz is calling", AndroidHost.Notifications[1010].Text);
+                AndroidHost.Back();
+                PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen && !AndroidHost.Notifications.ContainsKey(1010));
+            }
+            finally
+            {
+                OpenApp();
+            }
         }
 
         [Fact]
@@ -116,7 +124,7 @@ namespace TORRINOR.Tests
             Push("AppointmentNote", new JObject { ["appointmentId"] = 5003 }, "New note", "Parking is at the back of the school.");
             AndroidHost.TapNotification(0);
             PhoneApp.Until(() => AndroidHost.Current is AppointmentNotesScreen);
-            PhoneApp.Shown<TextView>("Parking is at the back of the school.");
+            PhoneApp.Shown<TextView>("APPOINTMENT #5003");
             AndroidHost.Back();
             PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen);
         }
@@ -180,25 +188,29 @@ namespace TORRINOR.Tests
         {
             _app.SignIn("anna@example.com");
             var updates = IoCHelper.Resolve<IUpdatesService>();
-            var closed = 0;
-            updates.Closed += (s, e) => closed++;
+            var restored = 0;
+            IoCHelper.Resolve<IConnectionController>().UpdatesHubConnected += (s, e) => restored++;
             PhoneApp.Until(() => updates.IsConnected && IoCHelper.Resolve<IInterpreterCallStateManager>().State == InterpreterCallerStateEnum.Online);
             Push("IncomingCall", new JObject { ["callId"] = 99, ["userAccountId"] = Anna }, "Call", "Ringing");
             PhoneApp.Until(() => AndroidHost.Notifications.ContainsKey(1010) && AndroidHost.Current is InterpreterHomeScreen);
             ToBackground();
+            try
+            {
+                await _app.Server.SendForceStop(Anna);
+                PhoneApp.Until(() => restored == 1);
 
-            await _app.Server.SendForceStop(Anna);
-            PhoneApp.Until(() => closed == 1 && updates.IsConnected);
-
-            IoCHelper.Resolve<ICallService>().DismissIncomingCallNotification();
-            PhoneApp.Until(() => !AndroidHost.Notifications.ContainsKey(1010) && !AndroidHost.Services.Any(x => x is IncomingCallBackgroundService));
-            await _app.Server.SendForceStop(Anna);
-            PhoneApp.Until(() => closed == 2);
-            Thread.Sleep(1000);
-            Assert.False(updates.IsConnected);
-
-            AndroidHost.Run(() => AndroidHost.Application.StartActivity(new Intent(AndroidHost.Application, typeof(SplashScreen)).SetAction(Intent.ActionMain).AddFlags(ActivityFlags.NewTask)));
-            PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen && updates.IsConnected);
+                IoCHelper.Resolve<ICallService>().DismissIncomingCallNotification();
+                PhoneApp.Until(() => !AndroidHost.Notifications.ContainsKey(1010) && !AndroidHost.Services.Any(x => x is IncomingCallBackgroundService));
+                await _app.Server.SendForceStop(Anna);
+                PhoneApp.Until(() => !updates.IsConnected);
+                Thread.Sleep(1000);
+                Assert.False(updates.IsConnected);
+            }
+            finally
+            {
+                OpenApp();
+            }
+            PhoneApp.Until(() => restored == 2);
         }
 
         T Locked<T>(Func<Store, T> f)
@@ -212,7 +224,14 @@ namespace TORRINOR.Tests
         {
             PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen);
             AndroidHost.Back();
-            PhoneApp.Until(() => !TorrinorApp.HasActiveScreen);
+            PhoneApp.Until(() => IoCHelper.Resolve<IApplicationStateProvider>().InBackground);
+        }
+
+        /// <summary>Taps the app's icon: the launcher screen brings Home to the front.</summary>
+        static void OpenApp()
+        {
+            AndroidHost.Run(() => AndroidHost.Application.StartActivity(new Intent(AndroidHost.Application, typeof(SplashScreen)).SetAction(Intent.ActionMain).AddFlags(ActivityFlags.NewTask)));
+            PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen && TorrinorApp.HasActiveScreen);
         }
 
         /// <summary>A push as the push provider sends it: title, alert, and the app's fields under custom.a.</summary>

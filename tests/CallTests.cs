@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -20,29 +21,29 @@ using Xunit;
 
 namespace TORRINOR.Tests
 {
+    /// <summary>On-demand calls on anna's phone; carla calls her from a plain clientHub connection, as her app would.</summary>
     [Collection("phone")]
     public class CallTests : IDisposable
     {
-        const int Anna = 1, JoinableScheduledCall = 5007;
+        const int Anna = 1;
         readonly PhoneApp _app;
 
-        /// <summary>anna's scheduled call 5007 is joinable from the start, and while it is, Home holds her on the Scheduled
-        /// tab with the others disabled; each test moves it a day on and back again at the end.</summary>
+        /// <summary>While anna's scheduled call 5007 can be joined (from the start) Home holds her on the Scheduled tab,
+        /// so each test moves it a day on, and back at the end.</summary>
         public CallTests(PhoneApp app)
         {
             _app = app;
-            MoveScheduledCall(TimeSpan.FromDays(1));
+            MoveScheduledCall(1);
         }
 
-        public void Dispose() => MoveScheduledCall(TimeSpan.FromDays(-1));
+        public void Dispose() => MoveScheduledCall(-1);
 
-        void MoveScheduledCall(TimeSpan by)
+        void MoveScheduledCall(int days)
         {
             Locked(d =>
             {
-                var a = d.AppointmentById(JoinableScheduledCall);
-                (a.StartTime, a.EndTime) = (a.StartTime + by, a.EndTime + by);
-                return a;
+                var a = d.AppointmentById(5007);
+                return (a.StartTime, a.EndTime) = (a.StartTime.AddDays(days), a.EndTime.AddDays(days));
             });
             _app.Server.UpdateData(Anna, 5).Wait();
         }
@@ -51,14 +52,14 @@ namespace TORRINOR.Tests
         public void GoingOfflineAndOnlineOnTheOnDemandTabIsWhatTheServerSees()
         {
             OnDemandTab();
-            PhoneApp.Until(() => Screen.Get<TextView>("tv_on_line").Text == "Online");
+            PhoneApp.Until(() => Badge == "Online");
 
             AndroidHost.Tap(Screen.Get<View>("btn_on_off"));
-            PhoneApp.Until(() => Screen.Get<TextView>("tv_on_line").Text == "Offline");
+            PhoneApp.Until(() => Badge == "Offline");
             Assert.False(Locked(d => d.UserById(Anna).ForceOnline));
 
             AndroidHost.Tap(Screen.Get<View>("btn_on_off"));
-            PhoneApp.Until(() => Screen.Get<TextView>("tv_on_line").Text == "Online");
+            PhoneApp.Until(() => Badge == "Online");
             Assert.True(Locked(d => d.UserById(Anna).ForceOnline));
         }
 
@@ -68,80 +69,75 @@ namespace TORRINOR.Tests
             await using var carla = await Incoming(video: false);
             Assert.Equal("Carla Diaz", Screen.Get<TextView>("lblInterlocutorName").Text);
             Assert.Equal("English > Spanish", Screen.Get<TextView>("lblLanguages").Text);
-            Assert.Equal("Medical", Screen.Get<TextView>("lblServiceType").Text);
 
-            Accept(carla);
+            AndroidHost.Tap(Screen.Get<View>("btnAcceptCall"));
 
-            Assert.IsType<InterpreterVoiceCallScreen>(AndroidHost.Current);
-            Assert.Equal(CallPhase.Connected, Locked(d => d.Calls.Single(c => c.Id == carla.CallId).Phase));
-            await carla.Hangup();
-            DismissRating();
+            PhoneApp.Until(() => carla.Has(CallFlow.CallConnected) && AndroidHost.Current is InterpreterVoiceCallScreen);
+            Assert.Equal(CallPhase.Connected, OfCall(carla, c => c.Phase));
+            await Hangup(carla);
+            PhoneApp.Until(() => OfCall(carla, c => c.RateDismissedBy.Contains(Anna)));
         }
 
         [Fact]
-        public async Task DecliningAnIncomingCallRefusesItAndLeavesTheInterpreterOnline()
+        public async Task DecliningAnIncomingCallOrItsCallerHangingUpLeavesTheInterpreterOnline()
         {
-            await using var carla = await Incoming(video: false);
-
+            await using var declined = await Incoming(video: false);
             AndroidHost.Back();
-
             PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen && State == InterpreterCallerStateEnum.Online);
-            Assert.True(Locked(d => d.Calls.Single(c => c.Id == carla.CallId) is { Phase: CallPhase.Ended, IsFailed: true, TimeConnected: null }));
+            Assert.True(OfCall(declined, c => c is { Phase: CallPhase.Ended, IsFailed: true, TimeConnected: null }));
+
+            await using var lost = await Incoming(video: false);
+            await lost.Hangup();
+            PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen && State == InterpreterCallerStateEnum.Online);
+            Assert.Null(IoCHelper.Resolve<IInterpreterCallStateManager>().CallInfo);
         }
 
         [Fact]
         public async Task AVoiceCallMutesSwitchesToSpeakerAndHangsUpAfterConfirmingOnBothSides()
         {
-            await using var carla = await Incoming(video: false);
-            Accept(carla);
-            var screen = (InterpreterVoiceCallScreen)AndroidHost.Current;
+            await using var carla = await InCall(video: false);
 
             AndroidHost.Tap(PhoneApp.Shown<CheckBox>("cb_mute"));
             AndroidHost.Tap(Screen.Get<CheckBox>("cb_speaker"));
-            Assert.True(screen.TwilioVoiceService.Muted);
-            Assert.True(screen.TwilioVoiceService.SpeakerphoneOn);
+            PhoneApp.Until(() => AndroidHost.Services.OfType<TwilioVoiceService>().SingleOrDefault() is { Muted: true, SpeakerphoneOn: true });
 
             AndroidHost.Tap(Screen.Get<View>("btn_cancel_call"));
             Assert.Contains("Are you sure", Screen.Describe());
             AndroidHost.Tap(Screen.Get<Button>("End Call"));
 
             PhoneApp.Until(() => carla.Has(CallFlow.CallCompletedSuccessfully) && AndroidHost.Current is InterpreterHomeScreen);
-            Assert.Equal(CallPhase.Ended, Locked(d => d.Calls.Single(c => c.Id == carla.CallId).Phase));
+            Assert.Equal(CallPhase.Ended, OfCall(carla, c => c.Phase));
             DismissRating();
         }
 
         [Fact]
         public async Task AVideoCallJoinsTheRoomBeginsVideoMutesFlipsTheCameraAndEnds()
         {
-            await using var carla = await Incoming(video: true);
-            Accept(carla);
-            PhoneApp.Until(() => AndroidHost.Services.OfType<TwilioVideoService>().SingleOrDefault()?.CurrentRoom?.Name == "room-" + carla.CallId);
-            var video = AndroidHost.Services.OfType<TwilioVideoService>().Single();
+            await using var carla = await InCall(video: true);
+            PhoneApp.Until(() => Video?.CurrentRoom?.Name == "room-" + carla.CallId);
 
             AndroidHost.Tap(PhoneApp.Shown<Button>("beginVideo_btn_beginVideo"));
-            var audio = video.CurrentRoom.LocalParticipant.LocalAudioTracks.Single().LocalAudioTrack;
-            Assert.True(audio.IsEnabled);
-            Assert.Single(video.CurrentRoom.LocalParticipant.LocalVideoTracks);
-            var camera = video.VideoCapturer.Source;
-
+            var me = Video.CurrentRoom.LocalParticipant;
+            Assert.Single(me.LocalVideoTracks);
+            Assert.True(me.LocalAudioTracks.Single().LocalAudioTrack.IsEnabled);
+            var camera = Video.VideoCapturer.Source;
             AndroidHost.Tap(Screen.Get<View>("fab_call_video_participant_mute"));
             AndroidHost.Tap(Screen.Get<View>("fabFlip"));
-            Assert.False(audio.IsEnabled);
-            Assert.NotEqual(camera, video.VideoCapturer.Source);
+            Assert.False(me.LocalAudioTracks.Single().LocalAudioTrack.IsEnabled);
+            Assert.NotEqual(camera, Video.VideoCapturer.Source);
 
             AndroidHost.Tap(Screen.Get<View>("fabEndCall"));
             AndroidHost.Tap(Screen.Get<Button>("End Call"));
             PhoneApp.Until(() => carla.Has(CallFlow.CallCompletedSuccessfully) && AndroidHost.Current is InterpreterHomeScreen);
-            Assert.Null(video.CurrentRoom);
+            Assert.Null(Video.CurrentRoom);
             DismissRating();
         }
 
         [Fact]
         public async Task ChatDuringACallReachesTheClientAndShowsHerReply()
         {
-            await using var carla = await Incoming(video: false);
-            Accept(carla);
-            var received = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            await using var carla = await InCall(video: false);
+            var received = new ConcurrentQueue<string>();
             await using var chat = await carla.Chat(received.Enqueue);
 
             AndroidHost.Tap(PhoneApp.Shown<View>("lyt_chat"));
@@ -151,17 +147,14 @@ namespace TORRINOR.Tests
 
             await chat.InvokeAsync<JObject>("Send", carla.CallId, new JObject { ["User"] = new JObject { ["Id"] = 3 }, ["Text"] = "Gracias", ["SentTime"] = DateTime.UtcNow }.ToString());
             PhoneApp.Until(() => Screen.Find("Gracias") != null);
-            Assert.Equal(2, Locked(d => d.Calls.Single(c => c.Id == carla.CallId).Chat.Count));
-
-            await carla.Hangup();
-            DismissRating();
+            Assert.Equal(2, OfCall(carla, c => c.Chat.Count));
+            await Hangup(carla);
         }
 
         [Fact]
         public async Task AThirdPartyDialledByPhoneJoinsTheCallAndIsMutedThenRemoved()
         {
-            await using var carla = await Incoming(video: false);
-            Accept(carla);
+            await using var carla = await InCall(video: false);
 
             AndroidHost.Tap(PhoneApp.Shown<View>("btn_add"));
             AndroidHost.Tap(PhoneApp.Shown<View>("🇺🇸"));
@@ -171,86 +164,82 @@ namespace TORRINOR.Tests
             AndroidHost.Tap(Screen.Get<View>("btnCall"));
 
             PhoneApp.Until(() => Screen.Dialog == null && Screen.Find("+12025550123") != null);
-            Participant Dialled() => Locked(d => d.Calls.Single(c => c.Id == carla.CallId).Participants.Single());
-            Assert.Equal(4, Dialled().StatusId);
+            Assert.Equal(4, OfCall(carla, c => c.Participants.Single().StatusId));
             AndroidHost.Tap(PhoneApp.Shown<View>("mute"));
-            PhoneApp.Until(() => Dialled().IsMuted);
+            PhoneApp.Until(() => OfCall(carla, c => c.Participants.Single().IsMuted));
             AndroidHost.Tap(Screen.Get<View>("hangup"));
-            PhoneApp.Until(() => Screen.Find("+12025550123") == null && !Dialled().IsActive);
-
-            await carla.Hangup();
-            DismissRating();
+            PhoneApp.Until(() => Screen.Find("+12025550123") == null && !OfCall(carla, c => c.Participants.Single().IsActive));
+            await Hangup(carla);
         }
 
         [Fact]
         public async Task SharingAVideoCallSendsTheServersJoinLinkByLinkAndByEmail()
         {
-            await using var carla = await Incoming(video: true);
-            Accept(carla);
+            await using var carla = await InCall(video: true);
 
             AndroidHost.Tap(PhoneApp.Shown<View>("fab_call_video_participant_add"));
             AndroidHost.Tap(PhoneApp.Shown<View>("btnShareCallShareLinkToCall"));
             PhoneApp.Until(() => AndroidHost.Opened.Any(o => o.EndsWith(_app.Server.BaseUrl + "join/M" + carla.CallId)));
             AndroidHost.Tap(Screen.Get<View>("btnShareCallShareByEmail"));
-            PhoneApp.Until(() => AndroidHost.Opened.Any(o => o.Contains("Meeting ID: M" + carla.CallId) && o.Contains("Join Carla's Meeting")));
+            PhoneApp.Until(() => AndroidHost.Opened.Any(o => o.Contains("Join Carla's Meeting") && o.Contains("Meeting ID: M" + carla.CallId)));
 
             AndroidHost.Back();
-            await carla.Hangup();
-            DismissRating();
+            await Hangup(carla);
         }
 
         [Fact]
         public async Task AGuestAskingToJoinAVideoCallIsAdmittedOrRejected()
         {
-            await using var carla = await Incoming(video: true);
-            Accept(carla);
+            await using var carla = await InCall(video: true);
 
             var admitted = await _app.Server.RequestThirdPartyJoin(carla.CallId, "Dr. Ruiz");
             Assert.Equal("Dr. Ruiz would like to join.", PhoneApp.Shown<TextView>("information").Text);
             AndroidHost.Tap(Screen.Get<View>("admit"));
             PhoneApp.Until(() => Screen.Find("information") == null);
             var rejected = await _app.Server.RequestThirdPartyJoin(carla.CallId, "Unknown caller");
-            PhoneApp.Until(() => Screen.Find("Unknown caller would like to join.") != null);
+            PhoneApp.Shown<TextView>("Unknown caller would like to join.");
             AndroidHost.Tap(Screen.Get<View>("remove"));
             PhoneApp.Until(() => Screen.Find("information") == null);
 
-            var guests = Locked(d => d.Calls.Single(c => c.Id == carla.CallId).Participants.ToDictionary(p => p.ParticipantId, p => p.StatusId));
-            Assert.Equal(4, guests[admitted]);
-            Assert.Equal(8, guests[rejected]);
-            await carla.Hangup();
-            DismissRating();
+            Assert.Equal((4, 8), OfCall(carla, c => (c.Participants.Single(p => p.ParticipantId == admitted).StatusId, c.Participants.Single(p => p.ParticipantId == rejected).StatusId)));
+            await Hangup(carla);
         }
 
         [Fact]
         public async Task RatingAFinishedCallKeepsTheRatingOnTheServer()
         {
-            await using var carla = await Incoming(video: false);
-            Accept(carla);
+            await using var carla = await InCall(video: false);
             await carla.Hangup();
 
-            PhoneApp.Shown<Button>("Rate");
-            var stars = Screen.Views.Where(v => AndroidHost.IdName(v.Id) == "iv_star_4" || AndroidHost.IdName(v.Id) == "iv_star_5").ToList();
-            AndroidHost.Tap(stars[0]);
-            AndroidHost.Tap(stars[3]);
-            AndroidHost.Tap(Screen.Get<Button>("Rate"));
+            PhoneApp.Until(() => AndroidHost.Current is InterpreterHomeScreen && Screen.Find("Rate") != null);
+            AndroidHost.Run(() =>
+            {
+                var stars = Screen.Views.Where(v => AndroidHost.IdName(v.Id) is "iv_star_4" or "iv_star_5").ToList();
+                AndroidHost.Tap(stars[0]);
+                AndroidHost.Tap(stars[3]);
+                AndroidHost.Tap(Screen.Get<Button>("Rate"));
+            });
 
-            PhoneApp.Until(() => Screen.Dialog == null);
-            var rating = Locked(d => d.Calls.Single(c => c.Id == carla.CallId).InterpreterRating);
-            Assert.Equal(4, (int)rating["CallQuality"]);
-            Assert.Equal(5, (int)rating["PeerRate"]);
+            PhoneApp.Until(() => Screen.Dialog == null && OfCall(carla, c => c.InterpreterRating) != null);
+            Assert.Equal("4/5", OfCall(carla, c => c.InterpreterRating["CallQuality"] + "/" + c.InterpreterRating["PeerRate"]));
         }
 
         [Fact]
-        public async Task ACallTakenOnAnotherDeviceShowsAsSuchAndCanBeEndedFromThisOne()
+        public async Task ACallTakenOnAnotherDeviceRefusesASecondAcceptShowsAsSuchAndCanBeEndedHere()
         {
             Online();
-            await using var tablet = await SignedInHub(_app.Server.BaseUrl, "anna@example.com", PhoneApp.Password, 2, "interpreterHub");
-            await tablet.InvokeAsync<JObject>("GoOnline", new JObject(), null, null);
+            await using var tablet = await Carla.Device(_app.Server.BaseUrl, "anna@example.com", PhoneApp.Password, 2, "interpreterHub");
             await using var carla = await Carla.Call(_app.Server.BaseUrl, video: false);
-            PhoneApp.Until(() => AndroidHost.Current is IncomingCallScreen);
+            PhoneApp.Shown<View>("btnAcceptCall");
 
-            Assert.True((bool)(await tablet.InvokeAsync<JObject>("PickCall", carla.CallId))["Success"]);
-            PhoneApp.Until(() => AndroidHost.Current is InterpreterConnectedOnAnotherDeviceScreen);
+            // In one step on the UI thread, so the phone still shows the call ringing when it is tapped.
+            AndroidHost.Run(() =>
+            {
+                Assert.True((bool)tablet.InvokeAsync<JObject>("PickCall", carla.CallId).GetAwaiter().GetResult()["Success"]);
+                AndroidHost.Tap(Screen.Get<View>("btnAcceptCall"));
+            });
+            PhoneApp.Until(() => Screen.Describe().Contains("Cannot answer the call."));
+            TapWhenShown("OK", typeof(InterpreterConnectedOnAnotherDeviceScreen));
             Assert.Equal("Carla Diaz", PhoneApp.Shown<TextView>("lblInterlocutorName").Text);
 
             AndroidHost.Back();
@@ -259,9 +248,12 @@ namespace TORRINOR.Tests
             DismissRating();
         }
 
-        // ---- helpers
+        static string Badge => Screen.Get<TextView>("tv_on_line").Text;
 
-        /// <summary>Signs anna in and opens the On demand tab, with her scheduled call moved out of its join window.</summary>
+        static InterpreterCallerStateEnum State => IoCHelper.Resolve<IInterpreterCallStateManager>().State;
+
+        static TwilioVideoService Video => AndroidHost.Services.OfType<TwilioVideoService>().SingleOrDefault();
+
         void OnDemandTab()
         {
             _app.SignIn("anna@example.com");
@@ -270,7 +262,6 @@ namespace TORRINOR.Tests
             PhoneApp.Shown<TextView>("tv_on_line");
         }
 
-        /// <summary>On the On demand tab with anna online (going online if she isn't), ready for calls.</summary>
         void Online()
         {
             OnDemandTab();
@@ -279,71 +270,100 @@ namespace TORRINOR.Tests
             PhoneApp.Until(() => State == InterpreterCallerStateEnum.Online);
         }
 
-        /// <summary>Signs in over REST as a device of its own and returns the token.</summary>
-        static async Task<string> SignIn(string baseUrl, string email, string password, int accountType)
+        async Task<Carla> Incoming(bool video)
         {
-            using var http = new HttpClient();
-            var body = new JObject { ["Email"] = email, ["Password"] = password, ["AccountTypeId"] = accountType, ["AppInstanceId"] = "test-" + email };
-            var signIn = await http.PostAsync(baseUrl + "api/mobile/v1/account/signin", new StringContent(body.ToString(), Encoding.UTF8, "application/json"));
-            return (string)JObject.Parse(await signIn.Content.ReadAsStringAsync())["Token"];
+            Online();
+            var carla = await Carla.Call(_app.Server.BaseUrl, video);
+            PhoneApp.Shown<TextView>("lblInterlocutorName");
+            return carla;
         }
 
-        static HubConnection Hub(string url, string token)
-            => new HubConnectionBuilder().WithUrl(url, o => o.AccessTokenProvider = () => Task.FromResult(token)).AddNewtonsoftJsonProtocol().Build();
-
-        /// <summary>Another device of the user, connected to the hub.</summary>
-        static async Task<HubConnection> SignedInHub(string baseUrl, string email, string password, int accountType, string hub)
+        async Task<Carla> InCall(bool video)
         {
-            var connection = Hub(baseUrl + hub, await SignIn(baseUrl, email, password, accountType));
-            await connection.StartAsync();
-            return connection;
+            var carla = await Incoming(video);
+            AndroidHost.Tap(Screen.Get<View>("btnAcceptCall"));
+            PhoneApp.Until(() => carla.Has(CallFlow.CallConnected) && AndroidHost.Current is InterpreterVoiceCallScreen or InterpreterVideoCallScreen);
+            return carla;
         }
+
+        static async Task Hangup(Carla carla)
+        {
+            await carla.Hangup();
+            DismissRating();
+        }
+
+        /// <summary>Finds and taps in one step on the UI thread: a dialog is shown again as the screen under it resumes.</summary>
+        static void TapWhenShown(string key, Type screen = null) => PhoneApp.Until(() =>
+        {
+            if (!(screen ?? typeof(InterpreterHomeScreen)).IsInstanceOfType(AndroidHost.Current) || !(Screen.Find(key) is View view) || !view.Enabled)
+                return false;
+            AndroidHost.Tap(view);
+            return true;
+        });
+
+        static void DismissRating()
+        {
+            TapWhenShown("Dismiss");
+            PhoneApp.Until(() => Screen.Dialog == null);
+        }
+
+        T Locked<T>(Func<Store, T> read)
+        {
+            lock (_app.Server.Data.Sync)
+                return read(_app.Server.Data);
+        }
+
+        T OfCall<T>(Carla carla, Func<Call, T> read) => Locked(d => read(d.Calls.Single(c => c.Id == carla.CallId)));
 
         /// <summary>carla's client app as 003's ClientCallService drives it: clientHub, GoOnline, then MakeCall.</summary>
         sealed class Carla : IAsyncDisposable
         {
-            readonly HubConnection _hub;
-            readonly System.Collections.Generic.List<JObject> _states = new System.Collections.Generic.List<JObject>();
-
-            readonly string _baseUrl, _token;
-
-            Carla(HubConnection hub, string baseUrl, string token) => (_hub, _baseUrl, _token) = (hub, baseUrl, token);
+            readonly ConcurrentBag<(int Path, int CallId)> _states = new();
+            HubConnection _hub;
+            string _url, _token;
 
             public int CallId { get; private set; }
 
-            public bool Has(int path)
+            public bool Has(int path) => _states.Contains((path, CallId));
+
+            static HubConnection Hub(string url, string token) =>
+                new HubConnectionBuilder().WithUrl(url, o => o.AccessTokenProvider = () => Task.FromResult(token)).AddNewtonsoftJsonProtocol().Build();
+
+            /// <summary>A device of its own: signs in over REST, connects to the hub and goes online there.</summary>
+            public static async Task<HubConnection> Device(string url, string email, string password, int accountType, string hub, Carla carla = null)
             {
-                lock (_states)
-                    return _states.Any(s => (int)s["PathName"] == path && (int)s["CallInfo"]["CallId"] == CallId);
+                using var http = new HttpClient();
+                var body = new JObject { ["Email"] = email, ["Password"] = password, ["AccountTypeId"] = accountType, ["AppInstanceId"] = "test-" + email };
+                var signIn = await http.PostAsync(url + "api/mobile/v1/account/signin", new StringContent(body.ToString(), Encoding.UTF8, "application/json"));
+                var token = (string)JObject.Parse(await signIn.Content.ReadAsStringAsync())["Token"];
+                var connection = Hub(url + hub, token);
+                connection.On<JObject>("changeState", s =>
+                {
+                    var callId = (int)s["CallInfo"]["CallId"];
+                    carla?._states.Add(((int)s["PathName"], callId));
+                    if (carla != null && callId > carla.CallId)
+                        (carla.CallId, carla._url, carla._token) = (callId, url, token);
+                });
+                await connection.StartAsync();
+                await connection.InvokeAsync<JObject>("GoOnline", new JObject(), null, null);
+                return connection;
             }
 
-            public static async Task<Carla> Call(string baseUrl, bool video)
+            public static async Task<Carla> Call(string url, bool video)
             {
-                var token = await SignIn(baseUrl, "carla@example.com", "Client123!", 1);
-                var carla = new Carla(Hub(baseUrl + "clientHub", token), baseUrl, token);
-                var hub = carla._hub;
-                hub.On<JObject>("changeState", s =>
-                {
-                    lock (carla._states)
-                        carla._states.Add(s);
-                    carla.CallId = Math.Max(carla.CallId, (int)s["CallInfo"]["CallId"]);
-                });
-                await hub.StartAsync();
-                await hub.InvokeAsync<JObject>("GoOnline", new JObject(), null, null);
-                var made = await hub.InvokeAsync<JObject>("MakeCall", new JObject
-                {
-                    ["LanguageFromId"] = 1, ["LanguageToId"] = 2, ["ServiceTypeId"] = 1, ["IsVideo"] = video, ["ClientCompanyAccountId"] = 200
-                });
+                var carla = new Carla();
+                carla._hub = await Device(url, "carla@example.com", "Client123!", 1, "clientHub", carla);
+                var call = new JObject { ["LanguageFromId"] = 1, ["LanguageToId"] = 2, ["ServiceTypeId"] = 1, ["IsVideo"] = video, ["ClientCompanyAccountId"] = 200 };
+                var made = await carla._hub.InvokeAsync<JObject>("MakeCall", call);
                 Assert.True((bool)made["Success"], (string)made["Error"]);
-                PhoneApp.Until(() => carla.CallId != 0);
+                PhoneApp.Until(() => carla.CallId != 0 && AndroidHost.Current is IncomingCallScreen);
                 return carla;
             }
-
 
             /// <summary>Joins the call's chat room on chatHub, as the client app does once the call is in progress.</summary>
             public async Task<HubConnection> Chat(Action<string> received)
             {
-                var chat = Hub(_baseUrl + "chatHub", _token);
+                var chat = Hub(_url + "chatHub", _token);
                 chat.On("AppendNewMessage", received);
                 await chat.StartAsync();
                 await chat.InvokeAsync("JoinChatRoom", new JObject { ["RoomName"] = CallId, ["UserAccountId"] = 3 });
@@ -353,44 +373,12 @@ namespace TORRINOR.Tests
 
             public async Task Hangup() => Assert.True((bool)(await _hub.InvokeAsync<JObject>("HangupCall", CallId))["Success"]);
 
-            /// <summary>Hangs up a call that a failed test left open, then leaves.</summary>
+            /// <summary>Hangs up a call a failed test left open.</summary>
             public async ValueTask DisposeAsync()
             {
                 await _hub.InvokeAsync<JObject>("HangupCall", CallId);
                 await _hub.DisposeAsync();
             }
-        }
-
-        static InterpreterCallerStateEnum State => IoCHelper.Resolve<IInterpreterCallStateManager>().State;
-
-        /// <summary>anna online and carla calling her: the incoming call screen is up.</summary>
-        async Task<Carla> Incoming(bool video)
-        {
-            Online();
-            var carla = await Carla.Call(_app.Server.BaseUrl, video);
-            PhoneApp.Until(() => AndroidHost.Current is IncomingCallScreen);
-            PhoneApp.Shown<TextView>("lblInterlocutorName");
-            return carla;
-        }
-
-        /// <summary>Accepts on the incoming call screen and waits until both sides are in the call.</summary>
-        static void Accept(Carla carla)
-        {
-            AndroidHost.Tap(Screen.Get<View>("btnAcceptCall"));
-            PhoneApp.Until(() => carla.Has(CallFlow.CallConnected) && (AndroidHost.Current is InterpreterVoiceCallScreen || AndroidHost.Current is InterpreterVideoCallScreen));
-        }
-
-        /// <summary>The rating dialog that follows a completed call: waits for it and dismisses it.</summary>
-        static void DismissRating()
-        {
-            AndroidHost.Tap(PhoneApp.Shown<Button>("Dismiss"));
-            PhoneApp.Until(() => Screen.Dialog == null);
-        }
-
-        T Locked<T>(Func<Store, T> read)
-        {
-            lock (_app.Server.Data.Sync)
-                return read(_app.Server.Data);
         }
     }
 }

@@ -35,13 +35,13 @@ namespace TORRINOR.Tests
         {
             await _app.Server.NewNote(5006, "The insurer sent the forms.");
             Open<AllNotesScreen>("Notes");
-            PhoneApp.Until(() => Appointments("lvNotes").Length == 3);
+            Until(() => Appointments("lvNotes").Length == 3);
             var byLatestNote = Appointments("lvNotes");
-            AndroidHost.Tap(Screen.Get<Button>("btnSorting"));
-            PhoneApp.Until(() => Screen.Find("Sorted by appointment date") != null && Appointments("lvNotes")[0] == "5003");
+            Tap("btnSorting");
+            Until(() => Screen.Find("Sorted by appointment date") != null && Appointments("lvNotes")[0] == "5003");
             var byDate = Appointments("lvNotes");
             Search("consent");
-            PhoneApp.Until(() => Appointments("lvNotes").Length == 1);
+            Until(() => Appointments("lvNotes").Length == 1);
 
             Assert.Equal("5006", byLatestNote[0]);
             Assert.Equal(new[] { "5003", "5005", "5006" }, byDate);
@@ -54,16 +54,16 @@ namespace TORRINOR.Tests
         {
             Open<AllNotesScreen>("Notes");
             Reply("5005");
-            AndroidHost.Type(Screen.Get<EditText>("et_reply"), "Running ten minutes late.");
-            AndroidHost.Tap(Screen.Get<Button>("btn_send"));
-            PhoneApp.Until(() => Rows("lv_notes").Any(r => r.EndsWith("Running ten minutes late.")));
+            Type("et_reply", "Running ten minutes late.");
+            Tap("btn_send");
+            Until(() => Rows("lv_notes").Any(r => r.EndsWith("Running ten minutes late.")));
             lock (_app.Server.Data.Sync)
                 Assert.Contains(_app.Server.Data.Notes, n => n.AppointmentId == 5005 && n.UserAccountId == 1 && n.Text == "Running ten minutes late.");
 
             Home();
             var before = Badge("Notes");
             await _app.Server.NewNote(5005, "The ward moved to floor 4.", 3);
-            PhoneApp.Until(() => Badge("Notes") == before + 1);
+            Until(() => Badge("Notes") == before + 1);
             Assert.Equal(0, Badge("Expenses"));
         }
 
@@ -75,10 +75,10 @@ namespace TORRINOR.Tests
                     _app.Server.Data.Notes.Add(new Server.Note { Id = 70100 + i, AppointmentId = 5003, UserAccountId = 3, Text = $"Paging note {i:00}", CreatedDate = DateTime.UtcNow.AddMinutes(i - 60) });
             Open<AllNotesScreen>("Notes");
             Reply("5003");
-            PhoneApp.Until(() => Notes().Count == 20);
+            Until(() => Notes().Count == 20);
             var firstPage = Notes();
             AndroidHost.Run(Screen.Get<Android.Support.V4.Widget.SwipeRefreshLayout>("swipe_refresh_layout").Pull);
-            PhoneApp.Until(() => Notes().Count == 25);
+            Until(() => Notes().Count == 25);
 
             Assert.Equal(Enumerable.Range(5, 20).Select(i => $"Paging note {i:00}"), firstPage);
             Assert.Equal(new[] { "Parking is at the back of the school.", "Paging note 01" }, Notes().Take(2));
@@ -89,13 +89,13 @@ namespace TORRINOR.Tests
         public void AllExpensesListTheAppointmentsAndFilterAndSearchThem()
         {
             Open<AllExpensesScreen>("Expenses");
-            PhoneApp.Until(() => Appointments("rv_appointments").Length >= 6);
+            Until(() => Appointments("rv_appointments").Length >= 6);
             var all = Rows("rv_appointments");
-            AndroidHost.Tap(Screen.Get<View>("cv_with_expenses"));
-            PhoneApp.Until(() => Appointments("rv_appointments").Length == 2);
+            Tap("cv_with_expenses");
+            Until(() => Appointments("rv_appointments").Length == 2);
             var withExpenses = Appointments("rv_appointments").OrderBy(x => x);
             Search("5006", true);
-            PhoneApp.Until(() => Appointments("rv_appointments").Length == 1);
+            Until(() => Appointments("rv_appointments").Length == 1);
 
             Assert.Contains(all, r => r.Contains("5006 | $25.36") && r.EndsWith("2 Expenses"));
             Assert.Equal(new[] { "5005", "5006" }, withExpenses);
@@ -107,21 +107,21 @@ namespace TORRINOR.Tests
         {
             NewExpense("5005");
             PickCategory("Parking");
-            AndroidHost.Type(Screen.Get<EditText>("et_vendor"), "Garage B");
-            AndroidHost.Type(Screen.Get<EditText>("et_amount"), "7.25");
-            AndroidHost.Tap(Screen.Get<View>("iv_photo"));
-            AndroidHost.Tap(Screen.Get<Button>("Take photo"));
-            PhoneApp.Until(() => ((ExpenseScreen)AndroidHost.Current).ViewModel.HasReceiptToUpload);
-            AndroidHost.Tap(Screen.Get<Button>("Create"));
-            PhoneApp.Until(() => AndroidHost.Current is AppointmentExpensesScreen && Rows("vExpensesContainer").Count == 2);
+            Type("et_vendor", "Garage B");
+            Type("et_amount", "7.25");
+            Tap("iv_photo");
+            Tap("Take photo");
+            Until(() => ((ExpenseScreen)AndroidHost.Current).ViewModel.HasReceiptToUpload);
+            Tap("Create");
+            Until(() => AndroidHost.Current is AppointmentExpensesScreen && Rows("vExpensesContainer").Count == 2);
             var added = Expense(e => e.Vendor == "Garage B");
             var asAdded = (added.CategoryId, added.Amount, added.Receipt?.Length > 0);
 
             AndroidHost.Tap(Row("vExpensesContainer", r => ((ExpenseItemView)r).ExpenseId == added.Id));
-            PhoneApp.Until(() => AndroidHost.Current is ExpenseScreen && Screen.Get<EditText>("et_amount").Text == "7.25");
-            AndroidHost.Type(Screen.Get<EditText>("et_amount"), "9");
-            AndroidHost.Tap(Screen.Get<Button>("Save"));
-            PhoneApp.Until(() => AndroidHost.Current is AppointmentExpensesScreen && Expense(e => e.Id == added.Id).Amount == 9m);
+            Until(() => AndroidHost.Current is ExpenseScreen && Screen.Get<EditText>("et_amount").Text == "7.25");
+            Type("et_amount", "9");
+            Tap("Save");
+            Until(() => AndroidHost.Current is AppointmentExpensesScreen && Expense(e => e.Id == added.Id).Amount == 9m);
 
             Assert.Equal((2, 7.25m, true), asAdded);
         }
@@ -133,12 +133,12 @@ namespace TORRINOR.Tests
             var refusals = new List<string> { Refusal() };
             PickCategory("Mileage");
             refusals.Add(Refusal());
-            AndroidHost.Tap(Screen.Get<View>("btn_by_amount"));
+            Tap("btn_by_amount");
             refusals.Add(Refusal());
-            AndroidHost.Tap(Screen.Get<View>("btn_by_mile"));
-            AndroidHost.Type(Screen.Get<EditText>("et_distance"), "10");
-            AndroidHost.Tap(Screen.Get<Button>("Create"));
-            PhoneApp.Until(() => AndroidHost.Current is AppointmentExpensesScreen && Expense(e => e.AppointmentId == 5003) != null);
+            Tap("btn_by_mile");
+            Type("et_distance", "10");
+            Tap("Create");
+            Until(() => AndroidHost.Current is AppointmentExpensesScreen && Expense(e => e.AppointmentId == 5003) != null);
             var mileage = Expense(e => e.AppointmentId == 5003);
 
             Assert.Equal(new[] { "Category is required.", "Distance is required.", "Amount is required." }, refusals);
@@ -149,21 +149,19 @@ namespace TORRINOR.Tests
         public void AnExpensesReceiptDownloadsToTheDownloadsFolderAndTheExpenseCanBeDeleted()
         {
             var receipt = new byte[] { 1, 2, 3, 4 };
+            var meals = Expense(e => e.Id == 8003);
             lock (_app.Server.Data.Sync)
-            {
-                var meals = _app.Server.Data.Expenses.First(e => e.Id == 8003);
                 (meals.Receipt, meals.ReceiptName, meals.ReceiptImageKey, meals.HasReceipt) = (receipt, "cafe.png", "receipt-8003", true);
-            }
             OpenAppointmentExpenses("5006");
             AndroidHost.Tap(Row("vExpensesContainer", r => ((ExpenseItemView)r).ExpenseId == 8003));
-            PhoneApp.Until(() => AndroidHost.Current is ExpenseScreen && Screen.Get<EditText>("et_vendor").Text == "Harbor Cafe");
-            AndroidHost.Tap(Screen.Get<View>("iv_photo"));
-            AndroidHost.Tap(Screen.Get<Button>("Download photo"));
-            PhoneApp.Until(() => AndroidHost.Messages.LastOrDefault() == "Downloaded.");
+            Until(() => AndroidHost.Current is ExpenseScreen && Screen.Get<EditText>("et_vendor").Text == "Harbor Cafe");
+            Tap("iv_photo");
+            Tap("Download photo");
+            Until(() => AndroidHost.Messages.LastOrDefault() == "Downloaded.");
             var downloads = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
-            AndroidHost.Tap(Screen.Get<Button>("btn_delete"));
-            AndroidHost.Tap(Screen.Get<Button>("Delete"));
-            PhoneApp.Until(() => AndroidHost.Current is AppointmentExpensesScreen && Rows("vExpensesContainer").Count == 1);
+            Tap("btn_delete");
+            Tap("Delete");
+            Until(() => AndroidHost.Current is AppointmentExpensesScreen && Rows("vExpensesContainer").Count == 1);
 
             Assert.Equal(receipt, System.IO.File.ReadAllBytes(downloads + "/receipt-8003-512.png"));
             Assert.Null(Expense(e => e.Id == 8003));
@@ -173,11 +171,11 @@ namespace TORRINOR.Tests
         public void TheCallHistoryListsMyCallsNewestFirst()
         {
             Open<AllCallsScreen>("Calls");
-            PhoneApp.Until(() => Rows("rvCalls").Count >= 2);
+            Until(() => Rows("rvCalls").Count >= 2);
             var rows = Rows("rvCalls");
-            var minutes = new[] { "08", "12" }.Select(m => rows.FindIndex(r => r.StartsWith("English > Spanish | Medical |") && r.EndsWith($"| 00:{m}:00"))).ToArray();
+            var minutes = new[] { "08", "12" }.Select(m => rows.FindIndex(r => r.StartsWith("English > Spanish | Medical |") && r.EndsWith($"| 00:{m}:00")));
 
-            Assert.InRange(minutes[0], 0, minutes[1] - 1);
+            Assert.InRange(minutes.First(), 0, minutes.Last() - 1);
             Assert.DoesNotContain(rows, r => r.Contains("French"));
         }
 
@@ -189,7 +187,7 @@ namespace TORRINOR.Tests
             {
                 AndroidHost.Run(() => AndroidHost.Application.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView,
                     Android.Net.Uri.Parse("https://app.norlaro.example/app/interpreter/" + path)).AddFlags(Android.Content.ActivityFlags.NewTask)));
-                PhoneApp.Until(() => !AndroidHost.Activities.Any(a => a is UriRedirectScreen or SplashScreen));
+                Until(() => !AndroidHost.Activities.Any(a => a is UriRedirectScreen or SplashScreen));
                 var screens = string.Join(",", AndroidHost.Activities.Select(a => a.GetType().Name)) + " " + AndroidHost.Current.Intent.GetIntExtra("appointment_id", 0);
                 Home();
                 return screens;
@@ -212,13 +210,17 @@ namespace TORRINOR.Tests
                     Xamarin.Essentials.Connectivity.Set(Xamarin.Essentials.NetworkAccess.Internet);
                     Open<AllCallsScreen>("Calls");
                     AndroidHost.Back();
-                    PhoneApp.Until(() => Screen.Describe().Contains("-- dialog: Update available"));
+                    Until(() => Screen.Describe().Contains("-- dialog: Update available"));
                     cancel.Add(Screen.Find("Cancel") != null);
-                    AndroidHost.Tap(Screen.Get<Button>("Update"));
+                    Tap("Update");
                     store.Add(AndroidHost.Opened.Last());
+                    Until(() => Screen.Dialog == null);
                 }
+                var q = IoCHelper.Resolve<IDialogStorage>().Current; Console.WriteLine($"DBG cur={q?.Title} open={q?.IsOpened} cancel={string.Join(",", cancel)}");
+                IoCHelper.Resolve<IDialogStorage>().DialogRemoved += d => Console.WriteLine("DBGR " + d.Title + Environment.StackTrace);
                 Open<AllCallsScreen>("Calls");
-                PhoneApp.Until(() => Screen.Find("Update") != null);
+                System.Threading.Thread.Sleep(1000); q = IoCHelper.Resolve<IDialogStorage>().Current; Console.WriteLine($"DBG2 cur={q?.Title} open={q?.IsOpened} " + Screen.Describe());
+                Until(() => Screen.Find("Update") != null);
             }
             finally
             {
@@ -243,9 +245,9 @@ namespace TORRINOR.Tests
             try
             {
                 Launch();
-                PhoneApp.Until(() => Screen.Find("Don't Show Again") != null);
+                Until(() => Screen.Find("Don't Show Again") != null);
                 var sameLaunch = AndroidHost.Run(manager.CheckNotificationPermission);
-                AndroidHost.Tap(Screen.Get<Button>("Don't Show Again"));
+                Tap("Don't Show Again");
 
                 Assert.Equal((false, false), (sameLaunch, Launch()));
                 Assert.Null(Screen.Dialog);
@@ -257,7 +259,6 @@ namespace TORRINOR.Tests
             }
         }
 
-        /// <summary>A phone where the user turned the app's notifications off.</summary>
         sealed class NotificationsOff : IPermissionProvider
         {
             public bool? NotificationPermissionGranted => false;
@@ -265,7 +266,6 @@ namespace TORRINOR.Tests
             public bool? CameraPermissionGranted => true;
         }
 
-        /// <summary>The server's latest and oldest compatible app versions, for every app type.</summary>
         void Versions(string latest, string compatible)
         {
             lock (_app.Server.Data.Sync)
@@ -282,36 +282,35 @@ namespace TORRINOR.Tests
         void OpenAppointmentExpenses(string appointment)
         {
             Open<AllExpensesScreen>("Expenses");
-            PhoneApp.Until(() => Appointments("rv_appointments").Contains(appointment));
+            Until(() => Appointments("rv_appointments").Contains(appointment));
             AndroidHost.Tap(Row("rv_appointments", r => Text(r).Contains(appointment)).FindViewById(Id.card_view));
-            PhoneApp.Until(() => AndroidHost.Current is AppointmentExpensesScreen && Screen.Get<TextView>("tvAppointmentId").Text?.Contains(appointment) == true);
+            Until(() => AndroidHost.Current is AppointmentExpensesScreen && Screen.Get<TextView>("tvAppointmentId").Text?.Contains(appointment) == true);
         }
 
         void NewExpense(string appointment)
         {
             OpenAppointmentExpenses(appointment);
-            AndroidHost.Tap(Screen.Get<View>("fabAdd"));
-            PhoneApp.Until(() => AndroidHost.Current is ExpenseScreen && Screen.Find("Create") != null);
+            Tap("fabAdd");
+            Until(() => AndroidHost.Current is ExpenseScreen && Screen.Find("Create") != null);
         }
 
         static void PickCategory(string name)
         {
-            AndroidHost.Tap(Screen.Get<View>("et_category"));
+            Tap("et_category");
             var menu = AndroidHost.Popup.Menu;
             AndroidHost.SelectMenuItem(AndroidHost.Run(() => Enumerable.Range(0, menu.Size()).Select(menu.GetItem).First(i => i.TitleFormatted == name)));
         }
 
-        /// <summary>Taps Create, reads the refusal the app shows and closes it.</summary>
         static string Refusal()
         {
-            AndroidHost.Tap(Screen.Get<Button>("Create"));
-            PhoneApp.Until(() => Screen.Dialog is AlertDialog);
+            Tap("Create");
+            Until(() => Screen.Dialog is AlertDialog);
             var message = AndroidHost.Run(() => ((AlertDialog)Screen.Dialog).Message.Trim());
-            AndroidHost.Tap(Screen.Get<Button>("OK"));
+            Tap("OK");
             return message;
         }
 
-        /// <summary>The number on the drawer item's badge, 0 when none shows; the drawer is opened to read it.</summary>
+        /// <summary>The drawer item's badge number (0: none); opens the drawer.</summary>
         static int Badge(string item)
         {
             AndroidHost.NavigateUp();
@@ -325,7 +324,7 @@ namespace TORRINOR.Tests
             Home();
             AndroidHost.NavigateUp();
             AndroidHost.Tap(Row("lst_menu_items", r => Text(r).StartsWith(item)));
-            PhoneApp.Until(() => AndroidHost.Current is T);
+            Until(() => AndroidHost.Current is T);
         }
 
         void Home()
@@ -334,12 +333,11 @@ namespace TORRINOR.Tests
             {
                 var current = AndroidHost.Current;
                 AndroidHost.Back();
-                PhoneApp.Until(() => AndroidHost.Current != current);
+                Until(() => AndroidHost.Current != current);
             }
             _app.SignIn("anna@example.com");
         }
 
-        /// <summary>Types the text in the search field of the screen's options menu.</summary>
         static void Search(string text, bool submit = false)
         {
             var item = AndroidHost.Run(() => AndroidHost.OptionsMenu().FindItem(Id.action_search));
@@ -350,21 +348,23 @@ namespace TORRINOR.Tests
         /// <summary>Opens the appointment's notes through the Reply of its row in all notes.</summary>
         static void Reply(string appointment)
         {
-            PhoneApp.Until(() => Appointments("lvNotes").Contains(appointment));
+            Until(() => Appointments("lvNotes").Contains(appointment));
             AndroidHost.Tap(Row("lvNotes", r => Text(r).Contains("#" + appointment)).FindViewById(Id.btnReply));
-            PhoneApp.Until(() => AndroidHost.Current is AppointmentNotesScreen && Screen.Find("APPOINTMENT #" + appointment) != null);
+            Until(() => AndroidHost.Current is AppointmentNotesScreen && Screen.Find("APPOINTMENT #" + appointment) != null);
         }
 
-        /// <summary>The note texts the appointment's notes show, top first.</summary>
         static List<string> Notes() => Rows("lv_notes").Where(r => r.Contains(" | ")).Select(r => r.Substring(r.LastIndexOf(" | ") + 3)).ToList();
 
-        /// <summary>The appointment numbers the list shows, top first.</summary>
-        static string[] Appointments(string list) =>
-            Rows(list).Select(r => System.Text.RegularExpressions.Regex.Match(r, @"APPOINTMENT ?# ?(\d+)").Groups[1].Value).Where(n => n.Length > 0).ToArray();
+        static string[] Appointments(string list) => Rows(list).Select(r => System.Text.RegularExpressions.Regex.Match(r, @"APPOINTMENT ?# ?(\d+)").Groups[1].Value).Where(n => n.Length > 0).ToArray();
+
+        static void Tap(string key) => AndroidHost.Tap(Screen.Get<View>(key));
+
+        static void Type(string key, string text) => AndroidHost.Type(Screen.Get<TextView>(key), text);
+
+        static void Until(Func<bool> condition) => PhoneApp.Until(condition);
 
         static View Row(string list, Func<View, bool> which) => AndroidHost.Run(() => Children(Screen.Get<ViewGroup>(list)).First(which));
 
-        /// <summary>The texts of each shown row of the list.</summary>
         static List<string> Rows(string list) => AndroidHost.Run(() => Children(Screen.Get<ViewGroup>(list)).Select(Text).ToList());
 
         static IEnumerable<View> Children(ViewGroup group) => Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt).Where(v => v.IsShown);
