@@ -188,9 +188,10 @@ namespace TORRINOR.Tests
         {
             _app.SignIn("anna@example.com");
             var updates = IoCHelper.Resolve<IUpdatesService>();
+            var connections = IoCHelper.Resolve<IConnectionController>();
+            PhoneApp.Until(() => connections.InitialDataLoaded && IoCHelper.Resolve<IInterpreterCallStateManager>().State == InterpreterCallerStateEnum.Online);
             var restored = 0;
-            IoCHelper.Resolve<IConnectionController>().UpdatesHubConnected += (s, e) => restored++;
-            PhoneApp.Until(() => updates.IsConnected && IoCHelper.Resolve<IInterpreterCallStateManager>().State == InterpreterCallerStateEnum.Online);
+            connections.UpdatesHubConnected += (s, e) => restored++;
             Push("IncomingCall", new JObject { ["callId"] = 99, ["userAccountId"] = Anna }, "Call", "Ringing");
             PhoneApp.Until(() => AndroidHost.Notifications.ContainsKey(1010) && AndroidHost.Current is InterpreterHomeScreen);
             ToBackground();

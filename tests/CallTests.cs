@@ -115,6 +115,8 @@ namespace TORRINOR.Tests
         {
             await using var carla = await InCall(video: true);
             PhoneApp.Until(() => Video?.CurrentRoom?.Name == "room-" + carla.CallId);
+            var dbg = IoCHelper.Resolve<TORRINOR.Mobile.Domain.Services.SignalR.Interfaces.IInterpreterCallService>().ConnectedToRoomAt + " now " + DateTime.UtcNow + " " + Screen.Describe();
+            Assert.True(Screen.Find("beginVideo_btn_beginVideo") != null, dbg);
 
             AndroidHost.Tap(PhoneApp.Shown<Button>("beginVideo_btn_beginVideo"));
             var me = Video.CurrentRoom.LocalParticipant;

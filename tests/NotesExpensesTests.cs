@@ -216,10 +216,7 @@ namespace TORRINOR.Tests
                     store.Add(AndroidHost.Opened.Last());
                     Until(() => Screen.Dialog == null);
                 }
-                var q = IoCHelper.Resolve<IDialogStorage>().Current; Console.WriteLine($"DBG cur={q?.Title} open={q?.IsOpened} cancel={string.Join(",", cancel)}");
-                IoCHelper.Resolve<IDialogStorage>().DialogRemoved += d => Console.WriteLine("DBGR " + d.Title + Environment.StackTrace);
-                Open<AllCallsScreen>("Calls");
-                System.Threading.Thread.Sleep(1000); q = IoCHelper.Resolve<IDialogStorage>().Current; Console.WriteLine($"DBG2 cur={q?.Title} open={q?.IsOpened} " + Screen.Describe());
+                Drawer<AllCallsScreen>("Calls");
                 Until(() => Screen.Find("Update") != null);
             }
             finally
@@ -322,6 +319,11 @@ namespace TORRINOR.Tests
         void Open<T>(string item) where T : Activity
         {
             Home();
+            Drawer<T>(item);
+        }
+
+        static void Drawer<T>(string item) where T : Activity
+        {
             AndroidHost.NavigateUp();
             AndroidHost.Tap(Row("lst_menu_items", r => Text(r).StartsWith(item)));
             Until(() => AndroidHost.Current is T);

@@ -13,7 +13,7 @@ namespace TORRINOR.Mobile.Android.Services
     {
         private readonly Context _context;
 
-        public bool HasIncomingCall => false;
+        public bool HasIncomingCall => TorrinorApp.IsServiceRunning(typeof(IncomingCallBackgroundService));
 
         public IncomingCallNotifier(Context context)
         {
