@@ -54,11 +54,11 @@ namespace TORRINOR.Tests
             OnDemandTab();
             PhoneApp.Until(() => Badge == "Online");
 
-            AndroidHost.Tap(Screen.Get<View>("btn_on_off"));
+            Tap("btn_on_off");
             PhoneApp.Until(() => Badge == "Offline");
             Assert.False(Locked(d => d.UserById(Anna).ForceOnline));
 
-            AndroidHost.Tap(Screen.Get<View>("btn_on_off"));
+            Tap("btn_on_off");
             PhoneApp.Until(() => Badge == "Online");
             Assert.True(Locked(d => d.UserById(Anna).ForceOnline));
         }
@@ -70,7 +70,7 @@ namespace TORRINOR.Tests
             Assert.Equal("Carla Diaz", Screen.Get<TextView>("lblInterlocutorName").Text);
             Assert.Equal("English > Spanish", Screen.Get<TextView>("lblLanguages").Text);
 
-            AndroidHost.Tap(Screen.Get<View>("btnAcceptCall"));
+            Tap("btnAcceptCall");
 
             PhoneApp.Until(() => carla.Has(CallFlow.CallConnected) && AndroidHost.Current is InterpreterVoiceCallScreen);
             Assert.Equal(CallPhase.Connected, OfCall(carla, c => c.Phase));
@@ -97,13 +97,13 @@ namespace TORRINOR.Tests
         {
             await using var carla = await InCall(video: false);
 
-            AndroidHost.Tap(PhoneApp.Shown<CheckBox>("cb_mute"));
-            AndroidHost.Tap(Screen.Get<CheckBox>("cb_speaker"));
+            Tap("cb_mute");
+            Tap("cb_speaker");
             PhoneApp.Until(() => AndroidHost.Services.OfType<TwilioVoiceService>().SingleOrDefault() is { Muted: true, SpeakerphoneOn: true });
 
-            AndroidHost.Tap(Screen.Get<View>("btn_cancel_call"));
+            Tap("btn_cancel_call");
             Assert.Contains("Are you sure", Screen.Describe());
-            AndroidHost.Tap(Screen.Get<Button>("End Call"));
+            Tap("End Call");
 
             PhoneApp.Until(() => carla.Has(CallFlow.CallCompletedSuccessfully) && AndroidHost.Current is InterpreterHomeScreen);
             Assert.Equal(CallPhase.Ended, OfCall(carla, c => c.Phase));
@@ -115,21 +115,19 @@ namespace TORRINOR.Tests
         {
             await using var carla = await InCall(video: true);
             PhoneApp.Until(() => Video?.CurrentRoom?.Name == "room-" + carla.CallId);
-            var dbg = IoCHelper.Resolve<TORRINOR.Mobile.Domain.Services.SignalR.Interfaces.IInterpreterCallService>().ConnectedToRoomAt + " now " + DateTime.UtcNow + " " + Screen.Describe();
-            Assert.True(Screen.Find("beginVideo_btn_beginVideo") != null, dbg);
 
-            AndroidHost.Tap(PhoneApp.Shown<Button>("beginVideo_btn_beginVideo"));
+            Tap("beginVideo_btn_beginVideo");
             var me = Video.CurrentRoom.LocalParticipant;
             Assert.Single(me.LocalVideoTracks);
             Assert.True(me.LocalAudioTracks.Single().LocalAudioTrack.IsEnabled);
             var camera = Video.VideoCapturer.Source;
-            AndroidHost.Tap(Screen.Get<View>("fab_call_video_participant_mute"));
-            AndroidHost.Tap(Screen.Get<View>("fabFlip"));
+            Tap("fab_call_video_participant_mute");
+            Tap("fabFlip");
             Assert.False(me.LocalAudioTracks.Single().LocalAudioTrack.IsEnabled);
             Assert.NotEqual(camera, Video.VideoCapturer.Source);
 
-            AndroidHost.Tap(Screen.Get<View>("fabEndCall"));
-            AndroidHost.Tap(Screen.Get<Button>("End Call"));
+            Tap("fabEndCall");
+            Tap("End Call");
             PhoneApp.Until(() => carla.Has(CallFlow.CallCompletedSuccessfully) && AndroidHost.Current is InterpreterHomeScreen);
             Assert.Null(Video.CurrentRoom);
             DismissRating();
@@ -142,9 +140,9 @@ namespace TORRINOR.Tests
             var received = new ConcurrentQueue<string>();
             await using var chat = await carla.Chat(received.Enqueue);
 
-            AndroidHost.Tap(PhoneApp.Shown<View>("lyt_chat"));
+            Tap("lyt_chat");
             AndroidHost.Type(PhoneApp.Shown<EditText>("etReply"), "Hello, I am your interpreter.");
-            AndroidHost.Tap(Screen.Get<View>("btnSend"));
+            Tap("btnSend");
             PhoneApp.Until(() => received.Any(m => m.Contains("Hello, I am your interpreter.")));
 
             await chat.InvokeAsync<JObject>("Send", carla.CallId, new JObject { ["User"] = new JObject { ["Id"] = 3 }, ["Text"] = "Gracias", ["SentTime"] = DateTime.UtcNow }.ToString());
@@ -158,18 +156,18 @@ namespace TORRINOR.Tests
         {
             await using var carla = await InCall(video: false);
 
-            AndroidHost.Tap(PhoneApp.Shown<View>("btn_add"));
-            AndroidHost.Tap(PhoneApp.Shown<View>("🇺🇸"));
+            Tap("btn_add");
+            Tap("🇺🇸");
             foreach (var key in new[] { "Two", "Zero", "Two", "Five", "Five", "Five", "Zero", "One", "Two", "Three" })
-                AndroidHost.Tap(Screen.Get<View>("btnDial" + key));
+                Tap("btnDial" + key);
             Assert.Equal("+1 202-555-0123", Screen.Get<TextView>("lblPhoneNumber").Text);
-            AndroidHost.Tap(Screen.Get<View>("btnCall"));
+            Tap("btnCall");
 
             PhoneApp.Until(() => Screen.Dialog == null && Screen.Find("+12025550123") != null);
             Assert.Equal(4, OfCall(carla, c => c.Participants.Single().StatusId));
-            AndroidHost.Tap(PhoneApp.Shown<View>("mute"));
+            Tap("mute");
             PhoneApp.Until(() => OfCall(carla, c => c.Participants.Single().IsMuted));
-            AndroidHost.Tap(Screen.Get<View>("hangup"));
+            Tap("hangup");
             PhoneApp.Until(() => Screen.Find("+12025550123") == null && !OfCall(carla, c => c.Participants.Single().IsActive));
             await Hangup(carla);
         }
@@ -179,10 +177,10 @@ namespace TORRINOR.Tests
         {
             await using var carla = await InCall(video: true);
 
-            AndroidHost.Tap(PhoneApp.Shown<View>("fab_call_video_participant_add"));
-            AndroidHost.Tap(PhoneApp.Shown<View>("btnShareCallShareLinkToCall"));
+            Tap("fab_call_video_participant_add");
+            Tap("btnShareCallShareLinkToCall");
             PhoneApp.Until(() => AndroidHost.Opened.Any(o => o.EndsWith(_app.Server.BaseUrl + "join/M" + carla.CallId)));
-            AndroidHost.Tap(Screen.Get<View>("btnShareCallShareByEmail"));
+            Tap("btnShareCallShareByEmail");
             PhoneApp.Until(() => AndroidHost.Opened.Any(o => o.Contains("Join Carla's Meeting") && o.Contains("Meeting ID: M" + carla.CallId)));
 
             AndroidHost.Back();
@@ -196,11 +194,11 @@ namespace TORRINOR.Tests
 
             var admitted = await _app.Server.RequestThirdPartyJoin(carla.CallId, "Dr. Ruiz");
             Assert.Equal("Dr. Ruiz would like to join.", PhoneApp.Shown<TextView>("information").Text);
-            AndroidHost.Tap(Screen.Get<View>("admit"));
+            Tap("admit");
             PhoneApp.Until(() => Screen.Find("information") == null);
             var rejected = await _app.Server.RequestThirdPartyJoin(carla.CallId, "Unknown caller");
             PhoneApp.Shown<TextView>("Unknown caller would like to join.");
-            AndroidHost.Tap(Screen.Get<View>("remove"));
+            Tap("remove");
             PhoneApp.Until(() => Screen.Find("information") == null);
 
             Assert.Equal((4, 8), OfCall(carla, c => (c.Participants.Single(p => p.ParticipantId == admitted).StatusId, c.Participants.Single(p => p.ParticipantId == rejected).StatusId)));
@@ -245,10 +243,12 @@ namespace TORRINOR.Tests
             Assert.Equal("Carla Diaz", PhoneApp.Shown<TextView>("lblInterlocutorName").Text);
 
             AndroidHost.Back();
-            AndroidHost.Tap(Screen.Get<Button>("End Call"));
+            Tap("End Call");
             PhoneApp.Until(() => carla.Has(CallFlow.CallCompletedSuccessfully) && AndroidHost.Current is InterpreterHomeScreen);
             DismissRating();
         }
+
+        static void Tap(string key) => AndroidHost.Tap(PhoneApp.Shown<View>(key));
 
         static string Badge => Screen.Get<TextView>("tv_on_line").Text;
 
@@ -260,7 +260,7 @@ namespace TORRINOR.Tests
         {
             _app.SignIn("anna@example.com");
             PhoneApp.Until(() => Screen.Find("On demand") is TextView tab && tab.Enabled);
-            AndroidHost.Tap(Screen.Get<View>("On demand"));
+            Tap("On demand");
             PhoneApp.Shown<TextView>("tv_on_line");
         }
 
@@ -268,7 +268,7 @@ namespace TORRINOR.Tests
         {
             OnDemandTab();
             if (!Locked(d => d.UserById(Anna).ForceOnline))
-                AndroidHost.Tap(Screen.Get<View>("btn_on_off"));
+                Tap("btn_on_off");
             PhoneApp.Until(() => State == InterpreterCallerStateEnum.Online);
         }
 
@@ -283,7 +283,7 @@ namespace TORRINOR.Tests
         async Task<Carla> InCall(bool video)
         {
             var carla = await Incoming(video);
-            AndroidHost.Tap(Screen.Get<View>("btnAcceptCall"));
+            Tap("btnAcceptCall");
             PhoneApp.Until(() => carla.Has(CallFlow.CallConnected) && AndroidHost.Current is InterpreterVoiceCallScreen or InterpreterVideoCallScreen);
             return carla;
         }

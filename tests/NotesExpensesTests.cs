@@ -322,10 +322,12 @@ namespace TORRINOR.Tests
             Drawer<T>(item);
         }
 
+        /// <summary>Taps the drawer item (again if Home's load rebuilt the drawer under the finger).</summary>
         static void Drawer<T>(string item) where T : Activity
         {
             AndroidHost.NavigateUp();
-            AndroidHost.Tap(Row("lst_menu_items", r => Text(r).StartsWith(item)));
+            for (var i = 0; i < 3 && !System.Threading.SpinWait.SpinUntil(() => AndroidHost.Run(() => AndroidHost.Current is T), i * 2000); i++)
+                AndroidHost.Tap(Row("lst_menu_items", r => Text(r).StartsWith(item)));
             Until(() => AndroidHost.Current is T);
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Firebase messaging: the app's FirebaseMessagingService is a service like the others;
-// AndroidHost.Push hands it a push message (the way FCM would deliver one); the instance id gives a
+// AndroidHost.Push hands it a push message and AndroidHost.NewToken a new token (the way FCM would); the instance id gives a
 // token fixed for this phone's data folder.
 using System;
 using System.Collections.Generic;

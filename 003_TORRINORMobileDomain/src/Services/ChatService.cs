@@ -153,13 +153,15 @@ namespace TORRINOR.Mobile.Domain.Services
         public string MessageToBeSent { get; set; }
 
         /// <summary>
-        /// Forgets the ended call's chat: its ids, messages, unsent text and unread count.
+        /// Forgets the ended call's chat: its ids, messages, unsent text, unread count and whether
+        /// it was open.
         /// </summary>
         public void Reset()
         {
             CallId = null;
             ClientAccountId = null;
             MessageToBeSent = null;
+            IsChatOpen = false;
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 Messages.Clear();

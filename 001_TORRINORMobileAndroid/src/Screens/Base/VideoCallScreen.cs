@@ -550,10 +550,10 @@ namespace TORRINOR.Mobile.Android.Screens.Base
                     }
                 }
 
-                // Only anonymous dialed-in guests whose dial succeeded are waiting to be admitted.
+                // Only anonymous guests who asked to join are waiting to be admitted.
                 // Each of them gets a confirmation card instead of a video tile.
                 foreach (var thirdPartyParticipant in ViewModel.ThirdPartyParticipants()
-                    .Where(x => x.IsAnonymous == true && x.StatusId == ThirdPartyDialStatusEnum.Connected)
+                    .Where(x => x.IsAnonymous == true && x.StatusId == ThirdPartyDialStatusEnum.Requested)
                     .ToList())
                 {
                     AddParticipantConfirmation(thirdPartyParticipant);
