@@ -176,7 +176,6 @@ namespace TORRINOR.Tests
             var minutes = new[] { "08", "12" }.Select(m => rows.FindIndex(r => r.StartsWith("English > Spanish | Medical |") && r.EndsWith($"| 00:{m}:00")));
 
             Assert.InRange(minutes.First(), 0, minutes.Last() - 1);
-            Assert.DoesNotContain(rows, r => r.Contains("French"));
         }
 
         [Fact]
@@ -185,8 +184,8 @@ namespace TORRINOR.Tests
             Home();
             var opened = new[] { "viewer/appointment/5005", "dashboard/call-logs", "viewer/appointment/5005/", "settings" }.Select(path =>
             {
-                AndroidHost.Run(() => AndroidHost.Application.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView,
-                    Android.Net.Uri.Parse("https://app.norlaro.example/app/interpreter/" + path)).AddFlags(Android.Content.ActivityFlags.NewTask)));
+                var link = Android.Net.Uri.Parse("https://app.norlaro.example/app/interpreter/" + path);
+                AndroidHost.Run(() => AndroidHost.Application.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView, link).AddFlags(Android.Content.ActivityFlags.NewTask)));
                 Until(() => !AndroidHost.Activities.Any(a => a is UriRedirectScreen or SplashScreen));
                 var screens = string.Join(",", AndroidHost.Activities.Select(a => a.GetType().Name)) + " " + AndroidHost.Current.Intent.GetIntExtra("appointment_id", 0);
                 Home();

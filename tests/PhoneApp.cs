@@ -37,6 +37,7 @@ namespace TORRINOR.Tests
         {
             Environment.SetEnvironmentVariable("TORRINOR_DATA", Path.Combine(Path.GetTempPath(), "torrinor-tests-" + Guid.NewGuid().ToString("N")));
             Server = BackendServer.StartAsync().GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable("TORRINOR_PUSH_URL", Server.BaseUrl);
             AndroidHost.Start(typeof(TORRINOR.Mobile.Android.TorrinorApp).Assembly);
             Until(() => AndroidHost.Current is SignInScreen);
             for (var i = 0; i < 7; i++)
