@@ -17,7 +17,6 @@ namespace Android.Animation
         }
 
         public virtual void Start() { }
-        public virtual void Cancel() { }
     }
 
     public abstract class AnimatorListenerAdapter : Java.Lang.Object, Animator.IAnimatorListener

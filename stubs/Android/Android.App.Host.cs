@@ -525,7 +525,6 @@ namespace Android.App
             return intent.Component;
         }
 
-
         internal static void StopService(Service service) => MainThread.Post(() =>
         {
             var running = Ensure(service.GetType(), null, false);
@@ -575,7 +574,6 @@ namespace Android.App
             entry.Value.Binder = null;
             StopIfUnused(entry.Key, entry.Value);
         });
-
 
         /// <summary>Sends await continuations of UI code back to the UI thread, as Android's looper does.</summary>
         sealed class UiSynchronizationContext : SynchronizationContext

@@ -90,7 +90,6 @@ namespace Android.App
         protected MultiDexApplication(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
-
     /// <summary>
     /// A screen. The host calls its lifecycle; its content view hangs under Window.DecorView, where
     /// FindViewById looks.
@@ -105,23 +104,16 @@ namespace Android.App
             window = new Window(this);
         }
 
-        protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-            window = new Window(this);
-        }
-
         public virtual Intent Intent { get => intent; set => intent = value; }
         public Window Window => window;
         public bool IsFinishing { get; internal set; }
         public bool IsDestroyed { get; internal set; }
         public virtual ScreenOrientation RequestedOrientation { get; set; }
-        public Application Application => AndroidHost.Application;
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public View CurrentFocus => window.DecorView.FindViewTraversal(v => v.IsFocused);
         public bool IsTaskRoot => AndroidHost.Activities.FirstOrDefault() == this;
         public Android.Media.Stream VolumeControlStream { get; set; }
-        public Activity Parent => null;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -155,20 +147,12 @@ namespace Android.App
             LayoutInflater.From(this).Inflate(layoutResID, window.Content, true);
         }
 
-        public virtual void SetContentView(View view)
-        {
-            window.Content.RemoveAllViews();
-            window.Content.AddView(view);
-        }
-
         public View FindViewById(int id) => window.DecorView.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => window.DecorView.FindViewById<T>(id);
 
         public void RunOnUiThread(Action action) => Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(action);
 
         public virtual void Finish() => AndroidHost.Finish(this);
-
-        public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public void SetShowWhenLocked(bool showWhenLocked) { }
@@ -181,9 +165,6 @@ namespace Android.App
     public class Service : ContextWrapper
     {
         public Service() { }
-        protected Service(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public Application Application => AndroidHost.Application;
 
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
@@ -249,14 +230,7 @@ namespace Android.App
             content.AddView(view);
         }
 
-        public virtual void SetContentView(int layoutResID)
-        {
-            content.RemoveAllViews();
-            LayoutInflater.From(Context).Inflate(layoutResID, content, true);
-        }
-
         public View FindViewById(int id) => content.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => content.FindViewById<T>(id);
 
         public void SetCancelable(bool flag) => Cancelable = flag;
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => ShowEvent += (s, e) => listener.OnShow(this);
@@ -290,8 +264,6 @@ namespace Android.App
         {
             Dismiss();
         }
-
-        public void Hide() => Dismiss();
     }
 
     /// <summary>
@@ -316,8 +288,6 @@ namespace Android.App
         public IList<string> Items => items ?? Array.Empty<string>();
 
         public override void SetTitle(string title) => this.title = title;
-        public void SetMessage(string message) => this.message = message;
-        public void SetView(View view) => SetContentView(view);
 
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
 
@@ -352,24 +322,16 @@ namespace Android.App
             readonly AlertDialog dialog;
 
             public Builder(Context context) { dialog = new AlertDialog(context); }
-            public Builder(Context context, int themeResId) : this(context) { }
-
-            public Context Context => dialog.Context;
 
             public Builder SetTitle(string title) { dialog.title = title; return this; }
-            public Builder SetTitle(int titleId) => SetTitle(dialog.Context.GetString(titleId));
             public Builder SetMessage(string message) { dialog.message = message; return this; }
-            public Builder SetMessage(int messageId) => SetMessage(dialog.Context.GetString(messageId));
             public Builder SetView(View view) { dialog.SetContentView(view); return this; }
-            public Builder SetView(int layoutResId) { dialog.SetContentView(layoutResId); return this; }
             public Builder SetCancelable(bool cancelable) { dialog.SetCancelable(cancelable); return this; }
 
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(DialogInterface.ButtonPositive, text, handler); return this; }
             public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(dialog.Context.GetString(textId), handler);
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(DialogInterface.ButtonNegative, text, handler); return this; }
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(dialog.Context.GetString(textId), handler);
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(DialogInterface.ButtonNeutral, text, handler); return this; }
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton(dialog.Context.GetString(textId), handler);
 
             /// <summary>A list of check boxes: each tap toggles one and tells the listener.</summary>
             public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, IDialogInterfaceOnMultiChoiceClickListener listener)
@@ -381,13 +343,6 @@ namespace Android.App
                     listener?.OnClick(dialog, e.Which, checkedItems[e.Which]);
                 };
                 dialog.multiChoice = true;
-                return this;
-            }
-
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.items = items;
-                dialog.itemHandler = handler;
                 return this;
             }
 
@@ -414,9 +369,6 @@ namespace Android.App
             SetButton(DialogInterface.ButtonPositive, "OK", (s, e) => callBack?.Invoke(this, new TimeSetEventArgs(hour, this.minute)));
             SetButton(DialogInterface.ButtonNegative, "Cancel", null);
         }
-
-        public int Hour => hour;
-        public int Minute => minute;
 
         public void UpdateTime(int hourOfDay, int minuteOfHour)
         {

@@ -19,18 +19,15 @@ namespace Android.Content.Res
         internal static readonly Resources System = new Resources();
 
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
-        public Configuration Configuration { get; } = new Configuration();
 
         public string GetString(int id) => AppResources.Value("string", id) ?? "";
         public bool GetBoolean(int id) => AppResources.Value("bool", id) == "true";
         public Color GetColor(int id) => AppResources.Color(id);
-        public Color GetColor(int id, Theme theme) => GetColor(id);
         public ColorStateList GetColorStateList(int id) => ColorStateList.ValueOf(GetColor(id));
         public float GetDimension(int id) => AppResources.Dimension(id);
         public int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
         /// <summary>An XML drawable is a plain Drawable; an image one is a blank bitmap.</summary>
         public Drawable GetDrawable(int id) => AppResources.LoadXml(id) != null ? new Drawable() : new BitmapDrawable(Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888));
-        public Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
         public Theme NewTheme() => new Theme();
 
         public class Theme : Java.Lang.Object
@@ -38,10 +35,6 @@ namespace Android.Content.Res
             public bool ResolveAttribute(int resid, TypedValue outValue, bool resolveRefs) => false;
             public void ApplyStyle(int resId, bool force) { }
         }
-    }
-
-    public class Configuration : Java.Lang.Object
-    {
     }
 
     public class AssetManager : Java.Lang.Object

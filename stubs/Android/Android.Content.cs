@@ -52,14 +52,10 @@ namespace Android.Content
 
     public class ContextWrapper : Context
     {
-        Context baseContext;
-
-        public ContextWrapper(Context @base) { baseContext = @base; }
         protected ContextWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         protected ContextWrapper() { }
 
-        public Context BaseContext => baseContext ?? this;
-
+        public Context BaseContext => this;
     }
 
     public enum FileCreationMode
@@ -112,7 +108,6 @@ namespace Android.Content
         Bundle extras;
         readonly List<string> categories = new List<string>();
 
-        public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context packageContext, Type type) { Component = new ComponentName(packageContext, type); }
@@ -131,8 +126,6 @@ namespace Android.Content
         public ActivityFlags Flags { get; set; }
         public ComponentName Component { get; set; }
         public string Type { get; set; }
-        public ICollection<string> Categories => categories;
-        public Bundle Extras => extras == null ? null : new Bundle(extras);
 
         Bundle Values => extras ??= new Bundle();
 
@@ -149,7 +142,6 @@ namespace Android.Content
 
         public Intent PutExtra(string name, string value) { Values.Put(name, value); return this; }
         public Intent PutExtra(string name, int value) { Values.Put(name, value); return this; }
-        public Intent PutExtra(string name, long value) { Values.Put(name, value); return this; }
         public Intent PutExtra(string name, bool value) { Values.Put(name, value); return this; }
         public Intent PutExtra(string name, double value) { Values.Put(name, value); return this; }
         public Intent PutExtra(string name, Bundle value) { Values.Put(name, value); return this; }
@@ -163,8 +155,6 @@ namespace Android.Content
 
         public static Intent CreateChooser(Intent target, string title) => target;
     }
-
-
 
     public interface IServiceConnection : IJavaObject
     {
@@ -213,7 +203,6 @@ namespace Android.Content
     {
         bool Contains(string key);
         string GetString(string key, string defValue);
-        int GetInt(string key, int defValue);
         bool GetBoolean(string key, bool defValue);
         ISharedPreferencesEditor Edit();
     }
@@ -221,10 +210,7 @@ namespace Android.Content
     public interface ISharedPreferencesEditor : IJavaObject
     {
         ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutInt(string key, int value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
         void Apply();
     }
@@ -277,7 +263,6 @@ namespace Android.Content
 
         public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
         public string GetString(string key, string defValue) => Get(key, defValue);
-        public int GetInt(string key, int defValue) => Get(key, defValue);
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
@@ -295,10 +280,7 @@ namespace Android.Content
             }
 
             public ISharedPreferencesEditor PutString(string key, string value) => Change(v => v[key] = value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Change(v => v[key] = value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Change(v => v[key] = value);
-            public ISharedPreferencesEditor Remove(string key) => Change(v => v.Remove(key));
-            public ISharedPreferencesEditor Clear() => Change(v => v.Clear());
 
             public bool Commit()
             {

@@ -148,8 +148,6 @@ namespace Android.Gms.Maps
     public class MapView : FrameLayout
     {
         readonly GoogleMap map = new GoogleMap();
-
-        public MapView(Context context) : base(context) { }
         public MapView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public void GetMapAsync(IOnMapReadyCallback callback) => Post(() => callback.OnMapReady(map));

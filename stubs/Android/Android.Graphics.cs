@@ -12,13 +12,7 @@ namespace Android.Graphics
         readonly int argb;
 
         public Color(int argb) { this.argb = argb; }
-        public Color(int r, int g, int b) : this(r, g, b, 255) { }
         public Color(int r, int g, int b, int a) { argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
-
-        public byte A => (byte)(argb >> 24);
-        public byte R => (byte)(argb >> 16);
-        public byte G => (byte)(argb >> 8);
-        public byte B => (byte)argb;
 
         public int ToArgb() => argb;
 
@@ -33,7 +27,6 @@ namespace Android.Graphics
             var value = uint.Parse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             return new Color(unchecked((int)(hex.Length <= 6 ? value | 0xff000000 : value)));
         }
-
 
         public static implicit operator int(Color color) => color.argb;
         public override string ToString() => "#" + argb.ToString("x8");
@@ -84,9 +77,6 @@ namespace Android.Graphics
 
     public class Canvas : Java.Lang.Object
     {
-        public Canvas() { }
-        public Canvas(Bitmap bitmap) { }
-
         public int Save() => 1;
         public void Restore() { }
         public void Translate(float dx, float dy) { }
@@ -136,7 +126,6 @@ namespace Android.Graphics.Drawables
 {
     public class Drawable : Java.Lang.Object
     {
-
         public virtual Drawable Mutate() => this;
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
     }

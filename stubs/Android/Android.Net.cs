@@ -21,9 +21,7 @@ namespace Android.Net
         public string Scheme => parsed?.Scheme ?? text.Split(':').FirstOrDefault();
         public string Host => parsed?.Host;
         public string Path => parsed == null ? text : System.Uri.UnescapeDataString(parsed.AbsolutePath);
-        public string Query => parsed?.Query.TrimStart('?');
         public string LastPathSegment => parsed?.Segments.LastOrDefault()?.Trim('/');
-
 
         public override string ToString() => text;
     }

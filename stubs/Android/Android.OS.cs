@@ -15,10 +15,7 @@ namespace Android.OS
         public Bundle(Bundle other) { if (other != null) PutAll(other); }
 
         public bool ContainsKey(string key) => key != null && values.ContainsKey(key);
-        public void Remove(string key) => values.Remove(key);
-        public void Clear() => values.Clear();
         public void PutAll(Bundle other) { foreach (var kv in other.values) values[kv.Key] = kv.Value; }
-        public Java.Lang.Object Get(string key) => Value<object>(key) as Java.Lang.Object;
 
         internal T Value<T>(string key, T defaultValue = default) => key != null && values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
         internal void Put(string key, object value) => values[key] = value;
@@ -38,7 +35,6 @@ namespace Android.OS
         public Bundle GetBundle(string key) => Value<Bundle>(key);
         public Android.Util.SparseArray GetSparseParcelableArray(string key) => Value<Android.Util.SparseArray>(key);
     }
-
 
     public interface IBinder : IJavaObject
     {
@@ -61,12 +57,9 @@ namespace Android.OS
 
     public static class Build
     {
-        public static string Model => "Phone";
-
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.R;
-            public static string Release => "11";
         }
     }
 

@@ -49,11 +49,6 @@ namespace Android.Runtime
         readonly long value;
         public JValue(IntPtr value) { this.value = (long)value; }
         public JValue(IJavaObject value) { this.value = (long)(value?.Handle ?? IntPtr.Zero); }
-        public JValue(bool value) { this.value = value ? 1 : 0; }
-        public JValue(int value) { this.value = value; }
-        public JValue(long value) { this.value = value; }
-        public JValue(float value) { this.value = BitConverter.SingleToInt32Bits(value); }
-        public JValue(double value) { this.value = BitConverter.DoubleToInt64Bits(value); }
     }
 
     public static class JNINativeWrapper
@@ -99,7 +94,6 @@ namespace Android.Runtime
         public static IntPtr NewString(string text) => IntPtr.Zero;
         public static string GetString(IntPtr value, JniHandleOwnership transfer) => null;
         public static IntPtr ToLocalJniHandle(Java.Lang.Object value) => value?.Handle ?? IntPtr.Zero;
-        public static IntPtr ToLocalJniHandle(IJavaObject value) => value?.Handle ?? IntPtr.Zero;
         public static Array GetArray(IntPtr arrayHandle, JniHandleOwnership transfer, Type elementType) => null;
         public static void DeleteLocalRef(IntPtr handle) { }
         public static void DeleteGlobalRef(IntPtr handle) { }

@@ -21,28 +21,17 @@ namespace Android.Support.Design.Widget
 {
     public class FloatingActionButton : ImageButton
     {
-        public FloatingActionButton(Context context) : base(context) { }
         public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected FloatingActionButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public void Show() => Visibility = ViewStates.Visible;
-        public void Hide() => Visibility = ViewStates.Gone;
     }
 
     public class TextInputLayout : LinearLayout
     {
-        public TextInputLayout(Context context) : base(context) { }
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected TextInputLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public string Error { get; set; }
     }
 
     public class TextInputEditText : AppCompatEditText
     {
-        public TextInputEditText(Context context) : base(context) { }
         public TextInputEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected TextInputEditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     /// <summary>A tab declared in layout XML; TabLayout turns it into a tab.</summary>
@@ -63,15 +52,11 @@ namespace Android.Support.Design.Widget
         readonly LinearLayout strip;
         Tab selected;
 
-        public TabLayout(Context context) : this(context, null) { }
-
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             strip = new LinearLayout(context);
             base.AddView(strip, -1);
         }
-
-        protected TabLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<TabSelectedEventArgs> TabSelected;
 
@@ -144,7 +129,6 @@ namespace Android.Support.Design.Widget
             }
 
             public int Position => parent.tabs.IndexOf(this);
-            public string Text => view.Text;
 
             public Tab SetText(string text)
             {
@@ -196,7 +180,6 @@ namespace Android.Support.Design.Widget
 
     public class BottomSheetDialog : AppCompatDialog
     {
-        public BottomSheetDialog(Context context) : base(context) { }
         public BottomSheetDialog(Context context, int theme) : base(context, theme) { }
     }
 
@@ -220,9 +203,7 @@ namespace Android.Support.Design.Button
 {
     public class MaterialButton : AppCompatButton
     {
-        public MaterialButton(Context context) : base(context) { }
         public MaterialButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected MaterialButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }
 
@@ -230,8 +211,6 @@ namespace Android.Support.Design.Chip
 {
     public class Chip : CheckBox
     {
-        public Chip(Context context) : base(context) { }
         public Chip(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected Chip(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }

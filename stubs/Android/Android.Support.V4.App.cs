@@ -25,7 +25,6 @@ namespace Android.Support.V4.App
         FragmentManager fragments;
 
         public FragmentActivity() { }
-        protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this, null);
 
@@ -100,7 +99,6 @@ namespace Android.Support.V4.App
         public int Id { get; internal set; }
         public string Tag { get; internal set; }
         public bool IsAdded => manager != null && manager.Fragments.Contains(this);
-        public bool IsVisible => IsAdded && View != null && View.IsShown;
         public bool IsResumed => state == Resumed;
         public bool IsDetached => manager == null;
         public bool IsRemoving { get; internal set; }
@@ -125,8 +123,6 @@ namespace Android.Support.V4.App
         public virtual void OnDetach() { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
-        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
         public virtual void OnLowMemory() { }
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
@@ -334,7 +330,6 @@ namespace Android.Support.V4.App
 
         public FragmentTransaction Add(Fragment fragment, string tag) { ops.Add((Op.Add, fragment, 0, tag)); return this; }
         public FragmentTransaction Add(int containerViewId, Fragment fragment) { ops.Add((Op.Add, fragment, containerViewId, null)); return this; }
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add((Op.Add, fragment, containerViewId, tag)); return this; }
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) { ops.Add((Op.Replace, fragment, containerViewId, null)); return this; }
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { ops.Add((Op.Replace, fragment, containerViewId, tag)); return this; }
         public FragmentTransaction Remove(Fragment fragment) { ops.Add((Op.Remove, fragment, 0, null)); return this; }
@@ -357,7 +352,6 @@ namespace Android.Support.V4.App
 
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Context, Theme);
 
-
         public void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
 
         public virtual void Dismiss()
@@ -365,7 +359,6 @@ namespace Android.Support.V4.App
             if (IsAdded)
                 FragmentManager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
         }
-
 
         void IDialogInterface.Cancel() => Dismiss();
 
@@ -404,7 +397,6 @@ namespace Android.Support.V4.App
         ListView list;
 
         public ListFragment() { }
-        protected ListFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public ListView ListView => list;
 

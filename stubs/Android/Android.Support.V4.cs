@@ -63,7 +63,6 @@ namespace Android.Support.V4.View
         public event EventHandler<PageSelectedEventArgs> PageSelected;
         public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
 
-
         public PagerAdapter Adapter
         {
             get => adapter;
@@ -149,7 +148,6 @@ namespace Android.Support.V4.View
 
         public class PageScrollStateChangedEventArgs : EventArgs
         {
-            public PageScrollStateChangedEventArgs(int state) { State = state; }
             public int State { get; }
         }
     }
@@ -187,7 +185,6 @@ namespace Android.Support.V4.Widget
         public bool Refreshing { get; set; }
         public event EventHandler Refresh;
 
-
         public void Pull()
         {
             if (!Enabled)
@@ -204,11 +201,7 @@ namespace Android.Support.V4.Widget
 
     public class ContentLoadingProgressBar : ProgressBar
     {
-        public ContentLoadingProgressBar(Context context) : base(context) { }
         public ContentLoadingProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public void Show() => Visibility = ViewStates.Visible;
-        public void Hide() => Visibility = ViewStates.Gone;
     }
 
     public static class GravityCompat
@@ -219,10 +212,7 @@ namespace Android.Support.V4.Widget
     public class DrawerLayout : ViewGroup
     {
         bool open;
-
-        public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected DrawerLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
 

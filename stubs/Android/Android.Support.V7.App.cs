@@ -13,7 +13,6 @@ namespace Android.Support.V7.App
     public class AppCompatActivity : FragmentActivity
     {
         public AppCompatActivity() { }
-        protected AppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public ActionBar SupportActionBar { get; private set; }
 
@@ -40,7 +39,6 @@ namespace Android.Support.V7.App
 
     public class AppCompatDialog : Dialog
     {
-        public AppCompatDialog(Context context) : base(context) { }
         public AppCompatDialog(Context context, int theme) : base(context, theme) { }
     }
 
@@ -55,10 +53,5 @@ namespace Android.Support.V7.App
     public class AlertDialog : Android.App.AlertDialog
     {
         AlertDialog(Context context) : base(context) { }
-
-        public new class Builder : Android.App.AlertDialog.Builder
-        {
-            public Builder(Context context) : base(context) { }
-        }
     }
 }

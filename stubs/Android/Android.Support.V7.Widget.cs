@@ -20,28 +20,19 @@ namespace Android.Support.V7.Widget
 
     public class AppCompatTextView : TextView
     {
-        public AppCompatTextView(Context context) : base(context) { }
         public AppCompatTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public AppCompatTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AppCompatTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class AppCompatEditText : EditText, Android.Support.V4.View.ITintableBackgroundView
     {
         public ColorStateList SupportBackgroundTintList { get; set; }
-
-        public AppCompatEditText(Context context) : base(context) { }
         public AppCompatEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public AppCompatEditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AppCompatEditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class AppCompatButton : Button, Android.Support.V4.View.ITintableBackgroundView
     {
         public AppCompatButton(Context context) : base(context) { }
         public AppCompatButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public AppCompatButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AppCompatButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public ColorStateList SupportBackgroundTintList { get; set; }
     }
@@ -51,26 +42,18 @@ namespace Android.Support.V7.Widget
         public ColorStateList SupportButtonTintList { get; set; }
 
         public AppCompatCheckBox(Context context) : base(context) { }
-        public AppCompatCheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AppCompatCheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class AppCompatImageView : ImageView, Android.Support.V4.View.ITintableBackgroundView
     {
         public ColorStateList SupportBackgroundTintList { get; set; }
         public ColorStateList SupportImageTintList { get; set; }
-
-        public AppCompatImageView(Context context) : base(context) { }
         public AppCompatImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public AppCompatImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AppCompatImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class AppCompatImageButton : ImageButton
     {
-        public AppCompatImageButton(Context context) : base(context) { }
         public AppCompatImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AppCompatImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class AppCompatSpinner : Spinner
@@ -84,15 +67,11 @@ namespace Android.Support.V7.Widget
     public class AppCompatRadioButton : RadioButton
     {
         public AppCompatRadioButton(Context context) : base(context) { }
-        public AppCompatRadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AppCompatRadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class SwitchCompat : CompoundButton
     {
-        public SwitchCompat(Context context) : base(context) { }
         public SwitchCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected SwitchCompat(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class LinearLayoutCompat : ViewGroup
@@ -103,7 +82,6 @@ namespace Android.Support.V7.Widget
         protected LinearLayoutCompat(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Orientation Orientation { get; set; }
-        public GravityFlags Gravity { get; set; }
 
         public new class LayoutParams : MarginLayoutParams
         {
@@ -129,8 +107,6 @@ namespace Android.Support.V7.Widget
         EventHandler navigationClick;
         Drawable navigationIcon;
 
-        public Toolbar(Context context) : this(context, null) { }
-
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             Menu = new Menu(item => false);
@@ -138,8 +114,6 @@ namespace Android.Support.V7.Widget
             navigation.Click += (s, e) => navigationClick?.Invoke(this, EventArgs.Empty);
             AddView(navigation);
         }
-
-        protected Toolbar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public IMenu Menu { get; }
 
@@ -159,7 +133,6 @@ namespace Android.Support.V7.Widget
             remove { navigationClick -= value; ShowNavigation(); }
         }
 
-
         void ShowNavigation() => navigation.Visibility = navigationIcon != null || navigationClick != null ? ViewStates.Visible : ViewStates.Gone;
 
         public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
@@ -169,8 +142,6 @@ namespace Android.Support.V7.Widget
     public class SearchView : LinearLayoutCompat
     {
         public SearchView(Context context) : base(context) { }
-        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected SearchView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public string Query { get; private set; } = "";
 
@@ -235,10 +206,7 @@ namespace Android.Support.V7.Widget
         readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener>();
         Adapter adapter;
         LayoutManager layout;
-
-        public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Adapter GetAdapter() => adapter;
 
@@ -259,16 +227,8 @@ namespace Android.Support.V7.Widget
                 layout.recycler = this;
         }
 
-
         public void AddOnScrollListener(OnScrollListener listener) => scrollListeners.Add(listener);
         public void ClearOnScrollListeners() => scrollListeners.Clear();
-
-        /// <summary>The host's scroll: raises OnScrolled on the scroll listeners.</summary>
-        public void ScrollBy(int x, int y)
-        {
-            foreach (var listener in scrollListeners.ToArray())
-                listener.OnScrolled(this, x, y);
-        }
 
         public int GetChildAdapterPosition(View child) => holders.FindIndex(h => h.ItemView == child);
 
@@ -297,13 +257,11 @@ namespace Android.Support.V7.Widget
             internal event Action Changed;
 
             protected Adapter() { }
-            protected Adapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public virtual int GetItemViewType(int position) => 0;
-            public virtual long GetItemId(int position) => -1;
 
             public void NotifyDataSetChanged() => Changed?.Invoke();
         }
@@ -320,8 +278,6 @@ namespace Android.Support.V7.Widget
         public abstract class LayoutManager : Java.Lang.Object
         {
             internal RecyclerView recycler;
-
-            public int ChildCount => recycler?.ChildCount ?? 0;
             public int ItemCount => recycler?.adapter?.ItemCount ?? 0;
         }
 
@@ -339,7 +295,6 @@ namespace Android.Support.V7.Widget
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public LinearLayoutManager(Context context) { }
-        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { }
 
         public int FindFirstVisibleItemPosition() => ItemCount == 0 ? -1 : 0;
     }

@@ -88,10 +88,8 @@ namespace Android.Views
         public bool Activated { get; set; }
         public bool Clickable { get; set; }
         public bool IsFocused { get; private set; }
-        public bool HasFocus => IsFocused;
         public float Alpha { get; set; } = 1;
         public float Elevation { get; set; }
-        public bool KeepScreenOn { get; set; }
         public int NextFocusDownId { get; set; } = -1;
         public PorterDuff.Mode BackgroundTintMode { get; set; }
         public int Width => 0;
@@ -176,15 +174,12 @@ namespace Android.Views
 
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
         protected virtual void OnDraw(Canvas canvas) { }
-        protected virtual void OnAttachedToWindow() { }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { }
 
         internal void Attach(Context context) => Context ??= context;
 
         public class LongClickEventArgs : EventArgs
         {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
         }
 
         public class TouchEventArgs : EventArgs
@@ -231,8 +226,6 @@ namespace Android.Views
 
         public virtual void AddView(View child) => AddView(child, -1);
         public virtual void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child, -1); }
-        public virtual void AddView(View child, int index, LayoutParams @params) { child.LayoutParameters = @params; AddView(child, index); }
-        public virtual void AddView(View child, int width, int height) => AddView(child, new LayoutParams(width, height));
 
         public virtual void AddView(View child, int index)
         {
@@ -300,12 +293,11 @@ namespace Android.Views
         }
     }
 
-    /// <summary>Animations end at once: the values are set now; start, end and the end action follow on the UI thread.</summary>
+    /// <summary>Animations end at once: the values are set now; start and end follow on the UI thread.</summary>
     public class ViewPropertyAnimator : Java.Lang.Object
     {
         readonly View view;
         Android.Animation.Animator.IAnimatorListener listener;
-        Action endAction;
         bool cancelled;
 
         internal ViewPropertyAnimator(View view)
@@ -317,7 +309,6 @@ namespace Android.Views
         public ViewPropertyAnimator Alpha(float value) { view.Alpha = value; return this; }
         public ViewPropertyAnimator SetDuration(long duration) => this;
         public ViewPropertyAnimator SetListener(Android.Animation.Animator.IAnimatorListener listener) { this.listener = listener; return this; }
-        public void Start() { }
         public void Cancel() => cancelled = true;
 
         void Finish()
@@ -326,15 +317,12 @@ namespace Android.Views
                 return;
             listener?.OnAnimationStart(null);
             listener?.OnAnimationEnd(null);
-            endAction?.Invoke();
         }
     }
 
     public class ContextThemeWrapper : ContextWrapper
     {
         public ContextThemeWrapper() { }
-        protected ContextThemeWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
     }
 
     [Flags]
@@ -377,9 +365,7 @@ namespace Android.Views
         public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
         public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
         public void SetSoftInputMode(SoftInput mode) { }
-        public void SetGravity(GravityFlags gravity) { }
     }
-
 
     public enum MotionEventActions
     {
@@ -444,10 +430,8 @@ namespace Android.Views
         View ActionView { get; }
         Drawable Icon { get; }
         IMenuItem SetVisible(bool visible);
-        IMenuItem SetTitle(string title);
         IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener);
         bool ExpandActionView();
-        bool CollapseActionView();
     }
 
     public interface IMenuItemOnActionExpandListener : IJavaObject
@@ -493,10 +477,8 @@ namespace Android.Views
         public Drawable Icon { get; } = new Drawable();
 
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
-        public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
         public IMenuItem SetOnActionExpandListener(IMenuItemOnActionExpandListener listener) { expandListener = listener; return this; }
         public bool ExpandActionView() => expandListener?.OnMenuItemActionExpand(this) ?? true;
-        public bool CollapseActionView() => expandListener?.OnMenuItemActionCollapse(this) ?? true;
 
         /// <summary>A pick of this item: an item with an action view (a search field) expands, others go to the menu's owner.</summary>
         internal bool Select() => ActionView != null ? ActionView.PerformClick() || ExpandActionView() : menu?.select?.Invoke(this) ?? false;

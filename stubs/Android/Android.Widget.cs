@@ -26,7 +26,6 @@ namespace Android.Widget
         public TextView(Context context) : base(context) { }
         public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         /// <summary>Setting the text raises TextChanged and AfterTextChanged, as typing does.</summary>
         public virtual string Text
@@ -47,8 +46,6 @@ namespace Android.Widget
             get => new Java.Lang.String(Text);
             set => Text = value?.ToString();
         }
-
-        public string Error { get; set; }
         public ImeAction ImeOptions { get; set; }
         public InputTypes InputType { get; set; }
         public GravityFlags Gravity { get; set; }
@@ -62,15 +59,11 @@ namespace Android.Widget
         public int CompoundPaddingLeft => 0;
         public int ExtendedPaddingTop => 0;
         public ColorStateList CompoundDrawableTintList { get; set; }
-        public int Length() => Text.Length;
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
         public event EventHandler<EditorActionEventArgs> EditorAction;
-
-        public void SetText(string text, BufferType type) => Text = text;
         public void SetText(Java.Lang.ICharSequence text, BufferType type) => Text = text?.ToString();
-        public void SetText(int resid) => Text = Context.GetString(resid);
         public void SetTextColor(Color color) => CurrentTextColor = color.ToArgb();
         public void SetTextColor(ColorStateList colors) => CurrentTextColor = colors?.DefaultColor ?? 0;
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
@@ -79,9 +72,6 @@ namespace Android.Widget
         public void SetAllCaps(bool allCaps) { }
         public void SetOnEditorActionListener(IOnEditorActionListener listener) => EditorAction += (s, e) => e.Handled = listener.OnEditorAction(this, e.ActionId, e.Event);
         public void SetRawInputType(InputTypes type) => InputType = type;
-
-        /// <summary>The keyboard's action key (Done, Next, ...): raises EditorAction.</summary>
-        public void OnEditorAction(ImeAction actionCode) => EditorAction?.Invoke(this, new EditorActionEventArgs(false, actionCode, null));
 
         public interface IOnEditorActionListener : IJavaObject
         {
@@ -97,7 +87,6 @@ namespace Android.Widget
 
         public class EditorActionEventArgs : EventArgs
         {
-            public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e) { Handled = handled; ActionId = actionId; Event = e; }
             public bool Handled { get; set; }
             public ImeAction ActionId { get; }
             public KeyEvent Event { get; }
@@ -106,20 +95,13 @@ namespace Android.Widget
 
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public void SetSelection(int index) { }
     }
 
     public class Button : TextView
     {
         public Button(Context context) : base(context) { }
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Button(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     /// <summary>A two-state button: a tap toggles Checked; a change raises CheckedChange.</summary>
@@ -129,8 +111,6 @@ namespace Android.Widget
 
         protected CompoundButton(Context context) : base(context) { }
         protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected CompoundButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual bool Checked
         {
@@ -166,15 +146,11 @@ namespace Android.Widget
     {
         public CheckBox(Context context) : base(context) { }
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public CheckBox(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected CheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class RadioButton : CompoundButton
     {
         public RadioButton(Context context) : base(context) { }
-        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected RadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         /// <summary>A tap checks a radio button; it does not uncheck it.</summary>
         public override void Toggle()
@@ -184,13 +160,10 @@ namespace Android.Widget
         }
     }
 
-
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected ImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Drawable Drawable { get; private set; }
 
@@ -198,8 +171,6 @@ namespace Android.Widget
         public void SetImageResource(int resId) => Drawable = new Drawable();
         public void SetImageBitmap(Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable(bm);
         public ColorStateList ImageTintList { get; set; }
-
-        public void SetColorFilter(Color color) { }
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
     }
 
@@ -207,16 +178,12 @@ namespace Android.Widget
     {
         public ImageButton(Context context) : base(context) { }
         public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ImageButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected ImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class ProgressBar : View
     {
         public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Drawable IndeterminateDrawable { get; set; }
         public Drawable ProgressDrawable { get; set; }
@@ -234,8 +201,6 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
-            public GravityFlags Gravity { get; set; }
         }
     }
 
@@ -254,7 +219,6 @@ namespace Android.Widget
 
         public new class LayoutParams : MarginLayoutParams
         {
-            public LayoutParams(int width, int height) : base(width, height) { }
             public LayoutParams(int width, int height, float weight) : base(width, height) { }
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public GravityFlags Gravity { get; set; }
@@ -275,9 +239,7 @@ namespace Android.Widget
 
         public new class LayoutParams : MarginLayoutParams
         {
-            public LayoutParams(int width, int height) : base(width, height) { }
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
-            public void AddRule(LayoutRules verb) { }
             public void AddRule(LayoutRules verb, int subject) { }
             public void RemoveRule(LayoutRules verb) { }
         }
@@ -291,19 +253,14 @@ namespace Android.Widget
 
     public class ScrollView : FrameLayout
     {
-        public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public bool FullScroll(FocusSearchDirection direction) => true;
     }
 
     public class HorizontalScrollView : FrameLayout
     {
-        public HorizontalScrollView(Context context) : base(context) { }
         public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected HorizontalScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
     }
 
     public enum FocusSearchDirection
@@ -328,7 +285,6 @@ namespace Android.Widget
         public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.GetString(resId));
 
         public void Show() => AndroidHost.ShowMessage(text);
-        public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
     }
 
     public interface IAdapter : IJavaObject
@@ -360,7 +316,6 @@ namespace Android.Widget
         internal event Action Changed;
 
         protected BaseAdapter() { }
-        protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
@@ -368,17 +323,8 @@ namespace Android.Widget
         public abstract View GetView(int position, View convertView, ViewGroup parent);
         public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
         public virtual bool IsEnabled(int position) => true;
-        public virtual int GetItemViewType(int position) => 0;
 
         public virtual void NotifyDataSetChanged() => Changed?.Invoke();
-    }
-
-    public abstract class BaseAdapter<T> : BaseAdapter
-    {
-        protected BaseAdapter() { }
-
-        public abstract T this[int position] { get; }
-        public override Java.Lang.Object GetItem(int position) => this[position] as Java.Lang.Object;
     }
 
     /// <summary>Shows each item's ToString in a TextView (the layout's first TextView when it has a layout).</summary>
@@ -398,7 +344,6 @@ namespace Android.Widget
         public override int Count => items.Count;
         public override Java.Lang.Object GetItem(int position) => items[position] as Java.Lang.Object;
         public override long GetItemId(int position) => position;
-        public void Clear() { items.Clear(); NotifyDataSetChanged(); }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -426,11 +371,9 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int resource) : base(context, resource, new List<T>()) { }
         public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects) { }
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects) { }
-        public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : base(context, resource, objects) { }
 
         public new T GetItem(int position) => (T)items[position];
         public int GetPosition(T item) => items.IndexOf(item);
-        public void Add(T item) { items.Add(item); NotifyDataSetChanged(); }
     }
 
     /// <summary>A view showing an adapter's items: one child view per item, rebuilt when the data changes.</summary>
@@ -449,8 +392,6 @@ namespace Android.Widget
 
         public int Count => RawAdapter?.Count ?? 0;
         public int SelectedItemPosition { get; private set; } = -1;
-        public Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 && SelectedItemPosition < Count ? RawAdapter.GetItem(SelectedItemPosition) : null;
-
 
         /// <summary>A tap on an item: raises ItemClick.</summary>
         public virtual bool PerformItemClick(View view, int position, long id)
@@ -497,12 +438,7 @@ namespace Android.Widget
 
         public class ItemLongClickEventArgs : EventArgs
         {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
-            public bool Handled { get; set; }
-            public AdapterView Parent { get; }
-            public View View { get; }
             public int Position { get; }
-            public long Id { get; }
         }
 
         public class ItemSelectedEventArgs : EventArgs
@@ -516,8 +452,6 @@ namespace Android.Widget
 
         public class NothingSelectedEventArgs : EventArgs
         {
-            public NothingSelectedEventArgs(AdapterView parent) { Parent = parent; }
-            public AdapterView Parent { get; }
         }
     }
 
@@ -550,7 +484,6 @@ namespace Android.Widget
     {
         protected AbsListView(Context context) : base(context) { }
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AbsListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public ChoiceMode ChoiceMode { get; set; }
         public void SmoothScrollToPosition(int position) { }
@@ -559,7 +492,6 @@ namespace Android.Widget
 
         /// <summary>The host's swipe to the end: with nothing measured, every row is in view.</summary>
         internal void ScrollToEnd() => Scroll?.Invoke(this, new ScrollEventArgs(this, 0, ChildCount, ChildCount));
-
 
         public class ScrollEventArgs : EventArgs
         {
@@ -572,7 +504,6 @@ namespace Android.Widget
 
         public class ScrollStateChangedEventArgs : EventArgs
         {
-            public ScrollStateChangedEventArgs(AbsListView view, ScrollState scrollState) { View = view; ScrollState = scrollState; }
             public AbsListView View { get; }
             public ScrollState ScrollState { get; }
         }
@@ -597,7 +528,6 @@ namespace Android.Widget
 
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public bool FastScrollEnabled { get; set; }
 
@@ -624,8 +554,6 @@ namespace Android.Widget
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public void SetSelection(int position, bool animate) => SetSelection(position);
-
         /// <summary>A tap on an item of the opened spinner selects it.</summary>
         public override bool PerformItemClick(View view, int position, long id)
         {
@@ -637,8 +565,6 @@ namespace Android.Widget
     public class RadioGroup : LinearLayout
     {
         public RadioGroup(Context context) : base(context) { }
-        public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected RadioGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int CheckedRadioButtonId { get; private set; } = -1;
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
@@ -663,7 +589,6 @@ namespace Android.Widget
                 chosen.Checked = true;
             CheckedChange?.Invoke(this, new CheckedChangeEventArgs(this, id));
         }
-
 
         public class CheckedChangeEventArgs : EventArgs
         {

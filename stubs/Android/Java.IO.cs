@@ -9,12 +9,8 @@ namespace Java.IO
     {
         public File(string path) { AbsolutePath = path; }
         public File(File parent, string child) : this(System.IO.Path.Combine(parent.AbsolutePath, child)) { }
-        public File(string parent, string child) : this(System.IO.Path.Combine(parent, child)) { }
 
         public string AbsolutePath { get; }
-        public string Path => AbsolutePath;
-        public string Name => System.IO.Path.GetFileName(AbsolutePath);
-        public bool Exists() => System.IO.File.Exists(AbsolutePath) || System.IO.Directory.Exists(AbsolutePath);
 
         public bool Delete()
         {

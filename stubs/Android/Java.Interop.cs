@@ -11,7 +11,6 @@ namespace Java.Interop
 {
     public interface IJavaPeerable : IDisposable
     {
-        JniObjectReference PeerReference { get; }
         JniPeerMembers JniPeerMembers { get; }
     }
 
@@ -28,9 +27,7 @@ namespace Java.Interop
         public JniArgumentValue(bool value) { this.value = value ? 1 : 0; }
         public JniArgumentValue(int value) { this.value = value; }
         public JniArgumentValue(long value) { this.value = value; }
-        public JniArgumentValue(float value) { this.value = BitConverter.SingleToInt32Bits(value); }
         public JniArgumentValue(double value) { this.value = BitConverter.DoubleToInt64Bits(value); }
-        public JniArgumentValue(JniObjectReference value) { this.value = (long)value.Handle; }
     }
 
     public sealed class JniType

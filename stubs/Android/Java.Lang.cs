@@ -25,7 +25,6 @@ namespace Java.Lang
         }
 
         public IntPtr Handle => handle;
-        public JniObjectReference PeerReference => new JniObjectReference(handle);
         public virtual JniPeerMembers JniPeerMembers => _members;
         protected virtual IntPtr ThresholdClass => IntPtr.Zero;
         protected virtual Type ThresholdType => GetType();
@@ -36,8 +35,6 @@ namespace Java.Lang
             if (value != IntPtr.Zero)
                 JNIEnv.AddPeer(value, this);
         }
-
-        public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static explicit operator string(Object value) => value?.ToString();
 
         public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class => JNIEnv.GetPeer(handle, typeof(T)) as T;
@@ -80,7 +77,6 @@ namespace Java.Lang
         }
 
         public IntPtr Handle => handle;
-        public JniObjectReference PeerReference => new JniObjectReference(handle);
         public virtual JniPeerMembers JniPeerMembers => _members;
         protected virtual IntPtr ThresholdClass => IntPtr.Zero;
         protected virtual Type ThresholdType => GetType();
@@ -108,14 +104,11 @@ namespace Java.Lang
     {
         public RuntimeException() { }
         public RuntimeException(string message) : base(message) { }
-        protected RuntimeException(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
     }
 
     public abstract class Enum : Object
     {
         protected Enum(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
-
-        public string Name() => ToString();
     }
 
     public interface ICharSequence : IJavaObject
@@ -150,7 +143,6 @@ namespace Java.Lang
 
     public sealed class Integer : Object
     {
-        public Integer(int value) { Value = value; }
         public int Value { get; }
         public override string ToString() => Value.ToString();
     }

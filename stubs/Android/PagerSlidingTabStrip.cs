@@ -19,8 +19,6 @@ namespace com.refractored
     {
         readonly LinearLayout strip;
 
-        public PagerSlidingTabStrip(Context context) : this(context, null) { }
-
         public PagerSlidingTabStrip(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             strip = new LinearLayout(context);

@@ -8,7 +8,6 @@ namespace Plugin.CurrentActivity
 {
     public interface ICurrentActivity
     {
-        Activity Activity { get; }
         void Init(Application application);
     }
 
@@ -18,7 +17,6 @@ namespace Plugin.CurrentActivity
 
         sealed class Implementation : ICurrentActivity
         {
-            public Activity Activity => AndroidHost.Current;
             public void Init(Application application) { }
         }
     }

@@ -21,8 +21,6 @@ namespace Xamarin.Controls
     {
         readonly List<List<(float X, float Y)>> strokes = new List<List<(float, float)>>();
         List<(float X, float Y)> current;
-
-        public SignaturePadCanvasView(Context context) : base(context) { }
         public SignaturePadCanvasView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool IsBlank => strokes.Count == 0;

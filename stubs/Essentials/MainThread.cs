@@ -38,16 +38,5 @@ namespace Xamarin.Essentials
 
         /// <summary>Queues the action behind all posted work, even from the UI thread itself.</summary>
         public static void Post(Action action) => queue.Add(action);
-
-        public static Task InvokeOnMainThreadAsync(Action action)
-        {
-            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            BeginInvokeOnMainThread(() =>
-            {
-                try { action(); done.SetResult(true); }
-                catch (Exception e) { done.SetException(e); }
-            });
-            return done.Task;
-        }
     }
 }

@@ -23,8 +23,6 @@ namespace Xamarin.Essentials
         }
 
         public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
-
-        public string Get(string key) => Properties.TryGetValue(key, out var value) ? value : null;
     }
 
     public static class WebAuthenticator

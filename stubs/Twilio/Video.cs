@@ -75,8 +75,6 @@ namespace LorlaRio
 
     public class TwilioException : Java.Lang.Exception
     {
-        public TwilioException(int code, string message) : base(message) { Code = code; }
-
         public int Code { get; }
     }
 
@@ -347,7 +345,6 @@ namespace LorlaRio
     [Register("com/twilio/video/VideoView", DoNotGenerateAcw = true)]
     public class VideoView : FrameLayout, IVideoRenderer
     {
-        public VideoView(Context context) : base(context) { }
         public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public VideoScaleType VideoScaleType { get; set; }

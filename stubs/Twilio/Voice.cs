@@ -140,7 +140,6 @@ namespace TwilioVoice
 
     public class VoiceException : Java.Lang.Exception
     {
-        public VoiceException(int errorCode, string message) : base(message) { ErrorCode = errorCode; }
         protected VoiceException(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual int ErrorCode { get; }
@@ -148,7 +147,7 @@ namespace TwilioVoice
 
     public class CallException : VoiceException
     {
-        public CallException(int errorCode, string message) : base(errorCode, message) { }
+        protected CallException(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public abstract class BaseTrackStats : Java.Lang.Object
