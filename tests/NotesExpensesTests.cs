@@ -43,6 +43,7 @@ namespace TORRINOR.Tests
             Search("consent");
             Until(() => Appointments("lvNotes").Length == 1);
 
+            Assert.Equal("Notes", Screen.Get<TextView>("title").Text);
             Assert.Equal("5006", byLatestNote[0]);
             Assert.Equal(new[] { "5003", "5005", "5006" }, byDate);
             Assert.Contains("5005 | Norlaro Interpreting", Rows("lvNotes")[1]);
