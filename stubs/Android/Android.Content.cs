@@ -106,7 +106,6 @@ namespace Android.Content
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
 
         Bundle extras;
-        readonly List<string> categories = new List<string>();
 
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
@@ -133,7 +132,7 @@ namespace Android.Content
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent SetType(string type) { Type = type; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent AddCategory(string category) { categories.Add(category); return this; }
+        public Intent AddCategory(string category) => this;
         public Intent SetComponent(ComponentName component) { Component = component; return this; }
         public Intent SetPackage(string packageName) => this;
 

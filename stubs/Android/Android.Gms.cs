@@ -1,7 +1,6 @@
-// Stand-in for Google Play services (Android.Gms): services are available; the map view keeps the
-// markers and circles put on it (nothing is drawn); a Task carries its result to await.
+// Stand-in for Google Play services (Android.Gms): services are available; the map view takes markers
+// and circles and draws nothing; a Task carries its result to await.
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -59,30 +58,19 @@ namespace Android.Gms.Maps.Model
 
     public class MarkerOptions : Java.Lang.Object
     {
-        internal LatLng Position;
-        internal string Title;
-        internal string Snippet;
-
-        public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
-        public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
+        public MarkerOptions SetPosition(LatLng position) => this;
+        public MarkerOptions SetTitle(string title) => this;
+        public MarkerOptions SetSnippet(string snippet) => this;
     }
 
     public class Marker : Java.Lang.Object
     {
-        internal Marker(MarkerOptions options, GoogleMap map) { Options = options; this.map = map; }
-
-        readonly GoogleMap map;
-        internal MarkerOptions Options { get; }
-
-        public void Remove() => map.markers.Remove(this);
+        public void Remove() { }
     }
 
     public class CircleOptions : Java.Lang.Object
     {
-        internal LatLng Center;
-
-        public CircleOptions InvokeCenter(LatLng center) { Center = center; return this; }
+        public CircleOptions InvokeCenter(LatLng center) => this;
         public CircleOptions InvokeRadius(double radius) => this;
         public CircleOptions InvokeStrokeColor(int color) => this;
         public CircleOptions InvokeStrokeWidth(float width) => this;
@@ -91,11 +79,7 @@ namespace Android.Gms.Maps.Model
 
     public class Circle : Java.Lang.Object
     {
-        internal Circle(GoogleMap map) { this.map = map; }
-
-        readonly GoogleMap map;
-
-        public void Remove() => map.circles.Remove(this);
+        public void Remove() { }
     }
 }
 
@@ -110,22 +94,8 @@ namespace Android.Gms.Maps
 
     public class GoogleMap : Java.Lang.Object
     {
-        internal readonly List<Marker> markers = new List<Marker>();
-        internal readonly List<Circle> circles = new List<Circle>();
-
-        public Marker AddMarker(MarkerOptions options)
-        {
-            var marker = new Marker(options, this);
-            markers.Add(marker);
-            return marker;
-        }
-
-        public Circle AddCircle(CircleOptions options)
-        {
-            var circle = new Circle(this);
-            circles.Add(circle);
-            return circle;
-        }
+        public Marker AddMarker(MarkerOptions options) => new Marker();
+        public Circle AddCircle(CircleOptions options) => new Circle();
 
         public void MoveCamera(CameraUpdate update) { }
     }
