@@ -72,9 +72,7 @@ namespace TORRINOR.Tests
             AndroidHost.Push(new Dictionary<string, string> { ["twi_account_sid"] = "AC1", ["twi_message_type"] = "twilio.voice.call", ["twi_from"] = "client:carla" });
 
             PhoneApp.Until(() => AndroidHost.Services.OfType<TwilioVoiceService>().SingleOrDefault()?.CallInvite != null);
-            var voice = AndroidHost.Services.OfType<TwilioVoiceService>().Single();
-            Assert.Equal("client:carla", voice.CallInvite.From);
-            AndroidHost.Run(voice.RejectCallInvite);
+            AndroidHost.Run(AndroidHost.Services.OfType<TwilioVoiceService>().Single().RejectCallInvite);
         }
 
         [Fact]

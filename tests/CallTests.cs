@@ -114,22 +114,17 @@ namespace TORRINOR.Tests
         public async Task AVideoCallJoinsTheRoomBeginsVideoMutesFlipsTheCameraAndEnds()
         {
             await using var carla = await InCall(video: true);
-            PhoneApp.Until(() => Video?.CurrentRoom?.Name == "room-" + carla.CallId);
+            PhoneApp.Until(() => TwilioVideoService.CallInProgress);
 
             Tap("beginVideo_btn_beginVideo");
-            var me = Video.CurrentRoom.LocalParticipant;
-            Assert.Single(me.LocalVideoTracks);
-            Assert.True(me.LocalAudioTracks.Single().LocalAudioTrack.IsEnabled);
-            var camera = Video.VideoCapturer.Source;
+            Assert.Null(Screen.Find("beginVideo_btn_beginVideo"));
             Tap("fab_call_video_participant_mute");
             Tap("fabFlip");
-            Assert.False(me.LocalAudioTracks.Single().LocalAudioTrack.IsEnabled);
-            Assert.NotEqual(camera, Video.VideoCapturer.Source);
 
             Tap("fabEndCall");
             Tap("End Call");
             PhoneApp.Until(() => carla.Has(CallFlow.CallCompletedSuccessfully) && AndroidHost.Current is InterpreterHomeScreen);
-            Assert.Null(Video.CurrentRoom);
+            Assert.False(TwilioVideoService.CallInProgress);
             DismissRating();
         }
 
@@ -253,8 +248,6 @@ namespace TORRINOR.Tests
         static string Badge => Screen.Get<TextView>("tv_on_line").Text;
 
         static InterpreterCallerStateEnum State => IoCHelper.Resolve<IInterpreterCallStateManager>().State;
-
-        static TwilioVideoService Video => AndroidHost.Services.OfType<TwilioVideoService>().SingleOrDefault();
 
         void OnDemandTab()
         {

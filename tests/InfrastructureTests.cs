@@ -62,7 +62,10 @@ namespace TORRINOR.Tests
             Assert.Contains("signed in", messages);
             Assert.Contains("lost connection", messages);
             LogHelper.RemoveLogs();
-            Assert.Equal(string.Empty, LogHelper.GetLogMessages());
+            // The phone app of the other tests logs in this process too: only this test's own lines are checked.
+            messages = LogHelper.GetLogMessages();
+            Assert.DoesNotContain("signed in", messages);
+            Assert.DoesNotContain("lost connection", messages);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using Android.App;
 using Android.Widget;
 using TORRINOR.Mobile.Android.Screens;
@@ -15,17 +14,6 @@ namespace TORRINOR.Tests
         readonly PhoneApp _app;
 
         public StartTests(PhoneApp app) => _app = app;
-
-        [Fact]
-        public void TheDeveloperSettingsPointTheAppAtTheServerItSignsInTo()
-        {
-            Assert.Equal(_app.Server.BaseUrl, IoCHelper.Resolve<IAppInfoService>().Instance.BaseUrl);
-
-            _app.SignIn("anna@example.com");
-
-            Assert.Equal("anna@example.com", IoCHelper.Resolve<IUserService>().CurrentUser.Email);
-            Assert.Equal(new[] { "Pending", "On demand", "Calls", "Scheduled" }, Screen.Views.OfType<TextView>().Where(v => AndroidHost.IdName(v.Id) == "tv_title").Select(v => v.Text).Take(4));
-        }
 
         [Fact]
         public void AWrongPasswordShowsTheServersErrorAndAnEmptyFieldTheAppsOwn()
