@@ -1,6 +1,6 @@
 // Stand-in for the app's backend: a small working replacement of its REST API, its four SignalR hubs and the push
 // provider's device registration, bound to 127.0.0.1, with in-memory data loaded from seed.json.
-// Run: dotnet run --project stubs/Server -- --port 5000 [--seed path/to/seed.json]
+// Run: dotnet run --project stubs/Server -- --port 5000 [--seed path/to/seed.json]; then type the backend's events (ServerConsole).
 using System;
 using System.Linq;
 using System.Net;
@@ -177,6 +177,8 @@ namespace TORRINOR.Server
             }
             using var server = BackendServer.StartAsync(port, seed, true).GetAwaiter().GetResult();
             Console.WriteLine($"Backend stand-in listening on {server.BaseUrl} (Ctrl+C to stop)");
+            Console.WriteLine("Commands: " + ServerConsole.Help);
+            Task.Run(() => ServerConsole.Run(server, Console.In));
             server.WaitForShutdownAsync().GetAwaiter().GetResult();
             return 0;
         }
