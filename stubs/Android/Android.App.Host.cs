@@ -72,6 +72,9 @@ namespace Android.App
         /// <summary>Notifications in the shade, by id.</summary>
         public static IReadOnlyDictionary<int, Notification> Notifications { get { lock (gate) return new Dictionary<int, Notification>(notifications); } }
 
+        /// <summary>True while no screen of the app is in front: none is open, or its task is behind the home screen.</summary>
+        public static bool InBackground { get { var top = Current; return top == null || StateOf(top) >= State.Stopped; } }
+
         /// <summary>Services running now.</summary>
         public static IReadOnlyList<Service> Services { get { lock (gate) return services.Values.Select(s => s.Service).ToArray(); } }
 
@@ -162,6 +165,21 @@ namespace Android.App
             return (Firebase.Messaging.FirebaseMessagingService)Ensure(type, new Intent(Application, type), true).Service;
         }
 
+        /// <summary>The home button: the app's task goes behind the home screen.</summary>
+        public static void Home() => Run(MoveTaskToBack);
+
+        /// <summary>The app's icon in the launcher: its task comes back to the front as it was left, or the launcher activity opens when none is open.</summary>
+        public static void OpenApp() => Run(() =>
+        {
+            if (Current is Activity top)
+                Step(top, State.Resumed);
+            else
+                Application.StartActivity(LaunchIntent().AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask));
+        });
+
+        /// <summary>A user's tap on a web link: a VIEW intent for the URL, which the app's intent filters or else the browser take.</summary>
+        public static void OpenLink(string url) => Run(() => Application.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)).AddFlags(ActivityFlags.NewTask)));
+
         /// <summary>A user's swipe to the end of a list: it reports its rows in view (Scroll).</summary>
         public static void ScrollToEnd(AbsListView list) => Run(() => list.ScrollToEnd());
 
@@ -213,12 +231,16 @@ namespace Android.App
         /// <summary>The popup menu showing now, or null.</summary>
         public static Android.Support.V7.Widget.PopupMenu Popup { get { lock (gate) return popup; } }
 
-        /// <summary>Taps a notification: opens what it points to.</summary>
+        /// <summary>Taps a notification: opens what it points to; an auto-cancel one leaves the shade.</summary>
         public static void TapNotification(int id)
         {
             Notification notification;
             lock (gate)
+            {
                 notifications.TryGetValue(id, out notification);
+                if (notification != null && notification.Flags.HasFlag(NotificationFlags.AutoCancel))
+                    notifications.Remove(id);
+            }
             Run(() => notification?.ContentIntent?.Send());
         }
 
@@ -332,7 +354,7 @@ namespace Android.App
             if (type == null)
             {
                 lock (gate)
-                    opened.Add(intent.Action + " " + intent.Data + (intent.HasExtra(Intent.ExtraText) ? " " + intent.GetStringExtra(Intent.ExtraText) : ""));
+                    opened.Add(intent.Action + " " + intent.Data + string.Concat(new[] { Intent.ExtraSubject, Intent.ExtraText }.Where(intent.HasExtra).Select(e => " " + intent.GetStringExtra(e))));
                 return;
             }
             MainThread.Post(() => Launch(type, new Intent(intent)));

@@ -415,6 +415,7 @@ namespace Android.App
     public enum NotificationFlags
     {
         Insistent = 4,
+        AutoCancel = 16,
     }
 
     public class NotificationManager : Java.Lang.Object

@@ -1,5 +1,5 @@
-// Stand-in for Android.Graphics: Color is an ARGB value; bitmaps keep their size only; drawing
-// does nothing (no screen).
+// Stand-in for Android.Graphics: Color is an ARGB value; bitmaps keep their size only (decoding reads it from
+// the image's header); drawing does nothing (no screen).
 using System;
 using System.Globalization;
 using System.IO;
@@ -70,9 +70,23 @@ namespace Android.Graphics
         }
     }
 
+    /// <summary>Decodes PNG and JPEG data to a bitmap of the image's size (read from its header); other data gives null.</summary>
     public static class BitmapFactory
     {
-        public static Bitmap DecodeFile(string pathName) => File.Exists(pathName) ? Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888) : null;
+        public static Bitmap DecodeFile(string pathName) => File.Exists(pathName) && File.ReadAllBytes(pathName) is var bytes ? DecodeByteArray(bytes, 0, bytes.Length) : null;
+
+        public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
+        {
+            int At(int at) => data[offset + at];
+            int Word(int at) => At(at) << 8 | At(at + 1);
+            if (length >= 24 && At(0) == 0x89 && At(1) == 'P' && At(2) == 'N' && At(3) == 'G')
+                return Bitmap.CreateBitmap(Word(16) << 16 | Word(18), Word(20) << 16 | Word(22), Bitmap.Config.Argb8888);
+            // A JPEG's segments run from its start marker to the frame header (SOF0-SOF15 but DHT, JPG, DAC), which holds height and width.
+            for (var at = 2; length > 2 && At(0) == 0xFF && At(1) == 0xD8 && at + 9 < length && At(at) == 0xFF; at += 2 + Word(at + 2))
+                if (At(at + 1) >= 0xC0 && At(at + 1) <= 0xCF && At(at + 1) != 0xC4 && At(at + 1) != 0xC8 && At(at + 1) != 0xCC)
+                    return Bitmap.CreateBitmap(Word(at + 7), Word(at + 5), Bitmap.Config.Argb8888);
+            return null;
+        }
     }
 
     public class Canvas : Java.Lang.Object

@@ -196,7 +196,8 @@ namespace Android.Support.V4.App
     {
         readonly List<Fragment> added = new List<Fragment>();
         readonly List<(string Name, List<(FragmentTransaction.Op Op, Fragment Fragment, int ContainerId, string Tag)> Removed, List<Fragment> Added)> backStack = new List<(string, List<(FragmentTransaction.Op, Fragment, int, string)>, List<Fragment>)>();
-        readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
+        /// <summary>Commits and pops not yet run, in the order they were asked for, as Android queues them.</summary>
+        readonly List<Action> pending = new List<Action>();
         int level;
 
         internal FragmentManager(FragmentActivity activity, Fragment parent)
@@ -215,12 +216,17 @@ namespace Android.Support.V4.App
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.Id == id);
 
-        public void PopBackStack() => MainThread.Post(() => PopBackStackImmediate());
+        public void PopBackStack() => Enqueue(() => Pop());
 
-        /// <summary>Undoes the last transaction put on the back stack.</summary>
         public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
+            return Pop();
+        }
+
+        /// <summary>Undoes the last transaction put on the back stack.</summary>
+        bool Pop()
+        {
             if (backStack.Count == 0)
                 return false;
             var entry = backStack[backStack.Count - 1];
@@ -237,17 +243,19 @@ namespace Android.Support.V4.App
             var any = false;
             while (pending.Count > 0)
             {
-                var transaction = pending[0];
+                var action = pending[0];
                 pending.RemoveAt(0);
-                Run(transaction);
+                action();
                 any = true;
             }
             return any;
         }
 
-        internal void Enqueue(FragmentTransaction transaction)
+        internal void Enqueue(FragmentTransaction transaction) => Enqueue(() => Run(transaction));
+
+        void Enqueue(Action action)
         {
-            pending.Add(transaction);
+            pending.Add(action);
             MainThread.Post(() => ExecutePendingTransactions());
         }
 
@@ -476,7 +484,7 @@ namespace Android.Support.V4.App
         public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => false;
     }
 
-    /// <summary>Builds the notification the host lists: its title, text and the intent a tap opens.</summary>
+    /// <summary>Builds the notification the host lists: its title, text, the intent a tap opens and whether the tap clears it.</summary>
     public class NotificationCompat
     {
         public const int PriorityDefault = 0;
@@ -497,7 +505,7 @@ namespace Android.Support.V4.App
             public Builder SetContentText(string text) { notification.Text = text; return this; }
             public Builder SetContentIntent(PendingIntent intent) { notification.ContentIntent = intent; return this; }
             public Builder SetSmallIcon(int icon) => this;
-            public Builder SetAutoCancel(bool autoCancel) => this;
+            public Builder SetAutoCancel(bool autoCancel) { notification.Flags = autoCancel ? notification.Flags | NotificationFlags.AutoCancel : notification.Flags & ~NotificationFlags.AutoCancel; return this; }
             public Builder SetSound(Android.Net.Uri sound) => this;
             public Builder SetPriority(int priority) => this;
             public Builder SetBadgeIconType(int icon) => this;

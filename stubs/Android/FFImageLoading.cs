@@ -1,5 +1,6 @@
-// Stand-in for FFImageLoading (the image loading library): an image loads as a blank bitmap (there
-// is no screen to show it on) and is set on the view; configuration and caches do nothing.
+// Stand-in for FFImageLoading (the image loading library): an image is downloaded with the configured HttpClient
+// (or read from its file), retried as asked, decoded by BitmapFactory and set on the view; a failure goes to the
+// Error action and faults the task. A compiled resource loads as a blank bitmap; caches do nothing.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -33,9 +34,9 @@ namespace FFImageLoading
         public void Initialize(Configuration configuration) => Config = configuration;
         public void InvalidateMemoryCache() { }
         public Task InvalidateDiskCacheAsync() => Task.CompletedTask;
-        public TaskParameter LoadUrl(string url) => new TaskParameter();
-        public TaskParameter LoadFile(string filepath) => new TaskParameter();
-        public TaskParameter LoadCompiledResource(string resourceName) => new TaskParameter();
+        public TaskParameter LoadUrl(string url) => new TaskParameter(() => Config.HttpClient.GetByteArrayAsync(url));
+        public TaskParameter LoadFile(string filepath) => new TaskParameter(() => System.IO.File.ReadAllBytesAsync(filepath));
+        public TaskParameter LoadCompiledResource(string resourceName) => new TaskParameter(() => Task.FromResult(Bitmap.BlankPng));
     }
 
     public static class JavaObjectExtensions
@@ -45,14 +46,9 @@ namespace FFImageLoading
 
     public static class TaskParameterExtensions
     {
-        public static Task IntoAsync(this TaskParameter parameters, ImageView imageView)
-        {
-            imageView.SetImageDrawable(new SelfDisposingBitmapDrawable(Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888)));
-            return Task.CompletedTask;
-        }
+        public static async Task IntoAsync(this TaskParameter parameters, ImageView imageView) => imageView.SetImageDrawable(await parameters.LoadAsync());
 
-        public static Task<SelfDisposingBitmapDrawable> AsBitmapDrawableAsync(this TaskParameter parameters) =>
-            Task.FromResult(new SelfDisposingBitmapDrawable(Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888)));
+        public static Task<SelfDisposingBitmapDrawable> AsBitmapDrawableAsync(this TaskParameter parameters) => parameters.LoadAsync();
     }
 }
 
@@ -62,16 +58,44 @@ namespace FFImageLoading.Work
     {
     }
 
-    /// <summary>What to load and how; the settings are kept, none changes the blank result.</summary>
+    /// <summary>What to load and how: the source, its retries and the Error action; the other settings change nothing here.</summary>
     public class TaskParameter
     {
+        readonly Func<Task<byte[]>> source;
+        int retries, retryDelay;
+        Action<Exception> error;
+
+        internal TaskParameter(Func<Task<byte[]>> source) { this.source = source; }
+
         public TaskParameter WithCache(FFImageLoading.Cache.CacheType cacheType) => this;
         public TaskParameter FadeAnimation(bool enabled) => this;
-        public TaskParameter Retry(int retryCount, int millisecondDelay) => this;
-        public TaskParameter Error(Action<Exception> action) => this;
+        public TaskParameter Retry(int retryCount, int millisecondDelay) { (retries, retryDelay) = (retryCount, millisecondDelay); return this; }
+        public TaskParameter Error(Action<Exception> action) { error = action; return this; }
         public TaskParameter DownSample(int width, int height) => this;
         public TaskParameter Transform(ITransformation transformation) => this;
         public TaskParameter Transform(IEnumerable<ITransformation> transformations) => this;
+
+        /// <summary>Reads the source and decodes it, trying again as many times as Retry asks; the last failure goes to the Error action and is thrown.</summary>
+        internal async Task<SelfDisposingBitmapDrawable> LoadAsync()
+        {
+            for (var attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    var bytes = await source();
+                    return new SelfDisposingBitmapDrawable(BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length) ?? throw new InvalidOperationException("The image could not be decoded."));
+                }
+                catch (Exception) when (attempt < retries)
+                {
+                    await Task.Delay(retryDelay);
+                }
+                catch (Exception e)
+                {
+                    error?.Invoke(e);
+                    throw;
+                }
+            }
+        }
     }
 }
 
