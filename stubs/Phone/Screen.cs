@@ -49,7 +49,7 @@ namespace TORRINOR.Phone
         /// <summary>Finds the view or throws, for a test's steps.</summary>
         public static T Get<T>(string key) where T : View => Find(key) as T ?? throw new InvalidOperationException($"'{key}' is not on the screen:\n{Describe()}");
 
-        /// <summary>The screen as text: the activity, its views with id and text, list rows, the dialog.</summary>
+        /// <summary>The screen as text: the activity (or the home screen), its views with id, text and image, list rows, the dialog (a time picker's time), toasts, notifications.</summary>
         public static string Describe() => AndroidHost.Run(() =>
         {
             var text = new StringBuilder($"== {(AndroidHost.Current == null ? "(no screen)" : Front?.GetType().Name ?? "(home screen)")}\n");
