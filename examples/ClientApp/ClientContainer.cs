@@ -41,7 +41,7 @@ namespace TORRINOR.Examples
             // No screen of this app is in front in this process, so the hubs are restored as for an app in the foreground.
             var connections = IoCHelper.Resolve<IConnectionController>();
             Ui(() => connections.RestoreConnection(true));
-            if (!Until(() => connections.InitialDataLoaded && IoCHelper.Resolve<IClientCallStateManager>().State == ClientCallerStateEnum.Online))
+            if (!WaitFor(() => connections.InitialDataLoaded && IoCHelper.Resolve<IClientCallStateManager>().State == ClientCallerStateEnum.Online))
                 throw new TimeoutException("The client app did not connect to " + baseUrl);
             var home = Ui(() => ModelFactory.Create<ClientHomeViewModel>());
             Ui(() => home.Load()).GetAwaiter().GetResult();
@@ -56,7 +56,7 @@ namespace TORRINOR.Examples
         public static T Ui<T>(Func<T> work) => AndroidHost.Run(work);
 
         /// <summary>Waits until the condition holds; false when it did not within the time.</summary>
-        public static bool Until(Func<bool> condition, int seconds = 15)
+        public static bool WaitFor(Func<bool> condition, int seconds = 15)
         {
             for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(50))
                 if (condition())

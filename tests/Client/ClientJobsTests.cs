@@ -18,6 +18,7 @@ using TORRINOR.Mobile.UIController.Models.CustomFields;
 using TORRINOR.Mobile.UIController.Models.Dialogs;
 using TORRINOR.Server;
 using Xunit;
+using static TORRINOR.Examples.ClientContainer;
 using static TORRINOR.ClientTests.ClientApp;
 
 namespace TORRINOR.ClientTests
