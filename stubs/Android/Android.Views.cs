@@ -99,6 +99,7 @@ namespace Android.Views
         public Drawable Background { get; set; }
         public virtual ColorStateList BackgroundTintList { get; set; }
         public IBinder WindowToken => null;
+        public bool HasOnClickListeners => Click != null;
 
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;

@@ -93,7 +93,7 @@ namespace TORRINOR.Phone
                 : view is ImageView { Drawable: BitmapDrawable { Bitmap: Bitmap image } } ? $" [image {image.Width}x{image.Height}]" : "";
             if (view.Parent is ViewGroup parent && (parent is RecyclerView || parent is AbsListView))
                 text.Append($"{indent}[{Children(parent).Where(r => r.IsShown).ToList().IndexOf(view)}] {string.Join(" | ", Walk(view).OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t)))}\n");
-            else if (!(view is ViewGroup) && (name != null || !string.IsNullOrEmpty(label)) && !InRow(view))
+            else if ((!(view is ViewGroup) || name != null && view.HasOnClickListeners) && (name != null || !string.IsNullOrEmpty(label)) && !InRow(view))
                 text.Append($"{indent}{name ?? "-"} ({view.GetType().Name}){check} {label}\n");
         }
 
