@@ -183,17 +183,26 @@ namespace TORRINOR.Tests
         public void AWebLinkOpensTheAppointmentTheCallLogsOrElseTheApp()
         {
             Home();
+            void Open(string path)
+            {
+                AndroidHost.OpenLink("https://app.norlaro.example/app/interpreter/" + path);
+                Until(() => !AndroidHost.Activities.Any(a => a is UriRedirectScreen or SplashScreen));
+            }
             var opened = new[] { "viewer/appointment/5005", "dashboard/call-logs", "viewer/appointment/5005/", "settings" }.Select(path =>
             {
-                var link = Android.Net.Uri.Parse("https://app.norlaro.example/app/interpreter/" + path);
-                AndroidHost.Run(() => AndroidHost.Application.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView, link).AddFlags(Android.Content.ActivityFlags.NewTask)));
-                Until(() => !AndroidHost.Activities.Any(a => a is UriRedirectScreen or SplashScreen));
+                Open(path);
                 var screens = string.Join(",", AndroidHost.Activities.Select(a => a.GetType().Name)) + " " + AndroidHost.Current.Intent.GetIntExtra("appointment_id", 0);
                 Home();
                 return screens;
             });
 
             Assert.Equal(new[] { "InterpreterHomeScreen,AppointmentInfoScreen 5005", "InterpreterHomeScreen,AllCallsScreen 0", "InterpreterHomeScreen 0", "InterpreterHomeScreen 0" }, opened);
+
+            // A link to another appointment reuses the open appointment screen, which then shows that appointment.
+            Open("viewer/appointment/5003");
+            Open("viewer/appointment/5005");
+            PhoneApp.Shown<TextView>("APPOINTMENT #5005");
+            Home();
         }
 
         [Fact]

@@ -325,7 +325,8 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             if (IsDeactivated)
                 return;
 
-            // Intent here is the activity's stored intent, not the intent argument.
+            // The new intent becomes the activity's own, so OnRestart later re-reads the same id.
+            Intent = intent;
             ViewModel.AppointmentId = Intent.GetIntExtra(AppointmentIdParam, -1);
             Refresh();
         }
