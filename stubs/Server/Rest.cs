@@ -189,7 +189,7 @@ namespace TORRINOR.Server
                 var email = ((string)Json.P(r.Body, "Email"))?.Trim();
                 if (string.IsNullOrEmpty(email))
                     return Error(400, "Email", "Email is required.");
-                if (!r.S.Users.Any(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase)))
+                if (r.S.UserByEmail(email) == null)
                     return Error(400, "Email", "There is no account with this email.");
                 r.S.PasswordResets.Add(email);
                 return Ok();
@@ -306,7 +306,7 @@ namespace TORRINOR.Server
                 return Error(400, "Email", "Email is required.");
             if (string.IsNullOrEmpty(password))
                 return Error(400, "Password", "Password is required.");
-            var u = r.S.Users.FirstOrDefault(x => string.Equals(x.Email, email, StringComparison.OrdinalIgnoreCase));
+            var u = r.S.UserByEmail(email);
             if (u == null || u.Password != password)
                 return Error(400, "Global", "The email or password is incorrect.");
             if (u.IsLocked)

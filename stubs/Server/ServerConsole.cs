@@ -77,7 +77,7 @@ namespace TORRINOR.Server
         static int UserId(BackendServer server, string email)
         {
             lock (server.Data.Sync)
-                return server.Data.Users.FirstOrDefault(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase))?.Id
+                return server.Data.UserByEmail(email)?.Id
                     ?? throw new ArgumentException("No such user: " + email);
         }
     }
