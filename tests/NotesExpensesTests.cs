@@ -51,6 +51,18 @@ namespace TORRINOR.Tests
         }
 
         [Fact]
+        public async Task ANoteThatArrivesOnAllNotesIsListedWhenItsSnackbarsRefreshIsTapped()
+        {
+            Open<AllNotesScreen>("Notes");
+            Until(() => Appointments("lvNotes").Length == 3);
+            await _app.Server.NewNote(5003, "Gate B is closed today.");
+            Until(() => Screen.Find("Refresh") != null);
+            Tap("Refresh");
+            Until(() => Rows("lvNotes").Any(r => r.Contains("Gate B is closed today.")));
+            Assert.Null(Screen.Find("Refresh"));
+        }
+
+        [Fact]
         public async Task ANoteSentFromTheAppointmentsNotesReachesTheServerAndANewNoteCountsOnTheNotesBadge()
         {
             Open<AllNotesScreen>("Notes");
@@ -101,6 +113,33 @@ namespace TORRINOR.Tests
             Assert.Contains(all, r => r.Contains("5006 | $25.36") && r.EndsWith("2 Expenses"));
             Assert.Equal(new[] { "5005", "5006" }, withExpenses);
             Assert.Equal(new[] { "5006" }, Appointments("rv_appointments"));
+        }
+
+        [Fact]
+        public void AllExpensesLoadTheNextPageWhenScrolledToTheEnd()
+        {
+            List<int> added;
+            lock (_app.Server.Data.Sync)
+            {
+                var data = _app.Server.Data;
+                added = Enumerable.Range(5960, 30 - data.Appointments.Count(a => a.StateId >= 5 && a.StateId <= 7 && data.IsAssigned(a, data.UserById(1)))).ToList();
+                foreach (var id in added)
+                    data.Appointments.Add(new Server.Appointment { Id = id, AccountUniqueId = id.ToString(), StateId = 7, CommunicationTypeId = 2,
+                        StartTime = DateTime.UtcNow.AddDays(id - 6000), EndTime = DateTime.UtcNow.AddDays(id - 6000), Interpreters = { new Server.AppointmentInterpreter { UserAccountId = 1, StatusId = 5 } } });
+            }
+            try
+            {
+                Open<AllExpensesScreen>("Expenses");
+                Until(() => Appointments("rv_appointments").Length == 20);
+                AndroidHost.ScrollToEnd(Screen.Get<View>("rv_appointments"));
+                Until(() => Appointments("rv_appointments").Length == 30);
+                Assert.Equal(30, Appointments("rv_appointments").Distinct().Count());
+            }
+            finally
+            {
+                lock (_app.Server.Data.Sync)
+                    _app.Server.Data.Appointments.RemoveAll(a => added.Contains(a.Id));
+            }
         }
 
         [Fact]

@@ -180,8 +180,14 @@ namespace Android.App
         /// <summary>A user's tap on a web link: a VIEW intent for the URL, which the app's intent filters or else the browser take.</summary>
         public static void OpenLink(string url) => Run(() => Application.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)).AddFlags(ActivityFlags.NewTask)));
 
-        /// <summary>A user's swipe to the end of a list: it reports its rows in view (Scroll).</summary>
-        public static void ScrollToEnd(AbsListView list) => Run(() => list.ScrollToEnd());
+        /// <summary>A user's swipe to the end of a list: it reports its rows in view (Scroll, or a RecyclerView's scroll listeners).</summary>
+        public static void ScrollToEnd(View list) => Run(() =>
+        {
+            if (list is Android.Support.V7.Widget.RecyclerView recycler)
+                recycler.ScrollToEnd();
+            else
+                ((AbsListView)list).ScrollToEnd();
+        });
 
         /// <summary>A user's typing: replaces the text of the field, raising TextChanged.</summary>
         public static void Type(TextView view, string text) => Run(() =>

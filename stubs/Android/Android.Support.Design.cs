@@ -153,15 +153,19 @@ namespace Android.Support.Design.Widget
         public const int LengthLong = 0;
     }
 
-    /// <summary>Shows its text (and its action's label) to the host.</summary>
+    /// <summary>
+    /// Shows its text (and its action's label) to the host; an action is a button at the bottom of the screen (in
+    /// android.R.id.content) that runs the handler and goes away, as does the snackbar that a newer one replaces.
+    /// </summary>
     public class Snackbar : BaseTransientBottomBar
     {
         public new const int LengthIndefinite = -2;
         public new const int LengthShort = -1;
         public new const int LengthLong = 0;
 
+        static Snackbar shown;
         readonly string text;
-        string action;
+        Android.Widget.Button action;
 
         Snackbar(View view, string text) { View = view; this.text = text; }
 
@@ -171,11 +175,27 @@ namespace Android.Support.Design.Widget
 
         public Snackbar SetAction(string text, Action<View> clickHandler)
         {
-            action = text;
+            action = new Android.Widget.Button(View.Context) { Text = text };
+            action.Click += (s, e) =>
+            {
+                clickHandler(action);
+                Dismiss();
+            };
             return this;
         }
 
-        public void Show() => AndroidHost.ShowMessage(action == null ? text : text + " [" + action + "]");
+        public void Show()
+        {
+            AndroidHost.ShowMessage(action == null ? text : text + " [" + action.Text + "]");
+            shown?.Dismiss();
+            shown = this;
+            if (action != null)
+                Content(View)?.AddView(action);
+        }
+
+        void Dismiss() => (action?.Parent as ViewGroup)?.RemoveView(action);
+
+        static ViewGroup Content(View view) => view.Id == Android.Resource.Id.Content || !(view.Parent is View parent) ? view as ViewGroup : Content(parent);
     }
 
     public class BottomSheetDialog : AppCompatDialog

@@ -232,6 +232,9 @@ namespace Android.Support.V7.Widget
 
         public int GetChildAdapterPosition(View child) => holders.FindIndex(h => h.ItemView == child);
 
+        /// <summary>The host's swipe to the end: with nothing measured, every item is in view; each scroll listener hears a scroll down.</summary>
+        internal void ScrollToEnd() => scrollListeners.ToList().ForEach(listener => listener.OnScrolled(this, 0, 1));
+
         void Bind()
         {
             RemoveAllViews();

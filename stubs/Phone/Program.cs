@@ -23,12 +23,18 @@ namespace TORRINOR.Phone
             AndroidHost.Start(typeof(TORRINOR.Mobile.Android.TorrinorApp).Assembly);
             Console.WriteLine(Help);
             var opened = 0;
+            var shown = 0;
             for (Settle(1); ; Settle(1))
             {
                 // What the app handed to other apps (share sheet, e-mail, browser, store) since the last command.
                 foreach (var other in AndroidHost.Opened.Skip(opened))
                     Console.WriteLine(">> opened: " + other);
                 opened = AndroidHost.Opened.Count;
+                // Toasts and snackbars since the last command, each once.
+                var messages = AndroidHost.Messages;
+                foreach (var message in messages.Skip(shown))
+                    Console.WriteLine("** " + message);
+                shown = messages.Count;
                 Console.Write(Screen.Describe() + "> ");
                 var words = (Console.ReadLine() ?? "quit").Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 var rest = string.Join(' ', words.Skip(1));
@@ -40,7 +46,7 @@ namespace TORRINOR.Phone
                         case "type": Type(words[1], words.Length > 2 ? words[2] : ""); break;
                         case "pick": Pick(int.Parse(words[1])); break;
                         case "menu": Menu(rest); break;
-                        case "scroll": AndroidHost.ScrollToEnd(Pointed<AbsListView>(rest)); break;
+                        case "scroll": AndroidHost.ScrollToEnd(rest.Length > 0 ? Screen.Get<View>(rest) : Screen.Views.FirstOrDefault(v => v is AbsListView || v is RecyclerView) ?? throw new InvalidOperationException("No list is on the screen.")); break;
                         case "pull": AndroidHost.Run(Pointed<SwipeRefreshLayout>(rest).Pull); break;
                         case "time": var time = TimeSpan.Parse(rest); AndroidHost.Run(() => ((TimePickerDialog)Screen.Dialog).UpdateTime(time.Hours, time.Minutes)); break;
                         case "back": AndroidHost.Back(); break;

@@ -1,5 +1,5 @@
 // Stand-in for the phone's screen and fingers: reads what the app shows (the activity in front, its views' ids,
-// texts and images, list rows, menu items, the dialog on top, toasts, the notification shade) and finds what a
+// texts and images, list rows, menu items, the dialog on top, the notification shade) and finds what a
 // user points at.
 using System;
 using System.Collections.Generic;
@@ -49,7 +49,7 @@ namespace TORRINOR.Phone
         /// <summary>Finds the view or throws, for a test's steps.</summary>
         public static T Get<T>(string key) where T : View => Find(key) as T ?? throw new InvalidOperationException($"'{key}' is not on the screen:\n{Describe()}");
 
-        /// <summary>The screen as text: the activity (or the home screen), its views with id, text and image, list rows, the dialog (a time picker's time), toasts, notifications.</summary>
+        /// <summary>The screen as text: the activity (or the home screen), its views with id, text and image, list rows, the dialog (a time picker's time), notifications.</summary>
         public static string Describe() => AndroidHost.Run(() =>
         {
             var text = new StringBuilder($"== {(AndroidHost.Current == null ? "(no screen)" : Front?.GetType().Name ?? "(home screen)")}\n");
@@ -66,8 +66,6 @@ namespace TORRINOR.Phone
                 foreach (var button in DialogButtons.Select(b => alert?.GetButton(b)).Where(b => b != null))
                     text.Append($"   <{button.Text}>\n");
             }
-            foreach (var message in AndroidHost.Messages.TakeLast(3))
-                text.Append($"** {message}\n");
             foreach (var notification in AndroidHost.Notifications.OrderBy(n => n.Key))
                 text.Append($"## notification {notification.Key}: {notification.Value.Title} | {notification.Value.Text}\n");
             return text.ToString();
