@@ -1,12 +1,16 @@
 // Example: the client app without screens. It signs in as the client it is given and takes typed commands, one for each
 // client job, each going through the view model that a client screen would use. It prints the call state as it changes,
-// the interpreter found and each dialog that the view models show, with its buttons; `press` answers the dialog.
+// the interpreter found, the call's chat messages and participants, and each dialog that the view models show, with its
+// buttons; `press` answers the dialog, as a screen's enabled button would.
 // Run: dotnet run --project examples/ClientApp -- <server url> <email> <password>
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TORRINOR.Mobile.Domain.Api.Models.Forms;
+using TORRINOR.Mobile.Domain.Models;
+using TORRINOR.Mobile.Domain.Models.Chat;
+using TORRINOR.Mobile.Domain.Models.CurrentCall;
 using TORRINOR.Mobile.Infrastructure.Common.Interfaces;
 using TORRINOR.Mobile.Infrastructure.Common.IoC;
 using TORRINOR.Mobile.Infrastructure.UIController.Models.Dialogs;
@@ -33,6 +37,9 @@ submit                                      check the pre-call form and place th
 redial                                      the call offered for redial: opens its pre-call form
 scheduled | join | begin                    today's next scheduled call: show it, join or leave it, begin it
 rollover | hangup                           in a call: roll a ringing video call over to audio, end the call
+chat <text>                                 in a call: send a message in the call's chat
+dial <number> | mute <n> on|off | remove <n>   in a call: add a third party by phone; mute or remove participant n
+share link|email                            in a call: the link to join it, or the invitation e-mail
 rate <call quality> <interpreter>           rate the call that ended (1-5 each)
 profile [first|last|language|service <value>]   show the profile, or change one field and save it
 press <button>                              answer the dialog shown
@@ -157,6 +164,44 @@ quit";
                 case "hangup":
                     Call.FinishCallWithConfirmation();
                     break;
+                case "chat":
+                    Call.MessageToBeSent = string.Join(' ', w.Skip(1));
+                    // The chat's send button is enabled only for a message that is not blank.
+                    if (!Call.CanSend)
+                        throw new ArgumentException("Type the message: chat <text>.");
+                    if (!await Call.SendChatMessageAsync())
+                        throw new InvalidOperationException("The message was not sent.");
+                    break;
+                case "dial":
+                    // The add button shows only while a third party can be added; the dial pad's call button is enabled
+                    // only for a possible number, as formatted while it is typed.
+                    if (!Call.CanAddThirdParty)
+                        throw new InvalidOperationException("No third party can be added to this call now.");
+                    var number = Call.ShareCallViewModel.FormattedPhoneNumber(string.Join("", w.Skip(1)));
+                    if (!Call.ShareCallViewModel.IsPossibleNumber(number))
+                        throw new ArgumentException($"'{number}' is not a phone number: dial +<country code><number>.");
+                    Console.WriteLine("Calling.");
+                    if (!await Call.ShareCallViewModel.Dial(number))
+                        Console.WriteLine("Failed.");
+                    break;
+                case "mute":
+                    var mute = w[2] switch { "on" => true, "off" => false, _ => throw new ArgumentException("mute <n> on|off") };
+                    if (!await Call.MuteThirdPartyAsync(mute, Participant(w[1]).ParticipantId))
+                        throw new InvalidOperationException("Only a connected participant can be muted.");
+                    break;
+                case "remove":
+                    if (!await Call.HangUpThirdPartyAsync(Participant(w[1]).ParticipantId))
+                        throw new InvalidOperationException("The participant was not removed.");
+                    break;
+                case "share":
+                    // A link or e-mail that cannot be made shows the error dialog.
+                    if (w[1] != "link" && w[1] != "email")
+                        throw new ArgumentException("share link|email");
+                    if (w[1] == "link" && await Call.ShareCallViewModel.ShareLink() is { } link)
+                        Console.WriteLine("link: " + link);
+                    else if (w[1] == "email" && await Call.ShareCallViewModel.ShareEmail() is { } email)
+                        Console.WriteLine($"e-mail: {email.Subject}\n{email.Body.TrimEnd()}");
+                    break;
                 case "rate":
                     if (!(Dialogs.Current is CallRateDialogModel rating))
                         throw new InvalidOperationException("No call is waiting for a rating.");
@@ -262,12 +307,39 @@ quit";
             Console.WriteLine("call: " + state);
             if (_call == null && (Calls.IsInState(ClientCallerStateEnum.Searching) || state == ClientCallerStateEnum.Calling || state == ClientCallerStateEnum.InProgress))
             {
-                _call = ModelFactory.Create<ClientCallProcessViewModel>();
+                var call = _call = ModelFactory.Create<ClientCallProcessViewModel>();
                 _call.CallFinished += (s, a) => (_call, _interpreter) = (null, null);
+                _call.PropertyChanged += (s, a) =>
+                {
+                    if (a.PropertyName == nameof(ClientCallProcessViewModel.ChatMessages))
+                        PrintChat(call, call.ChatMessages.Last());
+                };
+                _call.ThirdPartyParticipantUpdated += (s, a) => PrintParticipant(call, a.thirdPartyParticipant, a.notification);
+                _call.ThirdPartyParticipantRemoved += (s, a) => PrintParticipant(call, a.thirdPartyParticipant, a.notification);
+                _ = _call.Load();
             }
             if (_call?.HasInterpreter == true && _call.InterlocutorFullName != _interpreter)
                 Console.WriteLine($"interpreter: {Flat(_interpreter = _call.InterlocutorFullName)}, {_call.InterlocutorCompany}");
         }
+
+        /// <summary>As the chat lists a message: from me, from the interpreter, or from a participant by name.</summary>
+        static void PrintChat(ClientCallProcessViewModel call, ChatMessageModel message)
+        {
+            var sender = message.UserId == call.UserId ? "Me" : message.UserId != null ? Flat(call.InterlocutorFullName) :
+                message.ThirdPartyParticipantId != null ? call.ThirdPartyParticipant(message.ThirdPartyParticipantId.Value)?.Name : null;
+            Console.WriteLine($"[chat] {sender}: {message.Text}");
+        }
+
+        /// <summary>A participant as listed (its number in the list, or removed), with the view model's notice.</summary>
+        static void PrintParticipant(ClientCallProcessViewModel call, ThirdPartyParticipant participant, Notification notification)
+        {
+            var n = call.ThirdPartyParticipants().IndexOf(participant) + 1;
+            Console.WriteLine($"participant {(n > 0 ? n.ToString() : "removed")}: {participant.Name}, {participant.StatusId}, {(participant.IsMuted ? "muted" : "not muted")}" +
+                              (notification == null ? "" : "  (" + notification.Message + ")"));
+        }
+
+        static ThirdPartyParticipant Participant(string n) =>
+            Call.ThirdPartyParticipants().ElementAtOrDefault(int.Parse(n) - 1) ?? throw new ArgumentException($"No participant {n} is listed.");
 
         static void PrintScheduled(bool always)
         {
@@ -280,8 +352,17 @@ quit";
                 Console.WriteLine(_scheduled = text);
         }
 
-        static void Press(IDialogModel dialog, string button) =>
-            (dialog.Buttons.FirstOrDefault(b => b.Visible && (Same(b.Label, button) || b.Id == button)) ?? throw new ArgumentException("Press one of " + Buttons(dialog))).OnClick();
+        static void Press(IDialogModel dialog, string button)
+        {
+            var pressed = dialog.Buttons.FirstOrDefault(b => b.Visible && (Same(b.Label, button) || b.Id == button)) ?? throw new ArgumentException("Press one of " + Buttons(dialog));
+            if (!Enabled(dialog, pressed))
+                throw new InvalidOperationException(pressed.Label + " is not enabled" + (dialog is CallRateDialogModel ? ": rate <call quality> <interpreter>, 1-5 each." : "."));
+            pressed.OnClick();
+        }
+
+        /// <summary>As the dialog's view shows the button: the rating's Rate is enabled only once both ratings are given.</summary>
+        static bool Enabled(IDialogModel dialog, IDialogButtonModel button) =>
+            button.Enabled && !(dialog is CallRateDialogModel rating && button.Id == CallRateDialogModel.RateButtonId && (rating.CallQuality <= 0 || rating.Rating <= 0));
 
         static string Buttons(IDialogModel dialog) => string.Join(" ", dialog.Buttons.Where(b => b.Visible).Select(b => $"[{b.Label}]"));
 

@@ -4,6 +4,9 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using TORRINOR.Mobile.Domain.Api.Models.Call;
 using TORRINOR.Mobile.Domain.Models;
 using TORRINOR.Mobile.Domain.Models.Forms;
 using TORRINOR.Mobile.Domain.Services.SignalR.Interfaces;
@@ -48,6 +51,14 @@ namespace TORRINOR.ClientTests
             InState(ClientCallerStateEnum.Online);
             Tap(CallRateDialogModel.ID, CallRateDialogModel.DismissButtonId);
             Until(() => Dialog(CallRateDialogModel.ID) == null);
+        }
+
+        /// <summary>A quick-dial call that the interpreter takes, and the call screen's view model.</summary>
+        async Task<ClientCallProcessViewModel> CallInProgress()
+        {
+            Assert.True(await Ui(() => _app.Home.QuickDialViewModel.TryMakeCall(_app.Home.QuickDialViewModel.Dials[0].Info, GenderToCallEnum.NoPreference, false)));
+            InState(ClientCallerStateEnum.InProgress);
+            return Ui(() => ModelFactory.Create<ClientCallProcessViewModel>());
         }
 
         /// <summary>The error dialog's text, closed with OK.</summary>
@@ -249,6 +260,62 @@ namespace TORRINOR.ClientTests
             Assert.True(await Call());
             Until(() => LastCall() != cancelled && LastCall().IsFailed, what: "refused");
             InState(ClientCallerStateEnum.Online);
+        }
+
+        [Fact]
+        public async Task InACallTheClientChatsWithTheInterpreter()
+        {
+            await using var anna = _app.Interpreter("anna@example.com");
+            var screen = await CallInProgress();
+            var callId = LastCall().Id;
+            await using var annaChat = new HubConnectionBuilder()
+                .WithUrl(_app.Server.BaseUrl + "chatHub", o => o.AccessTokenProvider = () => Task.FromResult(_app.Token("anna@example.com")))
+                .AddNewtonsoftJsonProtocol().Build();
+            await annaChat.StartAsync();
+            await annaChat.InvokeAsync("JoinChatRoom", new JObject { ["RoomName"] = callId });
+            Until(() => screen.IsChatReady, what: "chat");
+
+            Ui(() => screen.MessageToBeSent = " ");
+            Assert.False(await Ui(() => screen.SendChatMessageAsync()));
+            Ui(() => screen.MessageToBeSent = "Hola");
+            Assert.True(await Ui(() => screen.SendChatMessageAsync()));
+            lock (_app.Server.Data.Sync)
+                Assert.Equal("Hola", (string)LastCall().Chat.Single()["Text"]);
+
+            await annaChat.InvokeAsync<JObject>("Send", callId, new JObject { ["User"] = new JObject { ["Id"] = 1 }, ["Text"] = "Buenos dias" }.ToString());
+            Until(() => screen.ChatMessages.Count == 2, what: "reply");
+            Assert.Equal(new[] { (screen.UserId, "Hola"), (1, "Buenos dias") }, screen.ChatMessages.Select(m => (m.UserId.Value, m.Text)));
+            await HangUp();
+        }
+
+        [Fact]
+        public async Task InACallTheClientAddsAThirdPartyMutesAndRemovesIt()
+        {
+            await using var anna = _app.Interpreter("anna@example.com");
+            var screen = await CallInProgress();
+            var removed = new TaskCompletionSource<string>();
+            screen.ThirdPartyParticipantRemoved += (s, e) => removed.TrySetResult(e.notification.Message);
+
+            Assert.True(await Ui(() => screen.ShareCallViewModel.Dial("+1 202-555-0123")));
+            Until(() => screen.ThirdPartyParticipant()?.StatusId == ThirdPartyDialStatusEnum.Connected, what: "participant");
+            var participant = screen.ThirdPartyParticipant();
+            Assert.True(await Ui(() => screen.MuteThirdPartyAsync(true, participant.ParticipantId)));
+            lock (_app.Server.Data.Sync)
+                Assert.Equal(("+12025550123", true), (LastCall().Participants.Single().Number, LastCall().Participants.Single().IsMuted));
+
+            Assert.True(await Ui(() => screen.HangUpThirdPartyAsync(participant.ParticipantId)));
+            Assert.Equal("The moderator has removed user +12025550123.", await removed.Task.WaitAsync(System.TimeSpan.FromSeconds(15)));
+            Assert.Empty(screen.ThirdPartyParticipants());
+            await HangUp();
+        }
+
+        [Fact]
+        public async Task InACallTheClientSharesTheServersJoinLink()
+        {
+            await using var anna = _app.Interpreter("anna@example.com");
+            var screen = await CallInProgress();
+            Assert.Equal(_app.Server.BaseUrl + "join/M" + LastCall().Id, await Ui(() => screen.ShareCallViewModel.ShareLink()));
+            await HangUp();
         }
     }
 }
