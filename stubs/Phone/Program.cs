@@ -46,7 +46,7 @@ namespace TORRINOR.Phone
                         case "type": Type(words[1], words.Length > 2 ? words[2] : ""); break;
                         case "pick": Pick(int.Parse(words[1])); break;
                         case "menu": Menu(rest); break;
-                        case "scroll": AndroidHost.ScrollToEnd(rest.Length > 0 ? Screen.Get<View>(rest) : Screen.Views.FirstOrDefault(v => v is AbsListView || v is RecyclerView) ?? throw new InvalidOperationException("No list is on the screen.")); break;
+                        case "scroll": AndroidHost.ScrollToEnd(rest.Length > 0 ? Screen.Get<View>(rest) : Screen.Views.FirstOrDefault(Screen.IsList) ?? throw new InvalidOperationException("No list is on the screen.")); break;
                         case "pull": AndroidHost.Run(Pointed<SwipeRefreshLayout>(rest).Pull); break;
                         case "time": var time = TimeSpan.Parse(rest); AndroidHost.Run(() => ((TimePickerDialog)Screen.Dialog).UpdateTime(time.Hours, time.Minutes)); break;
                         case "back": AndroidHost.Back(); break;

@@ -29,9 +29,9 @@ namespace TORRINOR.Phone
 
         /// <summary>The dialog's buttons, else the rows of the first list on screen.</summary>
         public static IList<View> Rows => AndroidHost.Run(() =>
-            Dialog is AlertDialog alert && alert.Items.Count == 0 && Dialog.Window.DecorView is ViewGroup content && !Walk(content).Any(v => v is RecyclerView || v is AbsListView)
+            Dialog is AlertDialog alert && alert.Items.Count == 0 && Dialog.Window.DecorView is ViewGroup content && !Walk(content).Any(IsList)
                 ? (IList<View>)new List<View>()
-                : Views.Where(v => v is RecyclerView || v is AbsListView).Select(list => Children((ViewGroup)list).Where(r => r.IsShown).ToList()).FirstOrDefault() ?? new List<View>());
+                : Views.Where(IsList).Select(list => Children((ViewGroup)list).Where(r => r.IsShown).ToList()).FirstOrDefault() ?? new List<View>());
 
         /// <summary>
         /// The view with this id name or this text, or the dialog button with this label; "parent/child" names a view
@@ -89,13 +89,16 @@ namespace TORRINOR.Phone
             var label = (view as TextView)?.Text;
             var check = view is CompoundButton box ? (box.Checked ? " [x]" : " [ ]")
                 : view is ImageView { Drawable: BitmapDrawable { Bitmap: Bitmap image } } ? $" [image {image.Width}x{image.Height}]" : "";
-            if (view.Parent is ViewGroup parent && (parent is RecyclerView || parent is AbsListView))
+            if (view.Parent is ViewGroup parent && IsList(parent))
                 text.Append($"{indent}[{Children(parent).Where(r => r.IsShown).ToList().IndexOf(view)}] {string.Join(" | ", Walk(view).OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t)))}\n");
             else if ((!(view is ViewGroup) || name != null && view.HasOnClickListeners) && (name != null || !string.IsNullOrEmpty(label)) && !InRow(view))
                 text.Append($"{indent}{name ?? "-"} ({view.GetType().Name}){check} {label}\n");
         }
 
-        static bool InRow(View view) => view.Parent is View parent && (parent.Parent is RecyclerView || parent.Parent is AbsListView || InRow(parent));
+        /// <summary>A list whose children are its rows.</summary>
+        public static bool IsList(View view) => view is RecyclerView || view is AbsListView;
+
+        static bool InRow(View view) => view.Parent is View parent && (IsList(parent.Parent as View) || InRow(parent));
 
         static IEnumerable<View> Children(ViewGroup group) => Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt);
 
