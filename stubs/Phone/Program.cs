@@ -26,15 +26,9 @@ namespace TORRINOR.Phone
             var shown = 0;
             for (Settle(1); ; Settle(1))
             {
-                // What the app handed to other apps (share sheet, e-mail, browser, store) since the last command.
-                foreach (var other in AndroidHost.Opened.Skip(opened))
-                    Console.WriteLine(">> opened: " + other);
-                opened = AndroidHost.Opened.Count;
-                // Toasts and snackbars since the last command, each once.
-                var messages = AndroidHost.Messages;
-                foreach (var message in messages.Skip(shown))
-                    Console.WriteLine("** " + message);
-                shown = messages.Count;
+                // What the app handed to other apps (share sheet, e-mail, browser, store), and its toasts and snackbars, since the last command.
+                opened = PrintSince(AndroidHost.Opened, opened, ">> opened: ");
+                shown = PrintSince(AndroidHost.Messages, shown, "** ");
                 Console.Write(Screen.Describe() + "> ");
                 var words = (Console.ReadLine() ?? "quit").Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 var rest = string.Join(' ', words.Skip(1));
@@ -68,6 +62,14 @@ namespace TORRINOR.Phone
                     Console.WriteLine("!! " + e.Message);
                 }
             }
+        }
+
+        /// <summary>Prints the lines after the first <paramref name="printed"/>, each once; returns how many are printed now.</summary>
+        static int PrintSince(IReadOnlyList<string> lines, int printed, string prefix)
+        {
+            foreach (var line in lines.Skip(printed))
+                Console.WriteLine(prefix + line);
+            return lines.Count;
         }
 
         static void Pick(int row)
