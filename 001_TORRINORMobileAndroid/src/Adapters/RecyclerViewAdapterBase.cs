@@ -37,10 +37,9 @@ namespace TORRINOR.Mobile.Android.Adapters
         }
 
         /// <summary>
-        /// Reads Items.Count directly, so a null list throws here even though the other overrides
-        /// check for null.
+        /// Reports zero items while the list is null, like the other overrides that check for null.
         /// </summary>
-        public override int ItemCount => Items.Count;
+        public override int ItemCount => Items?.Count ?? 0;
 
         public enum ItemViewType
         {
