@@ -105,6 +105,10 @@ namespace TORRINOR.Mobile.Android.Dialogs
             alertDialog.ShowEvent += (sender, e) =>
             {
                 var tbtn = alertDialog.GetButton(btn.Positivity - 2);
+                if (tbtn == null)
+                {
+                    return;
+                }
                 tbtn.Text = btn.Label;
                 tbtn.Enabled = btn.Enabled;
                 tbtn.Visibility = btn.Visible ? ViewStates.Visible : ViewStates.Invisible;
@@ -192,7 +196,11 @@ namespace TORRINOR.Mobile.Android.Dialogs
             {
                 // GetButton is null here if no negative button was added, which happens when every
                 // negative-Positivity button in the model is invisible.
-                alertDialog.GetButton(positivity).Enabled = btn.Enabled;
+                var tbtn = alertDialog.GetButton(positivity);
+                if (tbtn != null)
+                {
+                    tbtn.Enabled = btn.Enabled;
+                }
             };
             return alertDialog;
         }
