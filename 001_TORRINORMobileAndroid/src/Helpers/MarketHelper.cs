@@ -57,6 +57,7 @@ namespace TORRINOR.Mobile.Android.Helpers
         public void OpenAppInWebGooglePlay(string package)
         {
             Intent intent = new Intent(Intent.ActionView, Uri.Parse($"https://play.google.com/store/apps/details?id={package}"));
+            intent.AddFlags(ActivityFlags.NewTask);
             _context.StartActivity(intent);
         }
     }
