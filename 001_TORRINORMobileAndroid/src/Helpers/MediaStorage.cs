@@ -175,8 +175,11 @@ namespace TORRINOR.Mobile.Android.Helpers
                 );
             }
 
-            srcBmp.Recycle();
-            srcBmp.TryDispose();
+            if (!srcBmp.Equals(dstBmp))
+            {
+                srcBmp.Recycle();
+                srcBmp.TryDispose();
+            }
             return dstBmp;
         }
     }
