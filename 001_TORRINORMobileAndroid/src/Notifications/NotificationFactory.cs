@@ -29,7 +29,7 @@ namespace TORRINOR.Mobile.Android.Notifications
             // Generic notifications open the starter screen, which routes the user from there.
             var intent = new Intent(context.ApplicationContext, typeof(StarterActivity));
             intent.AddFlags(ActivityFlags.NewTask);
-            // Every PendingIntent here uses request code 0 with UpdateCurrent, so notifications
+            // PendingIntents here use UpdateCurrent, so notifications with the same request code
             // that target the same screen share one PendingIntent and the newest extras overwrite
             // older ones.
             var pendingIntent = PendingIntent.GetActivity(context.ApplicationContext,
@@ -64,7 +64,7 @@ namespace TORRINOR.Mobile.Android.Notifications
             intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ResetTaskIfNeeded | ActivityFlags.ReorderToFront);
             // The screen reads this id from the "appointment_id" extra; the key must match there.
             intent.PutExtra("appointment_id", appointmentId);
-            var pendingIntent = PendingIntent.GetActivity(context.ApplicationContext, 0 /* no request code */, intent, PendingIntentFlags.UpdateCurrent);
+            var pendingIntent = PendingIntent.GetActivity(context.ApplicationContext, appointmentId, intent, PendingIntentFlags.UpdateCurrent);
 
             CreateAppointmentsChannel(context);
 
@@ -93,7 +93,7 @@ namespace TORRINOR.Mobile.Android.Notifications
             var intent = new Intent(context.ApplicationContext, typeof(AppointmentNotesScreen));
             intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ResetTaskIfNeeded | ActivityFlags.ReorderToFront);
             intent.PutExtra("appointment_id", appointmentId);
-            var pendingIntent = PendingIntent.GetActivity(context.ApplicationContext, 0 /* no request code */, intent, PendingIntentFlags.UpdateCurrent);
+            var pendingIntent = PendingIntent.GetActivity(context.ApplicationContext, appointmentId, intent, PendingIntentFlags.UpdateCurrent);
 
             CreateAppointmentsChannel(context);
 
