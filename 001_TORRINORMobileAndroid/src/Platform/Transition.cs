@@ -44,12 +44,16 @@ namespace TORRINOR.Mobile.Android.Platform
         }
 
         /// <summary>
-        /// No NewTask is added here, so from a non-activity context the start can fail.
+        /// A context that is not an activity needs NewTask to start an activity.
         /// </summary>
         public ILauncher ToCallLogs()
         {
             var intent = new Intent(_context, typeof(AllCallsScreen));
             var flags = ActivityFlags.ResetTaskIfNeeded | ActivityFlags.ReorderToFront;
+            if (!(_context is global::Android.App.Activity))
+            {
+                flags |= ActivityFlags.NewTask;
+            }
             intent.AddFlags(flags);
 
             return new ActivityLaucher(_context, intent);
