@@ -11,6 +11,7 @@ using TORRINOR.Mobile.Android.Screens.Interpreter;
 using TORRINOR.Phone;
 using TORRINOR.Server;
 using Xunit;
+using AppointmentPrivacyPropertyEnum = TORRINOR.Mobile.Domain.Models.Appointment.AppointmentPrivacyPropertyEnum;
 
 namespace TORRINOR.Tests
 {
@@ -103,11 +104,15 @@ namespace TORRINOR.Tests
         public void AnAppointmentShowsItsGeneralDetailsAndUploadsTabs()
         {
             Signed(5006);
+            Change(d => (d.AppointmentById(5006).RequestorPhone, d.AppointmentById(5006).HiddenPrivacyProperties) = ("+15550100003", new List<int> { (int)AppointmentPrivacyPropertyEnum.ClientNumber }));
+            _restore.Add(() => (_app.Server.Data.AppointmentById(5006).RequestorPhone, _app.Server.Data.AppointmentById(5006).HiddenPrivacyProperties) = (null, new List<int>()));
             Open(5006, "Pending", "Completed");
 
             Assert.Equal(("completed", "Dr. Carla Diaz", "Harbor Insurance"), (Text("appointment_status"), Text("requestor_name"), Text("address")));
             Tap("Details");
             Assert.Equal("Insurance interview", PhoneApp.Shown<TextView>("lblSubject").Text);
+            Tap("trRequestorPhone");
+            Assert.DoesNotContain(AndroidHost.Opened, o => o.Contains("+15550100003")); // hidden for privacy, so not dialed
             Tap("Uploads");
             PhoneApp.Until(() => Screen.Rows.Any(r => RowText(r).StartsWith("Carla Diaz | ")));
             AndroidHost.Back();

@@ -147,6 +147,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             View rootView = inflater.Inflate(Resource.Layout.fragment_appointment_info_details, container, false);
             #region Init UI elements
             _content = rootView.FindViewById<LinearLayoutCompat>(Resource.Id.acontent);
+            _customFieldsRows.Clear();
             _lblSubject = rootView.FindViewById<TextView>(Resource.Id.lblSubject);
             _lblSubjectPrivacy = rootView.FindViewById<LinearLayoutCompat>(Resource.Id.lblSubjectPrivacy);
             // Each privacy placeholder contains its own view with the shared id lblPrivacyTxt, so
@@ -846,30 +847,30 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
         /// <summary>
         /// A tap dials only when the number is longer than one character, so a null number, an
         /// empty one or a one-character value such as "-" does nothing. The raw view model value is
-        /// used, not the label text, and a field hidden for privacy can still be dialed by tapping
-        /// its row.
+        /// used, not the label text, and a field hidden for privacy is not dialed when its row is
+        /// tapped.
         /// </summary>
         private void ConsumerContactPhoneOnClick(object sender, EventArgs e)
         {
-            if (ViewModel?.ConsumerContactPhone?.Length > 1)
+            if (ViewModel?.ConsumerContactPhone?.Length > 1 && !ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerContactPhone))
                 DialNumber(ViewModel.ConsumerContactPhone);
         }
 
         private void ConsumerMobilePhoneOnClick(object sender, EventArgs e)
         {
-            if (ViewModel?.ConsumerMobilePhone?.Length > 1)
+            if (ViewModel?.ConsumerMobilePhone?.Length > 1 && !ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerMobileNumber))
                 DialNumber(ViewModel.ConsumerMobilePhone);
         }
 
         private void ConsumerHomePhoneOnClick(object sender, EventArgs e)
         {
-            if (ViewModel?.ConsumerHomePhone?.Length > 1)
+            if (ViewModel?.ConsumerHomePhone?.Length > 1 && !ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ConsumerHomeNumber))
                 DialNumber(ViewModel.ConsumerHomePhone);
         }
 
         private void RequestorPhoneOnClick(object sender, EventArgs e)
         {
-            if (ViewModel?.RequestorPhone?.Length > 1)
+            if (ViewModel?.RequestorPhone?.Length > 1 && !ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.ClientNumber))
                 DialNumber(ViewModel.RequestorPhone);
         }
     }
