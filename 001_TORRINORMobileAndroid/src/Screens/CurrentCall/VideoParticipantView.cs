@@ -299,6 +299,7 @@ namespace TORRINOR.Mobile.Android.Screens.CurrentCall
             // Privacy mode is off for an empty tile, so the video view shows with nothing
             // rendered.
             SetPrivacyMode(Participant != null && !Participant.VideoEnabled);
+            SetMuted(Participant != null && !Participant.AudioEnabled);
         }
 
         protected override void Dispose(bool disposing)
