@@ -500,7 +500,7 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
 
             // Clears focus so the keyboard hides before the search runs.
             _searchView.ClearFocus();
-            ViewModel.SearchString = e.NewText;
+            ViewModel.SearchString = e.Query;
             LoadData();
         }
 
