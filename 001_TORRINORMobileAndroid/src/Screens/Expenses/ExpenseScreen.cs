@@ -602,12 +602,15 @@ namespace TORRINOR.Mobile.Android.Screens.Expenses
                         StringComparison.Ordinal))
                         return;
 
+                    if (fileContent.Stream == null)
+                        return;
+
                     using (var file = System.IO.File.Create(path))
                     {
-                        // The Stream is null-conditional, so awaiting a null Task would throw
-                        // here. The copy has to finish before the file length is passed to
+                        // The Stream was checked for null before the file was created. The copy
+                        // has to finish before the file length is passed to
                         // DownloadManager further down.
-                        await fileContent.Stream?.CopyToAsync(file);
+                        await fileContent.Stream.CopyToAsync(file);
 
                         // The check comes after the copy because the screen may have closed while
                         // the await was running. Returning here still disposes the file through
