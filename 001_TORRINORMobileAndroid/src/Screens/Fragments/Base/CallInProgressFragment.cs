@@ -161,7 +161,7 @@ namespace TORRINOR.Mobile.Android.Screens.Fragments.Base
             UpdateChatBadge();
 
             // Restores an open chat overlay, for example after the view is recreated.
-            if (ViewModel.IsChatOpen)
+            if (ViewModel?.IsChatOpen == true)
             {
                 ShowOverlappedFragment(_chatFragment, ChatFragmentTag);
             }
