@@ -89,6 +89,7 @@ namespace Android.Media
 
         public void Start() { }
         public void Stop() { }
+        public void Release() { }
     }
 
     public enum RingtoneType

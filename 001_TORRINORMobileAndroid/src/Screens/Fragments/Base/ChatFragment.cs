@@ -149,6 +149,7 @@ namespace TORRINOR.Mobile.Android.Screens.Fragments.Base
             // Any previous alert is stopped first so overlapping messages do not play at the same
             // time. A new player is then created on every call.
             MediaMessageReceived?.Stop();
+            MediaMessageReceived?.Release();
             MediaMessageReceived = MediaPlayer.Create(Application.Context, Resource.Raw.chat_alert);
             MediaMessageReceived.Start();
         }
@@ -156,6 +157,7 @@ namespace TORRINOR.Mobile.Android.Screens.Fragments.Base
         public void ReleasePlayResources()
         {
             MediaMessageReceived?.Stop();
+            MediaMessageReceived?.Release();
             MediaMessageReceived = null;
         }
 
