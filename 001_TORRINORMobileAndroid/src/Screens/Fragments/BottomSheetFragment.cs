@@ -20,7 +20,7 @@ namespace TORRINOR.Mobile.Android.Screens.Fragments
 
 		/// <summary>
 		/// The hosted fragment is lost if the system recreates this dialog through the
-		/// parameterless constructor. OnCreateView would then add a null fragment.
+		/// parameterless constructor. OnCreateView then skips adding it.
 		/// </summary>
 		public BottomSheetFragment (Fragment fragment)
 		{
@@ -49,13 +49,16 @@ namespace TORRINOR.Mobile.Android.Screens.Fragments
 		{
 			var view = inflater.Inflate(Resource.Layout.BottomSheetDialogFragment, container, false);
 
-			var childFragmentManager = ChildFragmentManager;
-			var trans = childFragmentManager.BeginTransaction ();
-			trans.Add (Resource.Id.fragmentContainer, _fragment);
-			// The back stack entry lets Back pop screens inside the sheet before the sheet is
-			// dismissed.
-			trans.AddToBackStack("B");
-			trans.Commit ();
+			if (_fragment != null)
+			{
+				var childFragmentManager = ChildFragmentManager;
+				var trans = childFragmentManager.BeginTransaction ();
+				trans.Add (Resource.Id.fragmentContainer, _fragment);
+				// The back stack entry lets Back pop screens inside the sheet before the sheet is
+				// dismissed.
+				trans.AddToBackStack("B");
+				trans.Commit ();
+			}
 			return view;
 		}
 	}
