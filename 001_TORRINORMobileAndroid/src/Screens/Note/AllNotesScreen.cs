@@ -131,9 +131,10 @@ namespace TORRINOR.Mobile.Android.Screens.Note
 
                 viewModel?.LoadState(bundleData);
 
-                // GetViewModel may return null, and ViewModel is replaced by that result either
-                // way.
-                ViewModel = viewModel;
+                // GetViewModel may return null, and ViewModel is replaced only by a non-null
+                // result.
+                if (viewModel != null)
+                    ViewModel = viewModel;
             }
             else
             {
