@@ -68,6 +68,9 @@ namespace TORRINOR.Tests
             Open<AllNotesScreen>("Notes");
             Reply("5005");
             Type("et_reply", "Running ten minutes late.");
+            await _app.Server.NewNote(5005, "Use the side entrance.", 3);
+            Until(() => Rows("lv_notes").Any(r => r.EndsWith("Use the side entrance.")));
+            Assert.Equal("Running ten minutes late.", Screen.Get<EditText>("et_reply").Text); // kept while a note arrives
             Tap("btn_send");
             Until(() => Rows("lv_notes").Any(r => r.EndsWith("Running ten minutes late.")));
             lock (_app.Server.Data.Sync)

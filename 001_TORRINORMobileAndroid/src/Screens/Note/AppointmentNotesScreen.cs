@@ -374,7 +374,12 @@ namespace TORRINOR.Mobile.Android.Screens.Note
             _tvTitle.Text = ViewModel.AppointmentIdFormated;
 
             UpdateRefreshControlUI();
-            UpdateReplyUI();
+
+            // The stored reply is written only into an empty box, so text being typed is kept.
+            if (string.IsNullOrEmpty(_etReply.Text))
+            {
+                UpdateReplyUI();
+            }
         }
 
         private void UpdateRefreshControlUI()
