@@ -277,7 +277,13 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
         {
             LogHelper.Call(nameof(TwilioVoiceService), nameof(AcceptCallInvite));
 
-            // Accepting with no pending invite sets Call to null.
+            // Accepting with no pending invite sets Call to null. A call still in place is ended
+            // before the invite is accepted.
+            if (CallInvite != null && Call != null && Call.Handle != IntPtr.Zero)
+            {
+                Call.Disconnect();
+                Call.Dispose();
+            }
             Call = CallInvite?.Accept(ApplicationContext, this);
             CallInvite = null;
         }
@@ -397,9 +403,9 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
                 LogHelper.Error(ex);
             }
 
-            // Passing null abandons focus taken by the stream-based request only; a request made
-            // with AudioFocusRequest is not named here.
-            _audioManager.AbandonAudioFocus(null);
+            // Both the stream-based request and the AudioFocusRequest carry this listener, which
+            // names the focus to abandon.
+            _audioManager.AbandonAudioFocus(this);
         }
 
         private void SendActionToActivity(string action, string extraName = null, string extra = null)
@@ -430,9 +436,11 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
         {
             LogHelper.Call(nameof(TwilioVoiceService), nameof(OnConnectFailure));
 
-            // Cleanup runs first, so DisposeCall clears _listenerActivity and the message below is
-            // dropped by SendActionToActivity.
-            DisposeCall();
+            // A callback for a call that is no longer the current one is ignored.
+            if (Call != null && p0 != null && !p0.Equals(Call))
+            {
+                return;
+            }
 
             string error = null;
             if (p1 != null)
@@ -444,7 +452,10 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
                 });
             }
 
+            // Sent before DisposeCall, which clears _listenerActivity.
             SendActionToActivity(Action.CallConnectFailed, Extra.TwilioException, error);
+
+            DisposeCall();
         }
 
         public void OnConnected(TwilioVoice.Call p0)
@@ -478,10 +489,11 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
         {
             LogHelper.Call(nameof(TwilioVoiceService), nameof(OnDisconnected));
 
-            // As in OnConnectFailure, the listener is cleared before the CallDisconnected message
-            // is sent.
-            DisposeCall();
-            
+            if (Call != null && p0 != null && !p0.Equals(Call))
+            {
+                return;
+            }
+
             string error = null;
             if (p1 != null)
             {
@@ -492,7 +504,10 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
                 });
             }
 
+            // As in OnConnectFailure, sent before DisposeCall clears the listener.
             SendActionToActivity(Action.CallDisconnected, Extra.TwilioException, error);
+
+            DisposeCall();
         }
 
         public void OnRinging(TwilioVoice.Call p0)
