@@ -46,6 +46,7 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
         public LorlaRio.CameraCapturer VideoCapturer { get; private set; }
         private global::TORRINOR.Mobile.Android.Services.Twilio.TwilioVideoServiceBinder _binder;
         private global::System.Int32 _bindingCount;
+        private global::System.Boolean _connectPending;
         private global::Android.Media.AudioManager _audioManager;
         /// <summary>
         /// Only the activity type is kept, never the instance. Events start a fresh intent for that
@@ -125,9 +126,9 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
                     return;
 
                 // Only one room at a time: a second connect while a call exists or is pending a
-                // room is dropped. CurrentRoom is only set later, in OnConnected, so two connects
-                // before the first one completes are both allowed through.
-                if (CallInProgress || CurrentRoom != null)
+                // room is dropped. CurrentRoom is only set later, in OnConnected, so the pending
+                // flag covers the time before the first one completes.
+                if (CallInProgress || CurrentRoom != null || _connectPending)
                     return;
 
                 var connectOptions = new LorlaRio.ConnectOptions.Builder(accessToken)
@@ -140,6 +141,7 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
                     .Build();
                 // Connecting is asynchronous. The result comes back through OnConnected or
                 // OnConnectFailure on this listener, not as a return value.
+                _connectPending = true;
                 LorlaRio.Video.Connect(context, connectOptions, this);
             }
         }
@@ -320,7 +322,7 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
                 _audioManager.Mode = _previousAudioMode;
                 _audioManager.SpeakerphoneOn = _previousSpeakerMode;
                 _audioManager.MicrophoneMute = _previousMicrophoneMute;
-                _audioManager.AbandonAudioFocus(null);
+                _audioManager.AbandonAudioFocus(global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.O ? this : null);
             }
             catch (global::System.Exception e)
             {
@@ -397,6 +399,7 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
         public void OnConnected(LorlaRio.Room p0)
         {
             global::TORRINOR.Mobile.Infrastructure.Common.Log.LogHelper.Call("TwilioVideoService", "OnConnected", null);
+            _connectPending = false;
             CurrentRoom = p0;
             // Foreground is entered only once the room is connected, so the service survives while
             // the call runs in the background.
@@ -424,25 +427,24 @@ namespace TORRINOR.Mobile.Android.Services.Twilio
             LorlaRio.TwilioException p1)
         {
             global::TORRINOR.Mobile.Infrastructure.Common.Log.LogHelper.Call("TwilioVideoService", "OnConnectFailure", null);
-            // Cleanup runs before the event is sent, and DisposeCall clears the listener. As a
-            // result this action, and RoomDisconnected below, find no screen and are not
-            // delivered.
-            DisposeCall();
+            _connectPending = false;
+            // The event is sent before cleanup, because DisposeCall clears the listener.
             global::System.String error = null;
             if (p1 != null)
                 error = global::Newtonsoft.Json.JsonConvert.SerializeObject(new Error { ErrorCode = p1.Code, Message = p1.Message });
             SendActionToActivity(Action.RoomConnectFieled, Extra.TwilioException, error);
+            DisposeCall();
         }
 
         public void OnDisconnected(LorlaRio.Room p0,
             LorlaRio.TwilioException p1)
         {
             global::TORRINOR.Mobile.Infrastructure.Common.Log.LogHelper.Call("TwilioVideoService", "OnDisconnected", null);
-            DisposeCall();
             global::System.String error = null;
             if (p1 != null)
                 error = global::Newtonsoft.Json.JsonConvert.SerializeObject(new Error { ErrorCode = p1.Code, Message = p1.Message });
             SendActionToActivity(Action.RoomDisconnected, Extra.TwilioException, error);
+            DisposeCall();
         }
 
         public void OnParticipantConnected(LorlaRio.Room p0,
