@@ -684,23 +684,22 @@ namespace TORRINOR.Mobile.Android
             public const int selection_dialog_button = 0x7f04003e;
             public const int settings_interpreter_screen = 0x7f04003f;
             public const int ShareCallBottomSheet = 0x7f040040;
-            public const int SimpleSpinnerDropDownItem = 0x7f040041;
-            public const int spinner_item_popup = 0x7f040042;
-            public const int tab_content = 0x7f040043;
-            public const int UI_BannerView = 0x7f040044;
-            public const int UI_Menu = 0x7f040045;
-            public const int UI_MenuListItem = 0x7f040046;
-            public const int UI_PasswordRecovery = 0x7f040047;
-            public const int UI_SignIn = 0x7f040048;
-            public const int UI_Splash = 0x7f040049;
-            public const int v_custom_toolbar_title = 0x7f04004a;
-            public const int v_form_field = 0x7f04004b;
-            public const int v_form_field_edittext = 0x7f04004c;
-            public const int v_spinner_item = 0x7f04004d;
-            public const int view_confirm_appointmen_time = 0x7f04004e;
-            public const int view_interpreter_home = 0x7f04004f;
-            public const int voice_participant_mini = 0x7f040050;
-            public const int widget_rating = 0x7f040051;
+            public const int spinner_item_popup = 0x7f040041;
+            public const int tab_content = 0x7f040042;
+            public const int UI_BannerView = 0x7f040043;
+            public const int UI_Menu = 0x7f040044;
+            public const int UI_MenuListItem = 0x7f040045;
+            public const int UI_PasswordRecovery = 0x7f040046;
+            public const int UI_SignIn = 0x7f040047;
+            public const int UI_Splash = 0x7f040048;
+            public const int v_custom_toolbar_title = 0x7f040049;
+            public const int v_form_field = 0x7f04004a;
+            public const int v_form_field_edittext = 0x7f04004b;
+            public const int v_spinner_item = 0x7f04004c;
+            public const int view_confirm_appointmen_time = 0x7f04004d;
+            public const int view_interpreter_home = 0x7f04004e;
+            public const int voice_participant_mini = 0x7f04004f;
+            public const int widget_rating = 0x7f040050;
         }
         public partial class Menu
         {

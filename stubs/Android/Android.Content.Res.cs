@@ -246,6 +246,11 @@ namespace Android
             public const int List = 0x0102000a;
         }
 
+        public static class Layout
+        {
+            public const int SimpleSpinnerDropDownItem = 0x01090009;
+        }
+
         public static class String
         {
             public const int Ok = 0x0104000a;

@@ -117,7 +117,7 @@ namespace TORRINOR.Mobile.Android.Widgets
                 // its enumeration order. Any index outside Items throws here.
                 titleText = string.Join(", ", selected.Select(item => Items[item]));
             }
-            return new ArrayAdapter<string>(context, Android.Resource.Layout.SimpleSpinnerDropDownItem,
+            return new ArrayAdapter<string>(context, global::Android.Resource.Layout.SimpleSpinnerDropDownItem,
                 new[] { titleText });
         }
     }
