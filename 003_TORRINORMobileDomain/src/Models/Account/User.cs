@@ -30,7 +30,7 @@ namespace TORRINOR.Mobile.Domain.Models.Account
         [Column("InterpreterDeviceType")]
         public string DbInterpreterDeviceType
         {
-            get => InterpreterDeviceType.ToString();
+            get => InterpreterDeviceType?.ToString();
             set => InterpreterDeviceType = value == null ?
                 (DeviceTypeEnum?)null : 
                 DataHelper.UnpackEnum<DeviceTypeEnum>(value, DeviceTypeEnum.Unknown);
