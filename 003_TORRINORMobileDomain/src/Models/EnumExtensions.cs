@@ -26,7 +26,11 @@ namespace TORRINOR.Mobile.Domain.Models
             var type = value.GetType();
             string name = Enum.GetName(type, value);
             // GetMember takes the name from Enum.GetName, which is null for a value that matches
-            // no member, so such a value would not get a label here.
+            // no member, so such a value gets the split display name instead.
+            if (name == null)
+            {
+                return value.GetDisplayName();
+            }
             var memInfo = type.GetMember(name);
             var descriptionAttributes = memInfo[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
 
