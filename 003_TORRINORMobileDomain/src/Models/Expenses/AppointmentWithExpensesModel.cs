@@ -61,9 +61,9 @@ namespace TORRINOR.Mobile.Domain.Models.Expenses
             CompanyImageKey = appointmentWithExpensesDTO.CompanyImageKey;
             
             _imageStoreInfoService = imageStoreInfoService;
-            // Uses the settings object's ToString, while ExpenseModel uses its Symbol; a null
-            // settings object throws here.
-            _currencySymbol = companySettingsService.GetCurrencySettings().ToString();
+            // Uses the settings object's Symbol, as ExpenseModel does; a null settings object
+            // gives no symbol.
+            _currencySymbol = companySettingsService.GetCurrencySettings()?.Symbol;
             _numberFormatInfo = cultureInfoProvider.GetNumberFormatInfo();
         }
 
