@@ -17,7 +17,7 @@ namespace TORRINOR.Mobile.Domain.Models
             _imageKey = imageKey;
             _imageStoreInfo = imageStoreInfo;
 
-            // Missing store info passes null sizes, which gives size 0, not null.
+            // Missing store info passes null sizes, which gives null, so no size suffix is used.
             _closestImageSize = ClosestSize(imageStoreInfo?.Sizes, requestedImageSize);
         }
 
@@ -46,7 +46,7 @@ namespace TORRINOR.Mobile.Domain.Models
         private int? ClosestSize(int?[] sizes, int? requestedImageSize)
         {
             if (sizes == null)
-                return 0;
+                return null;
 
             Array.Sort(sizes);
             int index = Array.BinarySearch(sizes, requestedImageSize);
