@@ -25,6 +25,8 @@ namespace TORRINOR.Mobile.Domain.Services
         /// </summary>
         private readonly System.Threading.ReaderWriterLockSlim _scheduledCallRWLock = new System.Threading.ReaderWriterLockSlim();
 
+        private int _signOutCount;
+
         private readonly IApiModelProcessor _apiModelProcessor;
         private readonly IScheduledCallDataRepository _scheduledCallDataRepository;
         private readonly IRestService _restService;
@@ -133,6 +135,7 @@ namespace TORRINOR.Mobile.Domain.Services
         /// </summary>
         private void UpdateTodayScheduledCalls()
         {
+            var signOutCount = System.Threading.Volatile.Read(ref _signOutCount);
             if (!_userService.IsAuthenticated)
                 return;
 
@@ -142,6 +145,9 @@ namespace TORRINOR.Mobile.Domain.Services
             _scheduledCallRWLock.EnterWriteLock();
             try
             {
+                if (signOutCount != _signOutCount)
+                    return;
+
                 // The list is emptied before success is checked, so a failed request can never
                 // leave a half-replaced list.
                 _scheduledCallDataRepository.GetOrCreate().ScheduledCalls.Clear();
@@ -209,6 +215,7 @@ namespace TORRINOR.Mobile.Domain.Services
         /// </summary>
         private void UpdateSheduledCallsCount()
         {
+            var signOutCount = System.Threading.Volatile.Read(ref _signOutCount);
             if (!_userService.IsAuthenticated)
                 return;
 
@@ -217,7 +224,7 @@ namespace TORRINOR.Mobile.Domain.Services
             _scheduledCallRWLock.EnterWriteLock();
             try
             {
-                if (success)
+                if (success && signOutCount == _signOutCount)
                 {
                     _scheduledCallDataRepository.GetOrCreate().SheduledCallsCount = apiRequestResult.Data.Quantity;
                 }
@@ -235,9 +242,8 @@ namespace TORRINOR.Mobile.Domain.Services
             _scheduledCallRWLock.EnterReadLock();
             try
             {
-                // This returns the repository's own list instance, not a copy. Once the read lock
-                // is released, a caller iterating it can race with a later Clear or AddRange.
-                cachedScheduledCalls = _scheduledCallDataRepository.GetOrCreate().ScheduledCalls;
+                // This returns a copy of the repository's list, taken while the read lock is held.
+                cachedScheduledCalls = _scheduledCallDataRepository.GetOrCreate().ScheduledCalls?.ToList();
             }
             finally
             {
@@ -287,7 +293,16 @@ namespace TORRINOR.Mobile.Domain.Services
 
         private void UserServiceOnUserSignOut(object sender, EventArgs e)
         {
-            _scheduledCallDataRepository.Clear();
+            _scheduledCallRWLock.EnterWriteLock();
+            try
+            {
+                _signOutCount++;
+                _scheduledCallDataRepository.Clear();
+            }
+            finally
+            {
+                _scheduledCallRWLock.ExitWriteLock();
+            }
         }
     }
 }
