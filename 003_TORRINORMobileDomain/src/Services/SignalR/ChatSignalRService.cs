@@ -191,7 +191,7 @@ namespace TORRINOR.Mobile.Domain.Services.SignalR
             catch (Exception ex)
             {
                 LogHelper.Error(ex);
-                Disconnect();
+                await Disconnect();
             }
         }
 
