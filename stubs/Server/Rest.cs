@@ -174,16 +174,12 @@ namespace TORRINOR.Server
             Map(app, "POST", V1 + "account/signin", SignIn, true);
             Map(app, "POST", V1 + "account/signout", r =>
             {
-                var token = BearerToken(r.Http);
-                if (r.User != null)
-                {
-                    r.S.Tokens.Remove(token);
-                    var instance = (string)Json.P(r.Body, "AppInstanceId");
-                    if (instance != null)
-                        r.User.Devices.Remove(instance);
-                }
+                r.S.Tokens.Remove(BearerToken(r.Http));
+                var instance = (string)Json.P(r.Body, "AppInstanceId");
+                if (instance != null)
+                    r.User.Devices.Remove(instance);
                 return Ok();
-            }, true);
+            });
             Map(app, "POST", V1 + "account/reset-password", r =>
             {
                 var email = ((string)Json.P(r.Body, "Email"))?.Trim();

@@ -196,17 +196,15 @@ namespace TORRINOR.Mobile.Domain.Services
                     return;
 
                 var result = await Task.Factory.StartNew(() => _restService.AccountSignOut(new SignOutRequestModel { AppInstanceId = _appInfoService.Instance.DeviceID }));
-            // Local data is cleared only when the server accepts the sign-out. If the call fails,
-            // the user stays signed in on the device.
-            if (_apiModelProcessor.Process(result))
-            {
-                    _dbContext.RunDbOperation(() => _dbContext.Db.DeleteAll<User>());
-                    CurrentUser = null;
-                    // CurrentUser is cleared before the cache and before the event, so handlers
-                    // already see IsAuthenticated as false.
-                    CacheStateManager.CleanCache();
-                    UserSignOut?.Invoke(this, EventArgs.Empty);
-                }
+                // The server result is processed, but local data is cleared whatever it is, so a
+                // rejected token does not keep the user signed in on the device.
+                _apiModelProcessor.Process(result);
+                _dbContext.RunDbOperation(() => _dbContext.Db.DeleteAll<User>());
+                CurrentUser = null;
+                // CurrentUser is cleared before the cache and before the event, so handlers
+                // already see IsAuthenticated as false.
+                CacheStateManager.CleanCache();
+                UserSignOut?.Invoke(this, EventArgs.Empty);
             });
         }
 
