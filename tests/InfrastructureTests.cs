@@ -13,7 +13,7 @@ namespace TORRINOR.Tests
     public class InfrastructureTests
     {
         [Fact]
-        public void DialogQueueShowsOneDialogPerIdAndMovesToTheNextWhenDropped()
+        public void DialogQueueShowsOneDialogPerIdInPriorityOrderAndMovesToTheNextWhenDropped()
         {
             var queue = new DialogQueue();
             var confirmation = DialogModelBuilder.Create("confirm").SetPriority(1).Make();
@@ -28,6 +28,11 @@ namespace TORRINOR.Tests
             Assert.Same(error, queue.Current);
             queue.DropAll<IDialogModel>();
             Assert.Null(queue.Current);
+
+            // A dialog of a later priority waits behind the one shown.
+            queue.Put(confirmation);
+            queue.Put(error);
+            Assert.Same(confirmation, queue.Current);
         }
 
         [Fact]

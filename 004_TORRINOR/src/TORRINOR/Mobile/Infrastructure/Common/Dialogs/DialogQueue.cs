@@ -158,7 +158,11 @@ namespace TORRINOR.Mobile.Infrastructure.Common.Dialogs
                 return false;
             }
 
-            var index = Math.Max(0, _dialogs.FindIndex(d => d.Priority > dialog.Priority));
+            var index = _dialogs.FindIndex(d => d.Priority > dialog.Priority);
+            if (index < 0)
+            {
+                index = _dialogs.Count;
+            }
             _dialogs.Insert(index, dialog);
 
             return true;
