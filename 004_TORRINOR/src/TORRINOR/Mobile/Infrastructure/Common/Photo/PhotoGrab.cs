@@ -50,7 +50,7 @@ namespace TORRINOR.Mobile.Infrastructure.Common.Photo
                     Stream stream = file?.GetStreamWithImageRotatedForExternalStorage();
                     // The media file is disposed before the same path is opened for writing.
                     file?.Dispose();
-                    FileStream fileStream = File.OpenWrite(filePath);
+                    FileStream fileStream = File.Create(filePath);
                     if (stream != null && fileStream != null)
                     {
                         // Reads the whole rotated image into one buffer, sized by the stream's
