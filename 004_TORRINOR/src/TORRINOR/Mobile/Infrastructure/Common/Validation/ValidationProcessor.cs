@@ -50,9 +50,9 @@ namespace TORRINOR.Mobile.Infrastructure.Common.Validation
 					// AllowEmptyStrings is set, as invalid.
 					if (!y.IsValid(v))
 					{
-						// ErrorMessage is null if the attribute did not set one; ValidationMessage
-						// then throws.
-						res.Add(new ValidationMessage(y.ErrorMessage));
+						// ErrorMessage is null if the attribute did not set one; the attribute's
+						// default message for the property is used instead.
+						res.Add(new ValidationMessage(y.ErrorMessage ?? y.FormatErrorMessage(x.Name)));
 					}
 				}
 			}
