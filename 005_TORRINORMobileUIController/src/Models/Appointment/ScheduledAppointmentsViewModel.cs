@@ -171,17 +171,21 @@ namespace TORRINOR.Mobile.UIController.Models.Appointment
 
             this.ValidationContainer.Clear();
 
-            // The count, the list and the next call are loaded in sequence; the in-progress flag
-            // reads the freshly loaded next call.
-            await this.LoadScheduledCallsCount();
-            await this.LoadScheduledCalls();
-            await this.LoadNextScheduledCall();
+            try
+            {
+                // The count, the list and the next call are loaded in sequence; the in-progress flag
+                // reads the freshly loaded next call.
+                await this.LoadScheduledCallsCount();
+                await this.LoadScheduledCalls();
+                await this.LoadNextScheduledCall();
 
-            this.IsScheduledCallInProgress = this.NextScheduledCallModel != null && this.NextScheduledCallModel.CanJoin;
-
-            // Reset without the lock; if a load step throws, the flag stays set and later loads
-            // are skipped.
-            this._loading = false;
+                this.IsScheduledCallInProgress = this.NextScheduledCallModel != null && this.NextScheduledCallModel.CanJoin;
+            }
+            finally
+            {
+                // Reset without the lock; the flag is cleared even if a load step throws.
+                this._loading = false;
+            }
         }
 
         /// <summary>
