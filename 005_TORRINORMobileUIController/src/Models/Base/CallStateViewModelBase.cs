@@ -25,8 +25,7 @@ namespace TORRINOR.Mobile.UIController.Models.Base
         protected IUpdatesService UpdatesService { get; }
 
         /// <summary>
-        /// Setting the same value raises nothing; note that OnlineStatusFormated gets no change
-        /// notification of its own.
+        /// Setting the same value raises nothing; a change also notifies OnlineStatusFormated.
         /// </summary>
         public bool IsOnline
         {
@@ -39,6 +38,7 @@ namespace TORRINOR.Mobile.UIController.Models.Base
                 }
                 _isOnline = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(OnlineStatusFormated));
             }
         }
 
@@ -103,8 +103,8 @@ namespace TORRINOR.Mobile.UIController.Models.Base
             // The application state is not ignored on the phone apps.
             _connectionController.RestoreConnection(false, true);
 
-            // Sets the field directly, so no IsOnline change notification is raised here.
-            _isOnline = _callFlowService.IsConnected;
+            // Goes through the property, so a changed state is notified to the view.
+            IsOnline = _callFlowService.IsConnected;
         }
 
         public override void Deactivate()
