@@ -133,7 +133,7 @@ namespace TORRINOR.Mobile.UIController.Models
                 // Incoming calls show no status line.
                 if (IsIncomingCall) return null;
 
-                if (CurrentDeviceCall)
+                if (CallInfo == null || CurrentDeviceCall)
                 {
                     return CallInfo != null ? "Connected..." : "Connecting...";
                 }
@@ -327,6 +327,9 @@ namespace TORRINOR.Mobile.UIController.Models
         public virtual async void FinishCall(bool sendHangup)
         {
             LogHelper.Call(Tag, nameof(FinishCall), $"SendHangup: {sendHangup}");
+            // Set first; OnNetworkConnectivityChanged checks it so a lost connection does not
+            // finish the call twice.
+            IsFinishedCall = true;
             // Clears the shared room-connect time so the next call's video progress starts from
             // zero.
             _callFlowService.ConnectedToRoomAt = default(DateTime);
@@ -354,9 +357,6 @@ namespace TORRINOR.Mobile.UIController.Models
             }
 
             OnCallFinished();
-            // Set last; OnNetworkConnectivityChanged checks it so a lost connection does not
-            // finish the call twice.
-            IsFinishedCall = true;
         }
 
         public override void Destroy()
