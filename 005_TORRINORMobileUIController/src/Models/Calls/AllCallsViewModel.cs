@@ -77,21 +77,26 @@ namespace TORRINOR.Mobile.UIController.Models.Calls
                 Loading = true;
             }
 
-            ValidationContainer.Clear();
-
-            var calls = await _callService.GetCalls();
-
-            // A null result keeps the current list instead of emptying it.
-            if (calls != null)
+            try
             {
-                lock (_dataLock)
+                ValidationContainer.Clear();
+
+                var calls = await _callService.GetCalls();
+
+                // A null result keeps the current list instead of emptying it.
+                if (calls != null)
                 {
-                    // The whole list is replaced in one Reset, inside the data lock.
-                    Calls.Reset(calls.Select(x => new CallModel(x, _dateTimeProvider, _cultureInfoProvider)));
+                    lock (_dataLock)
+                    {
+                        // The whole list is replaced in one Reset, inside the data lock.
+                        Calls.Reset(calls.Select(x => new CallModel(x, _dateTimeProvider, _cultureInfoProvider)));
+                    }
                 }
             }
-
-            Loading = false;
+            finally
+            {
+                Loading = false;
+            }
 
         }
 
