@@ -233,14 +233,20 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp.CallSettings
                 }
                 _loading = true;
             }
-            UpdateMemberships();
-            // Fire-and-forget: the redial info arrives later, so Load completes before RedialInfo
-            // is set.
-            SetupRedialInfoAsync();
-            RefreshSelections();
-            // Not reset if UpdateMemberships or RefreshSelections throws, and in that case later
-            // Load calls return early.
-            _loading = false;
+            try
+            {
+                UpdateMemberships();
+                // Fire-and-forget: the redial info arrives later, so Load completes before RedialInfo
+                // is set.
+                SetupRedialInfoAsync();
+                RefreshSelections();
+            }
+            finally
+            {
+                // Reset even if UpdateMemberships or RefreshSelections throws, so later Load calls
+                // run again.
+                _loading = false;
+            }
         }
 
         public async Task LoadFromServer()
@@ -377,7 +383,15 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp.CallSettings
                 return;
             }
 
-            var redialInfo = await _redialService.GetRedialInfo(companyAccountId.Value);
+            RedialInfoModel redialInfo;
+            try
+            {
+                redialInfo = await _redialService.GetRedialInfo(companyAccountId.Value);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             if (redialInfo != null)
             {
                 // The company account is stamped on the info here, because a redial call later
