@@ -183,16 +183,22 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
             }
             // The checks and all three child loads run in parallel. ValidationContainer is cleared
             // only after every one of them has finished.
-            await Task.WhenAll(
-                CheckServerCompatibility(),
-                UpdatePushToken(),
-                QuickDialViewModel.Load(),
-                OnDemandCallViewModel.Load(),
-                ScheduledAppointmentsViewModel.Load());
-            ValidationContainer.Clear();
-            // Reset outside the lock. If any awaited task throws, _loading stays true and later
-            // Loads return early.
-            _loading = false;
+            try
+            {
+                await Task.WhenAll(
+                    CheckServerCompatibility(),
+                    UpdatePushToken(),
+                    QuickDialViewModel.Load(),
+                    OnDemandCallViewModel.Load(),
+                    ScheduledAppointmentsViewModel.Load());
+                ValidationContainer.Clear();
+            }
+            finally
+            {
+                // Reset outside the lock. It is also reset when an awaited task throws, so later
+                // Loads can run again.
+                _loading = false;
+            }
         }
 
         public override void Destroy()
@@ -309,7 +315,14 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 ProcessStorage.TryToAddProcess(this, InitialLoadingProcessId, true);
-                await Load();
+                try
+                {
+                    await Load();
+                }
+                catch (Exception)
+                {
+                    // A failed load leaves the screen as it was; a later Load can run again.
+                }
                 ProcessStorage.Remove(InitialLoadingProcessId);
                 base.ConnectionControllerOnUpdatesHubConnected(sender, e);
             });
