@@ -30,7 +30,7 @@ namespace TORRINOR.Mobile.UIController.Models.CustomFields
         {
             get
             {
-                return Value?.Aggregate(string.Empty, (s, v) =>
+                return Value?.Where(v => Options.Any(x => x.Id == v)).Aggregate(string.Empty, (s, v) =>
                     s == string.Empty ?  Options.FirstOrDefault(x=>x.Id == v).Name : $"{s}, {Options.FirstOrDefault(x => x.Id == v).Name}");
             }
         }
