@@ -106,13 +106,16 @@ namespace TORRINOR.Mobile.UIController.Models.Expenses
             }
 
             // Guards against overlapping loads; a second call while one is running returns at
-            // once. The flag is cleared without the lock at the end, and an exception from the
-            // service leaves it set.
+            // once. The flag is cleared without the lock at the end, also when the service
+            // throws.
             lock (_loadingLock)
             {
                 if (_loading) return;
                 _loading = true;
             }
+
+            try
+            {
             
             if (ExpenseId.HasValue)
             {
@@ -161,7 +164,11 @@ namespace TORRINOR.Mobile.UIController.Models.Expenses
             Categories = DistanceRuleConfigured
                 ? _dictionaryService.GetExpenseCategories()
                 : _dictionaryService.GetExpenseCategories().Where(x => !x.DistanceCalculated).ToList();
-            _loading = false;
+            }
+            finally
+            {
+                _loading = false;
+            }
         }
 
         public bool CategoryIsEnabled => CanEdit && !AutoCalculated;
