@@ -21,7 +21,7 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
         private readonly IConnectionController _connectionController;
 
         private bool _isOnline;
-        public bool IsOnline { get => _isOnline; set { if (_isOnline == value) { return; } _isOnline = value; OnPropertyChanged(); } }
+        public bool IsOnline { get => _isOnline; set { if (_isOnline == value) { return; } _isOnline = value; OnPropertyChanged(); OnPropertyChanged(nameof(OnlineStatusFormated)); OnPropertyChanged(nameof(ButtonLabelFormated)); } }
         public string OnlineStatusFormated => IsOnline ? "Online" : "Offline";
         public string ButtonLabelFormated => IsOnline ? "Click to Go Offline" : "Click to Go Online";
 
