@@ -35,6 +35,11 @@ namespace TORRINOR.Tests
 
         public PhoneApp()
         {
+            // The seed puts today's calls an hour or so from now: the run keeps local time at noon,
+            // so that they stay on today's date at any hour.
+            var hoursToNoon = 12 - DateTime.UtcNow.Hour;
+            Environment.SetEnvironmentVariable("TZ", hoursToNoon >= 0 ? $"Etc/GMT-{hoursToNoon}" : $"Etc/GMT+{-hoursToNoon}");
+            TimeZoneInfo.ClearCachedData();
             Environment.SetEnvironmentVariable("TORRINOR_DATA", Path.Combine(Path.GetTempPath(), "torrinor-tests-" + Guid.NewGuid().ToString("N")));
             Server = BackendServer.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("TORRINOR_PUSH_URL", Server.BaseUrl);
