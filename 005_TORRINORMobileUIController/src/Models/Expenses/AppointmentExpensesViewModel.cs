@@ -88,7 +88,7 @@ namespace TORRINOR.Mobile.UIController.Models.Expenses
             _companySettingsService = companySettingsService;
             // The currency is read once at construction, so a later change of settings is not
             // picked up by this instance.
-            _currencySymbol = companySettingsService.GetCurrencySettings().ToString();
+            _currencySymbol = companySettingsService.GetCurrencySettings()?.Symbol;
             _expenseService = expenseService;
             _imageStoreInfoService = imageStoreInfoService;
             _dictionaryService = dictionaryService;

@@ -88,7 +88,7 @@ namespace TORRINOR.Mobile.UIController.Models.Expenses
                 connectionController,
                 userServiceAuthController)
         {
-            CurrencySymbol = companySettingsService.GetCurrencySettings().ToString();
+            CurrencySymbol = companySettingsService.GetCurrencySettings()?.Symbol;
             DistanceSymbol = companySettingsService.GetDistanceSettings().ToString();
             _imageStoreInfoService = imageStoreInfoService;
             _expenseService = expenseService;
