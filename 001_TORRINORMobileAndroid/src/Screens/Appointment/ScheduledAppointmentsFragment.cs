@@ -368,15 +368,17 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
         {
             if (interlocutorJoined)
             {
-                // A previous player of the same sound is stopped before being replaced; the
-                // replaced player is not released here.
+                // A previous player of the same sound is stopped and released before being
+                // replaced.
                 _mediaJoinRoom?.Stop();
+                _mediaJoinRoom?.Release();
                 _mediaJoinRoom = MediaPlayer.Create(Application.Context, Resource.Raw.bling);
                 _mediaJoinRoom.Start();
             }
             else
             {
                 _mediaLeaveRoom?.Stop();
+                _mediaLeaveRoom?.Release();
                 _mediaLeaveRoom = MediaPlayer.Create(Application.Context, Resource.Raw.bloop);
                 _mediaLeaveRoom.Start();
             }
