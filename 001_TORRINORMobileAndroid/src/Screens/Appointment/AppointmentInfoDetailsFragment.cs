@@ -749,19 +749,18 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
         }
 
         /// <summary>
-        /// Brings the row count in line with the custom fields and then refills every row. Despite
-        /// its name, rowsDifference holds the target count, not a difference; a null list counts as
-        /// zero and removes every row.
+        /// Brings the row count in line with the custom fields and then refills every row. A null
+        /// list counts as zero and removes every row.
         /// </summary>
         private void UpdateCustomFieldsRows()
         {
-            int rowsDifference = ViewModel.CustomFields?.Count ?? 0;
-            bool rowsChanged = _customFieldsRows.Count != rowsDifference;
+            int rowsCount = ViewModel.CustomFields?.Count ?? 0;
+            bool rowsChanged = _customFieldsRows.Count != rowsCount;
             if (rowsChanged)
             {
                 // New rows are appended to _content after every view already in it, so custom
                 // fields always appear at the bottom of the layout.
-                while (_customFieldsRows.Count < rowsDifference)
+                while (_customFieldsRows.Count < rowsCount)
                 {
                     var item = CreateCustomFieldRow();
                     _customFieldsRows.Add(item);
@@ -770,7 +769,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
                 // Removes from the end, taking the view out of _content before dropping it from
                 // the list, so the list and the layout keep the same rows. With 5 rows and 3
                 // fields, rows 4 and 3 are removed, in that order.
-                while (_customFieldsRows.Count > rowsDifference)
+                while (_customFieldsRows.Count > rowsCount)
                 {
                     _content.RemoveView(_customFieldsRows[_customFieldsRows.Count - 1]);
                     _customFieldsRows.RemoveAt(_customFieldsRows.Count - 1);
@@ -778,7 +777,7 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             }
             // Every row is refilled on each pass, even when the count did not change, because a
             // row may now be showing a different field.
-            for (int rowIndex = 0; rowIndex < rowsDifference; rowIndex++)
+            for (int rowIndex = 0; rowIndex < rowsCount; rowIndex++)
             {
                 var rowView = _customFieldsRows[rowIndex];
                 var fieldModel = ViewModel.CustomFields[rowIndex];
