@@ -50,24 +50,25 @@ namespace TORRINOR.Mobile.UIController.Managers {
                 _loading = true;
             }
 
-            // If GetServerCompatibility throws, _loading is never reset, and every later call
-            // returns early.
-            var data = await _compatibilityService.GetServerCompatibility();
-            if (data != null) {
-                if (ValidateCompatibilityData(data)) {
-                    if (data.Compatibility != Compatibility.UpToDate) {
-                        // The argument is true when the update is optional, meaning any status
-                        // other than Incompatible.
-                        AppIncompatibilityDialogModel.GetOrCreate().Show(data.Compatibility != Compatibility.Incompatible, _appsMarket);
+            try {
+                var data = await _compatibilityService.GetServerCompatibility();
+                if (data != null) {
+                    if (ValidateCompatibilityData(data)) {
+                        if (data.Compatibility != Compatibility.UpToDate) {
+                            // The argument is true when the update is optional, meaning any status
+                            // other than Incompatible.
+                            AppIncompatibilityDialogModel.GetOrCreate().Show(data.Compatibility != Compatibility.Incompatible, _appsMarket);
+                        }
+                    } else {
+                        ValidationHelper.CheckOrShowError();
                     }
-                } else {
-                    ValidationHelper.CheckOrShowError();
                 }
+            } finally {
+                // This assignment is not made under the lock. It is also made when
+                // GetServerCompatibility throws, so later calls can check again. A null response
+                // is ignored without any message.
+                _loading = false;
             }
-            
-            // This assignment is not made under the lock. A null response is ignored without any
-            // message.
-            _loading = false;
         }
 
         public void Clear() {

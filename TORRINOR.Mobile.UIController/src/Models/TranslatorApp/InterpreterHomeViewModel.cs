@@ -207,23 +207,27 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 				_loading = true;
 			}
 
-			// All parts load in parallel, and each one checks authentication and network on its
-			// own.
-			await Task.WhenAll(
-				CheckServerCompatibility(), 
-				UpdatePushToken(), 
-				LoadInterpreterInfo(), 
-				LoadNewNotesCount(),
-				CompletedAppointmentsViewModel.Load(),
-				InterpreterViewModel.Load(),
-				AppointmentsViewModel.Load(),
-				ScheduledAppointmentsViewModel.Load());
+			try
+			{
+				// All parts load in parallel, and each one checks authentication and network on its
+				// own.
+				await Task.WhenAll(
+					CheckServerCompatibility(), 
+					UpdatePushToken(), 
+					LoadInterpreterInfo(), 
+					LoadNewNotesCount(),
+					CompletedAppointmentsViewModel.Load(),
+					InterpreterViewModel.Load(),
+					AppointmentsViewModel.Load(),
+					ScheduledAppointmentsViewModel.Load());
 
-			ValidationContainer.Clear();
-
-			// If any awaited task throws, this line is skipped and _loading stays true, which
-			// blocks later loads.
-			_loading = false;
+				ValidationContainer.Clear();
+			}
+			finally
+			{
+				// Also reset when an awaited task throws, so later loads can run again.
+				_loading = false;
+			}
 		}
 
 		/// <summary>
@@ -392,7 +396,14 @@ namespace TORRINOR.Mobile.UIController.Models.TranslatorApp
 				// The base handler runs only after the load finishes and its blocking process is
 				// removed.
 				ProcessStorage.TryToAddProcess(this, InitialLoadingProcessId, true);
-				await Load();
+				try
+				{
+					await Load();
+				}
+				catch (Exception)
+				{
+					// A failed load leaves the screen as it was; a later Load can run again.
+				}
 				ProcessStorage.Remove(InitialLoadingProcessId);
 
 				base.ConnectionControllerOnUpdatesHubConnected(sender, e);
