@@ -310,7 +310,7 @@ namespace TORRINOR.Tests
 
         T OfCall<T>(Carla carla, Func<Call, T> read) => Locked(d => read(d.Calls.Single(c => c.Id == carla.CallId)));
 
-        /// <summary>carla's client app as 003's ClientCallService drives it: clientHub, GoOnline, then MakeCall.</summary>
+        /// <summary>carla's client app as TORRINOR.Mobile.Domain's ClientCallService drives it: clientHub, GoOnline, then MakeCall.</summary>
         sealed class Carla : IAsyncDisposable
         {
             readonly ConcurrentBag<(int Path, int CallId)> _states = new();

@@ -1,4 +1,4 @@
-// Stand-in for the Twilio Video SDK classes that the video binding (006, namespace LorlaRio) names
+// Stand-in for the Twilio Video SDK classes that the video binding (Calmemex, namespace LorlaRio) names
 // but does not hold: Video, Room, ConnectOptions, participants, tracks, publications, the camera
 // capturer and VideoView. A plain calling service with no media: connecting reports the room
 // connected through its listener, disconnecting reports it disconnected; the local participant

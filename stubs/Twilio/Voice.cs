@@ -1,4 +1,4 @@
-// Stand-in for the Twilio Voice SDK classes that the voice binding (007) names but does not hold:
+// Stand-in for the Twilio Voice SDK classes that the voice binding (TwilioVoice) names but does not hold:
 // Voice, CallInvite, CancelledCallInvite, ConnectOptions and the exceptions. A plain calling
 // service with no media: connect and accept report connected through the call listener,
 // disconnect reports disconnected, registration reports registered. Listener calls are posted to
