@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Android.App;
@@ -109,6 +110,11 @@ namespace TORRINOR.Tests
             Open(5006, "Pending", "Completed");
 
             Assert.Equal(("completed", "Dr. Carla Diaz", "Harbor Insurance"), (Text("appointment_status"), Text("requestor_name"), Text("address")));
+            var culture = AndroidHost.Run(() => CultureInfo.CurrentCulture);
+            AndroidHost.Run(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE")); // a comma as decimal separator
+            try { Tap("address"); }
+            finally { AndroidHost.Run(() => CultureInfo.CurrentCulture = culture); }
+            Assert.Contains("q=40.74%2C-74.03%28Harbor%20Insurance%29", AndroidHost.Opened.Last());
             Tap("Details");
             Assert.Equal("Insurance interview", PhoneApp.Shown<TextView>("lblSubject").Text);
             Tap("trRequestorPhone");

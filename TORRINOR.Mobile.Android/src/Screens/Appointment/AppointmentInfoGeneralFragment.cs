@@ -257,10 +257,11 @@ namespace TORRINOR.Mobile.Android.Screens.Appointment
             float zoom = DefaultZoom;
 
             // The same privacy rule as the map applies here, so an external app is given the
-            // approximate coordinates whenever the on-screen map shows the circle.
+            // approximate coordinates whenever the on-screen map shows the circle. The numbers
+            // keep a dot as decimal separator whatever the device's locale.
             var resultPosition = ViewModel.HiddenPrivacyProperties.Any(x => x == AppointmentPrivacyPropertyEnum.Location)
-                ? $"{ViewModel.ObfuscatedLatitude},{ViewModel.ObfuscatedLongitude}"
-                : $"{ViewModel.Latitude},{ViewModel.Longitude}";
+                ? FormattableString.Invariant($"{ViewModel.ObfuscatedLatitude},{ViewModel.ObfuscatedLongitude}")
+                : FormattableString.Invariant($"{ViewModel.Latitude},{ViewModel.Longitude}");
 
             string address = ViewModel.Address;
 
