@@ -821,13 +821,13 @@ namespace TORRINOR.Mobile.Android.Screens.Base
             }
 
             // The interlocutor's video goes straight into the large view, and the role label is
-            // taken from the app type: a Requestor app shows the other side as "Requestor".
+            // taken from the app type: a Requestor app shows the other side as "Interpreter".
             if (participant.Identity == ViewModel.InterlocutorDeviceId)
             {
                 participant.AddVideoView(_largeVideoView);
 
                 participant.Name = ViewModel.InterlocutorFullName;
-                participant.Role = ApplicationSettings.ApplicationType == ApplicationType.Client ? "Requestor" : "Interpreter";
+                participant.Role = ApplicationSettings.ApplicationType == ApplicationType.Client ? "Interpreter" : "Requestor";
                 participant.ImageUrl = ViewModel.InterlocutorImageUrl(256)?.ToString();
 
                 // Removing the handler before adding it keeps a single subscription even if the
