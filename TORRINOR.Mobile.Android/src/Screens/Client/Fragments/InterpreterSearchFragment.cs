@@ -344,12 +344,8 @@ namespace TORRINOR.Mobile.Android.Screens.Client.Fragments
         {
             if (_ivInterlocutor != null)
             {
-                // Recycling an already recycled bitmap is avoided by checking IsRecycled first.
-                if (_ivInterlocutor.Background is BitmapDrawable backgroudDrawable && !backgroudDrawable.Bitmap.IsRecycled)
-                {
-                    backgroudDrawable.Bitmap.Recycle();
-                }
-
+                // The background is one of the app's avatar drawables, whose bitmap is shared, so
+                // it is let go, not recycled.
                 _ivInterlocutor.Background = null;
                 _ivInterlocutor.SetImageBitmap(null);
             }
