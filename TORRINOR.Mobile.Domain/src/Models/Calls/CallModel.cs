@@ -40,6 +40,7 @@ namespace TORRINOR.Mobile.Domain.Models.Calls
             LanguageTo = callDTO.LanguageTo;
             ServiceType = callDTO.ServiceType;
             CallStatus = callDTO.Status;
+            CallSubStatus = callDTO.SubStatus;
             CommunicationType = callDTO.CommunicationType;
             // Ratings are wrapped only when present; a call without a rating keeps null.
             InterpreterRating = callDTO.InterpreterRating != null ? new Rating(callDTO.InterpreterRating) : null;

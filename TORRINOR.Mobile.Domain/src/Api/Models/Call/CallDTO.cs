@@ -20,6 +20,7 @@ namespace TORRINOR.Mobile.Domain.Api.Models.Call
         public Language LanguageTo { get; set; }
         public ServiceType ServiceType { get; set; }
         public CallStatusEnum Status { get; set; }
+        public CallSubStatusEnum SubStatus { get; set; }
         public CommunicationTypeEnum CommunicationType { get; set; }
         public RatingDTO InterpreterRating { get; set; }
         public RatingDTO ClientRating { get; set; }
