@@ -90,10 +90,15 @@ namespace TORRINOR.Mobile.Domain.Services.SignalR
             {
                 try
                 {
-                    // Group membership is requested only after a successful start; if it fails the
-                    // connection is dropped rather than left connected but deaf to account
-                    // updates.
+                    // Group membership is requested only after a successful start; if it fails or
+                    // is refused the connection is dropped rather than left connected but deaf to
+                    // account updates.
                     var result = await HubConnection.InvokeAsync<HubResponse>( "JoinAccountGroup", ConnectionCancellationToken );
+
+                    if( !result.Success )
+                    {
+                        await DisconnectIfNotConnecting();
+                    }
                 }
                 catch( Exception e )
                 {
