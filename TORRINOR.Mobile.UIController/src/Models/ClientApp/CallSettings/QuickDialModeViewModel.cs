@@ -130,34 +130,38 @@ namespace TORRINOR.Mobile.UIController.Models.ClientApp.CallSettings
                 _loading = true;
             }
 
-            ValidationContainer.Clear();
-
-            // Memberships are read before the dials because their account ids decide which dial
-            // settings are fetched.
-            _memberships = _membershipService.GetMemberships();
-
-            await _quickDialService.Update();
-            // Each setting is wrapped with the current user's native language, so this needs
-            // CurrentUser to be set.
-            Dials =  _quickDialService.GetSettingsFor(
-                _memberships.Select(m => m.CompanyAccountId).ToArray())
-                .Select(x => new QuickDialItemModel(x, UserService.CurrentUser.NativeLanguage)).ToList();
-
-            // A selection made earlier, either by a previous load or by SelectCompanyAccount, is
-            // kept across reloads.
-            if (_selectedCompanyAccountId == 0)
+            try
             {
-                _selectedCompanyAccountId = MembershipsWithQuickDials?.Select(m => m.CompanyAccountId).FirstOrDefault()??0;
+                ValidationContainer.Clear();
+
+                // Memberships are read before the dials because their account ids decide which dial
+                // settings are fetched.
+                _memberships = _membershipService.GetMemberships();
+
+                await _quickDialService.Update();
+                // Each setting is wrapped with the current user's native language, so this needs
+                // CurrentUser to be set.
+                Dials =  _quickDialService.GetSettingsFor(
+                    _memberships.Select(m => m.CompanyAccountId).ToArray())
+                    .Select(x => new QuickDialItemModel(x, UserService.CurrentUser.NativeLanguage)).ToList();
+
+                // A selection made earlier, either by a previous load or by SelectCompanyAccount, is
+                // kept across reloads.
+                if (_selectedCompanyAccountId == 0)
+                {
+                    _selectedCompanyAccountId = MembershipsWithQuickDials?.Select(m => m.CompanyAccountId).FirstOrDefault()??0;
+                }
+                // Raised by hand because MembershipsWithQuickDials is computed and has no setter of
+                // its own to notify.
+                OnPropertyChanged(nameof(MembershipsWithQuickDials));
+
+                HasQuickDials = Dials.Count > 0;
             }
-            // Raised by hand because MembershipsWithQuickDials is computed and has no setter of
-            // its own to notify.
-            OnPropertyChanged(nameof(MembershipsWithQuickDials));
-
-            HasQuickDials = Dials.Count > 0;
-
-            // If an await above throws, this line is never reached, and every later Load returns
-            // early.
-            _loading = false;
+            finally
+            {
+                // Also reset when an await above throws, so later Loads can run again.
+                _loading = false;
+            }
         }
 
         public async Task LoadFromServer()
