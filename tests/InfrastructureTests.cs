@@ -7,6 +7,7 @@ using TORRINOR.Mobile.Infrastructure.Common.Log;
 using TORRINOR.Mobile.Infrastructure.Common.ProcessManager;
 using TORRINOR.Mobile.Infrastructure.UIController.Models.Dialogs;
 using Xunit;
+using Version = TORRINOR.Mobile.Infrastructure.Common.Data.Version;
 
 namespace TORRINOR.Tests
 {
@@ -33,6 +34,12 @@ namespace TORRINOR.Tests
             queue.Put(confirmation);
             queue.Put(error);
             Assert.Same(confirmation, queue.Current);
+        }
+
+        [Fact]
+        public void AnUndefinedVersionDiffersFromADefinedOne()
+        {
+            Assert.True(Version.Undefined != Version.Parse("1.0.0(1)"));
         }
 
         [Fact]

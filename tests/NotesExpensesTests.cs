@@ -254,9 +254,11 @@ namespace TORRINOR.Tests
             var store = new List<string>();
             try
             {
-                foreach (var compatible in new[] { "1.0.0(1)", "1.1.0(1)" })
+                // The first: build 70000 must not read as 1.0.1(4464), the latest
+                foreach (var (build, latest, compatible) in new[] { ("70000", "1.0.1(4464)", "1.0.0(1)"), ("1", "1.2.0(7)", "1.0.0(1)"), ("1", "1.2.0(7)", "1.1.0(1)") })
                 {
-                    Versions("1.2.0(7)", compatible);
+                    Xamarin.Essentials.AppInfo.BuildString = build;
+                    Versions(latest, compatible);
                     Xamarin.Essentials.Connectivity.Set(Xamarin.Essentials.NetworkAccess.None);
                     Xamarin.Essentials.Connectivity.Set(Xamarin.Essentials.NetworkAccess.Internet);
                     Open<AllCallsScreen>("Calls");
@@ -272,10 +274,11 @@ namespace TORRINOR.Tests
             }
             finally
             {
+                Xamarin.Essentials.AppInfo.BuildString = "1";
                 Versions("1.0.0(1)", "1.0.0(1)");
                 AndroidHost.Run(() => IoCHelper.Resolve<IDialogStorage>().DropAll<AppIncompatibilityDialogModel>());
             }
-            Assert.Equal(new[] { true, false }, cancel);
+            Assert.Equal(new[] { true, true, false }, cancel);
             Assert.All(store, o => Assert.EndsWith("details?id=" + AndroidHost.PackageName, o));
         }
 

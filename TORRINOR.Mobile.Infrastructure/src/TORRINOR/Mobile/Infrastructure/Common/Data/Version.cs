@@ -91,14 +91,15 @@ namespace TORRINOR.Mobile.Infrastructure.Common.Data
 
     /// <summary>
     /// Any version whose packed value is zero or less, Undefined included, counts as smaller than
-    /// this one, even when this one is also Undefined.
+    /// this one, even when this one is also Undefined. Others compare part by part, so a build of
+    /// 65536 or more does not spill into the revision.
     /// </summary>
     public int CompareTo(Version version)
     {
       var other = (long)version;
       if (other <= 0) { return 1; }
 
-      return ((long)this).CompareTo(other);
+      return (Major, Minor, Revision, Build).CompareTo((version.Major, version.Minor, version.Revision, version.Build));
     }
 
     #endregion
@@ -106,7 +107,7 @@ namespace TORRINOR.Mobile.Infrastructure.Common.Data
     #region Operators
 
     /// <summary>
-    /// The &gt; and &lt; operators test for exactly 1 and -1. long.CompareTo returns only -1, 0 or
+    /// The &gt; and &lt; operators test for exactly 1 and -1. int.CompareTo returns only -1, 0 or
     /// 1, so these tests hold.
     /// </summary>
     public static bool operator >(Version v1, Version v2) { return v1.CompareTo(v2) == 1; }
@@ -117,19 +118,9 @@ namespace TORRINOR.Mobile.Infrastructure.Common.Data
 
     public static bool operator <=(Version v1, Version v2) { return v1.CompareTo(v2) <= 0; }
 
-    public static bool operator ==(Version v1, Version v2) { return (long)v1 == (long)v2; }
+    public static bool operator ==(Version v1, Version v2) { return (v1.Major, v1.Minor, v1.Revision, v1.Build) == (v2.Major, v2.Minor, v2.Revision, v2.Build); }
 
-    /// <summary>
-    /// When the left side packs to zero or less, this returns false, so Undefined != x is false for
-    /// every x.
-    /// </summary>
-    public static bool operator !=(Version v1, Version v2)
-    {
-      var lv1 = (long)v1;
-      if (lv1 <= 0) { return false; }
-
-      return lv1 != (long)v2;
-    }
+    public static bool operator !=(Version v1, Version v2) { return !(v1 == v2); }
 
     public static explicit operator long(Version v) { return (((long)v.Major) << 48) | (((long)v.Minor) << 32) | (((long)v.Revision) << 16) | ((long)v.Build); }
 
@@ -140,7 +131,7 @@ namespace TORRINOR.Mobile.Infrastructure.Common.Data
     public override bool Equals(object obj) { return obj is Version ? this == (Version)obj : base.Equals(obj); }
 
     /// <summary>
-    /// Hashes the packed value, which matches the == operator.
+    /// Hashes the packed value: equal versions pack alike.
     /// </summary>
     public override int GetHashCode() { return ((long)this).GetHashCode(); }
 
