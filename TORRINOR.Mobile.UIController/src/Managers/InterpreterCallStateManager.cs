@@ -148,6 +148,7 @@ namespace TORRINOR.Mobile.UIController.Managers
                 .Ignore(CallerModulePathEnum.CallCompletedWithIssues)
                 .Ignore(CallerModulePathEnum.CallCompletedSuccessfully)
                 .Ignore(CallerModulePathEnum.CallLost)
+                .Ignore(CallerModulePathEnum.ScheduledCallsAvailableChanged)
                 .Permit(CallerModulePathEnum.CallFlowHubDisconnected, InterpreterCallerStateEnum.Offline)
                 .Permit(CallerModulePathEnum.CallIncoming, InterpreterCallerStateEnum.Incoming);
 
@@ -243,8 +244,9 @@ namespace TORRINOR.Mobile.UIController.Managers
             else
             {
                 // On non-phone devices the notification stays while this device takes the call,
-                // and is also kept if the call service is disconnected.
-                if ((transition.Destination != InterpreterCallerStateEnum.InProgress && transition.Destination != InterpreterCallerStateEnum.Calling) || !CallInfo.IsCurrentDeviceCall)
+                // and is also kept if the call service is disconnected. A null CallInfo counts as
+                // another device.
+                if ((transition.Destination != InterpreterCallerStateEnum.InProgress && transition.Destination != InterpreterCallerStateEnum.Calling) || CallInfo?.IsCurrentDeviceCall != true)
                 {
                     if (_interpreterCallService.IsConnected)
                     {
