@@ -199,7 +199,8 @@ namespace TORRINOR.Mobile.UIController.Controllers
                 _restoringUpdatesHub = true;
             }
 
-            if (!_updatesService.IsConnected)
+            // A hub left connected by a failed initial data load is taken up again to load it.
+            if (!_updatesService.IsConnected || !InitialDataLoaded)
             {
                 await StartUpdatesHubConnect(ignoreApplicationState);
             }
@@ -392,11 +393,12 @@ namespace TORRINOR.Mobile.UIController.Controllers
 
             try
             {
-                // The loop stops as soon as the hub connects, the user signs out, the network is
-                // lost, the app goes to the background (unless ignored) or 1024 attempts are used.
+                // The loop stops as soon as the hub connects and its initial data is loaded, the
+                // user signs out, the network is lost, the app goes to the background (unless
+                // ignored) or 1024 attempts are used.
                 // counter++ runs only after the first two tests pass, so counter is 1 on the first
                 // attempt.
-                for (var counter = 0; _userService.IsAuthenticated && !_updatesService.IsConnected && (counter++ < ConnectionMaxCount) && (Connectivity.NetworkAccess == NetworkAccess.Internet) && (ignoreApplicationState || !_applicationStateProvider.InBackground); )
+                for (var counter = 0; _userService.IsAuthenticated && (!_updatesService.IsConnected || !InitialDataLoaded) && (counter++ < ConnectionMaxCount) && (Connectivity.NetworkAccess == NetworkAccess.Internet) && (ignoreApplicationState || !_applicationStateProvider.InBackground); )
                 {
                     // Connect only from Disconnected; while Connecting or Reconnecting the loop
                     // just waits and checks again.
@@ -567,7 +569,8 @@ namespace TORRINOR.Mobile.UIController.Controllers
                 })
             );
 
-            // Not reached if an update throws; the connect loop then logs the error and stops.
+            // Not reached if an update throws; the connect loop then logs the error and stops, and
+            // a later restore loads the data again.
             InitialDataLoaded = true;
         }
 
